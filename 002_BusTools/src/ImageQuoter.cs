@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using Simple.Imaging;
+
+namespace Bus.Tools
+{
+    /// <summary>
+    /// Pairs a MultiStatusImage with its Quote count. Replacing the image raises QuotChanged.
+    /// </summary>
+    public class MultiStatusImageQuoter
+    {
+        internal MultiStatusImageQuoter(MultiStatusImage img, int quote = 1)
+        {
+            MultiStatusImage = img;
+            Quote = quote;
+        }
+
+        public event Action<MultiStatusImageQuoter> QuotChanged;
+
+        public MultiStatusImage MultiStatusImage
+        {
+            get;
+            private set;
+        }
+
+		public int Quote
+		{
+			get;
+			internal set;
+		}
+
+        internal void SetMultiStatusImage(MultiStatusImage img)
+        {
+            MultiStatusImage = img;
+            if (QuotChanged != null)
+                QuotChanged(this);
+        }
+    }
+
+    public class ImageResourceCollection
+    {
+        private Dictionary<string, ImageQuoter> _dict = null;
+		internal ImageResourceCollection(Dictionary<string, ImageQuoter> dict)
+		{
+			_dict = dict;
+        }
+        /// <summary>
+        /// Entries are keyed by the MD5 of the lower-cased resource path, so names that differ only
+        /// in case give the same entry.
+        /// </summary>
+        public Image this[string resName]
+        {
+            get
+            {
+                string path=Images.GetResPath(resName).ToLower();
+                string count = Simple.Expansion.GetMD5(path);
+                ImageQuoter q = null;
+                // An unknown name returns null rather than throwing.
+                _dict.TryGetValue(count, out q);
+                if (q != null)
+                    return q.Image;
+                else
+                    return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using System.Xml.XPath;
+
+namespace Bus.Core
+{
+    partial class AreaLoader
+    {
+    }
+}

@@ -1,0 +1,4 @@
+namespace Simple
+{
+    public delegate void LogingEventHandler(LogInfo info);
+}
