@@ -577,6 +577,7 @@ namespace Simple.DB
 
         void IDisposable.Dispose()
         {
+            _myConn.Close();
         }
 
 

@@ -68,9 +68,10 @@ namespace Simple.Net
                                         ? new byte[0]
                                         : Encoding.Default.GetBytes(this.PassWord);          //密码
 
-                // The first byte sent here is 0x10, followed by a one-byte length. Names or
-                // passwords longer than 255 bytes get their length truncated by the byte cast.
-                client.Send(new byte[] { 0x10, (byte)nameByte.Length },SocketFlags.None);    //长度
+                // The first byte sent here is the sub-negotiation version 0x01 (RFC 1929), followed
+                // by a one-byte length. Names or passwords longer than 255 bytes get their length
+                // truncated by the byte cast.
+                client.Send(new byte[] { 0x01, (byte)nameByte.Length },SocketFlags.None);    //长度
                 client.Send(nameByte,SocketFlags.None);
                 client.Send(new byte[] { (byte)passByte.Length},SocketFlags.None);           //长度
                 client.Send(passByte,SocketFlags.None);
@@ -135,7 +136,7 @@ namespace Simple.Net
                     break;
             }
             //返回的为协议顺序
-            this.RemoteBindPort = BitConverter.ToUInt16(this.ReceiveData(client, 2),0);
+            this.RemoteBindPort = BitConverter.ToUInt16(this.ReceiveData(client, 2).Reverse().ToArray(),0);
 
             // Zero removes the timeouts, so the tunnel blocks indefinitely after the handshake.
             client.SendTimeout = client.ReceiveTimeout = 0;
