@@ -121,7 +121,8 @@ namespace Simple.Forms {
         /// </summary>
         public void Clear() {
             lock(this) {
-                _panel.Controls.Clear();
+                // Only the columns leave the panel; the "check all" box stays.
+                foreach (ILListColumn col in _cols) _panel.Controls.Remove(col);
                 _cols.Clear();
                 _autoCol = null;
             }
@@ -179,10 +180,8 @@ namespace Simple.Forms {
                 if(index < 0) {
                     return;
                 }
-                // The removed position is looked up in _cols and used for both _cols and the
-                // panel's controls.
                 _cols.RemoveAt(index);
-                _panel.Controls.RemoveAt(index);
+                _panel.Controls.Remove(column);
                 ILListColumn col;
                 // Later columns are shifted down by one so that Index still equals each column's
                 // position in the list.
@@ -201,7 +200,7 @@ namespace Simple.Forms {
                 // An index out of range throws from the list before anything is removed.
                 ILListColumn col = _cols[index];
                 _cols.RemoveAt(index);
-                _panel.Controls.RemoveAt(index);
+                _panel.Controls.Remove(col);
 
                 for(int i = index; i < _cols.Count; i++) {
                     col = _cols[i];

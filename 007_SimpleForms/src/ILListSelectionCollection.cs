@@ -71,13 +71,11 @@ namespace Simple.Forms {
                                 //之前选择的
                                 int prevSelIndex = IndexOf(_lastFocus) - 1;
                                 for (int i = prevSelIndex; i >= 0; i--) {
-                                    _items.RemoveAt(i);
-                                    _items[i].Selected = false;
+                                    Drop(i);
                                 }
                                 lastIndex = _items.SortIndexOf<ILListItem, ILListItem>(item, (e, v) => e.Index.CompareTo(v.Index));
                                 while (lastIndex < _items.Count) {
-                                    _items.RemoveAt(lastIndex);
-                                    _items[lastIndex].Selected = false;
+                                    Drop(lastIndex);
                                 }
                             } else {
                                 //向上选择
@@ -86,13 +84,11 @@ namespace Simple.Forms {
                                 //下一个选择的
                                 int nextSelIndex = IndexOf(_lastFocus) + 1;
                                 while (nextSelIndex < this._items.Count) {
-                                    _items.RemoveAt(nextSelIndex);
-                                    _items[nextSelIndex].Selected = false;
+                                    Drop(nextSelIndex);
                                 }
                                 lastIndex = _items.SortIndexOf<ILListItem, ILListItem>(item, (e, v) => e.Index.CompareTo(v.Index));
                                 for (int i = lastIndex; i >= 0; i--) {
-                                    _items.RemoveAt(i);
-                                    _items[i].Selected = false;
+                                    Drop(i);
                                 }
                             }
                         }else if (_items.Count == 1) {
@@ -142,6 +138,15 @@ namespace Simple.Forms {
 
             }
             return index;
+        }
+        /// <summary>
+        /// Takes the entry at index out of the selection, then clears its flag (the setter then
+        /// finds nothing left to remove).
+        /// </summary>
+        private void Drop(int index) {
+            ILListItem item = _items[index];
+            _items.RemoveAt(index);
+            item.Selected = false;
         }
         /// <summary>
         /// 清空选定项目

@@ -76,8 +76,7 @@ namespace Simple.Forms
         {
             lock (this)
             {
-                // The row's child controls are cleared together with the entries so the two lists
-                // stay aligned for later removals by position.
+                // The row's only child controls are those its entries host.
                 _first.Controls.Clear();
                 _subItems.Clear();
             }
@@ -141,10 +140,8 @@ namespace Simple.Forms
                 if (index < 0) return;
 
                 this._subItems.RemoveAt(index);
-                // The row's child controls are removed at the same position as the entry, which
-                // assumes Controls holds one control per entry in the same order; otherwise the
-                // wrong control is taken out or this throws.
-                this._first.Controls.RemoveAt(index);
+                // The row loses only the controls this entry hosts.
+                foreach (Control c in item.Controls) this._first.Controls.Remove(c);
 
                 // Every later entry moves down one place, so its Index drops by one to keep Index
                 // equal to its position. For example, removing position 1 of four entries turns
@@ -161,8 +158,9 @@ namespace Simple.Forms
         {
             lock (this)
             {
+                ILSubItem item = this._subItems[index];
                 this._subItems.RemoveAt(index);
-                this._first.Controls.RemoveAt(index);
+                foreach (Control c in item.Controls) this._first.Controls.Remove(c);
 
                 for (int i = index; i < this._subItems.Count; i++)
                 {

@@ -226,7 +226,7 @@ namespace Simple.Forms
                 g.DrawIcon(_icon, rectIco);
             if (!rectTxt.IsEmpty)
                 TextRenderer.DrawText(g, this.Text,
-                    _item.Font, rectTxt, _item.ForeColor, column.ItemTextAlign | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
+                    _item.Font, rectTxt, _item.ForeColor, (TextFormatFlags)(int)column.ItemTextAlign | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis);
         }
 
         private void CalculateRect(int icoW, int icoH,

@@ -69,3 +69,44 @@ namespace Simple.Forms
         }
     }
 }
+
+namespace Simple.Forms
+{
+    /// <summary>
+    /// Paint data for one of an ILForm's control boxes: which box, its mouse state and the form's
+    /// active state.
+    /// </summary>
+    public class ILFormControlBoxRenderEventArgs : PaintEventArgs
+    {
+        private ILForm _dcForm;
+        private bool _active;
+        private ControlBoxStyle _style;
+        private ControlBoxState _state;
+
+        public ILFormControlBoxRenderEventArgs(ILForm dcForm, Graphics g, Rectangle clipRect, bool active,
+            ControlBoxStyle style, ControlBoxState state)
+            : base(g, clipRect)
+        {
+            this._dcForm = dcForm;
+            this._active = active;
+            this._style = style;
+            this._state = state;
+        }
+        public ILForm DcForm
+        {
+            get { return _dcForm; }
+        }
+        public bool Active
+        {
+            get { return _active; }
+        }
+        public ControlBoxStyle ControlBoxStyle
+        {
+            get { return _style; }
+        }
+        public ControlBoxState ControlBoxState
+        {
+            get { return _state; }
+        }
+    }
+}

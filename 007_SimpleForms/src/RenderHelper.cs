@@ -15,7 +15,7 @@ namespace Simple.Forms
         /// Adds the offsets to each channel of the base color, clamping each result to 0..255. For
         /// example, R 230 plus 35 gives 255, and R 10 minus 20 gives 0.
         /// </summary>
-        private static Color GetColor(Color colorBase, int a, int r, int g, int b)
+        internal static Color GetColor(Color colorBase, int a, int r, int g, int b)
         {
             int number1 = colorBase.A;
             int number2 = colorBase.R;
