@@ -166,7 +166,7 @@ namespace Bus.Tools
                                 // The completion callback receives the exception in its args
                                 // before it is rethrown.
                                 if (downloadedCallBack != null)
-                                    downloadedCallBack.Invoke(new DownloadedArgs(remoteFileName, savePath, DownloadedState.Success, ex));
+                                    downloadedCallBack.Invoke(new DownloadedArgs(remoteFileName, savePath, DownloadedState.Failed, ex));
                                 throw ex;
                             }
                         }

@@ -14,7 +14,11 @@ namespace Bus.Tools
         Clockwise = 1,
         AntiClockwise = 2,
         Mirror = 4,
-        Flip = 8
+        Flip = 8,
+        Rotate90 = Clockwise,
+        Rotate180 = AntiClockwise,
+        FlipHoz = Mirror,
+        FlipVert = Flip
     }
     /// <summary>
     /// 远程文件的命名类型

@@ -48,7 +48,7 @@ namespace Bus.Tools
                         s_udict = new Dictionary<string, string>(32);
                         try
                         {
-                            re = sq.GetArray(string.Format("SELECT c.tName, u.uName FROM Classes c LEFT JOIN TClassRelat r ON c.Stus&1=1 AND c.ID=r.CID INNER JOIN Users u ON r.UserID=u.ID WHERE GID={0};", AppConfig.DefaultDbSettings["GardenID"]));
+                            re = sq.GetArray(string.Format("SELECT c.tName, u.uName FROM Classes c LEFT JOIN TClassRelat r ON c.Stus&1=1 AND c.ID=r.CID INNER JOIN Users u ON r.UserID=u.ID WHERE GID={0};", AppConfig.DefaultDbSettings["GID_" + (s_logins.Count > 0 ? s_logins[0].UserName : "")]));
                             foreach (object[] o in re)
                             {
                                 arr = o;

@@ -17,10 +17,12 @@ namespace Bus.Tools
 
         static Updater()
         {
-            if (Simple.Config.AppConfig.Default != null && Simple.Expansion.IsNullOrEmpty(Simple.Config.AppConfig.DefaultAppSettings["version"]))
+            if (Simple.Config.AppConfig.Default == null || Simple.Expansion.IsNullOrEmpty(Simple.Config.AppConfig.DefaultAppSettings["version"]))
                 CurrentVersion = new XVersion(System.Reflection.Assembly.GetEntryAssembly().GetName().Version.ToString());
             else
                 CurrentVersion = new XVersion(Simple.Config.AppConfig.DefaultAppSettings["version"]);
+            RequestMethod = "UserCore.UpdateService:CheckVersion";
+            RequestArgs = new object[] { CurrentVersion.ToString() };
         }
 
         public static XVersion CurrentVersion { get; private set; }
@@ -91,7 +93,7 @@ namespace Bus.Tools
                     FileLength = s_verInfo.Attribute("flen").Value.ToInt32(0);
                 else
                 {
-                    FileLength = (Int32)s_patchDownloader.GetFileLength(string.Format("{0}/{1}", ReqHelper.DownHost, DownloadUrl));
+                    FileLength = (Int32)s_patchDownloader.GetFileLength(string.Format("{0}{1}", ReqHelper.DownHost, DownloadUrl));
                     s_verInfo.SetAttributeValue("flen", FileLength);
                     s_verInfo.Save(fileInfo.FullName);
                 }
@@ -150,7 +152,7 @@ namespace Bus.Tools
             else
                 try
                 {
-                    s_patchDownloader.Download(string.Format("{0}/{1}", ReqHelper.DownHost, DownloadUrl), temp, temp.Exists ? temp.Length : -1);
+                    s_patchDownloader.Download(string.Format("{0}{1}", ReqHelper.DownHost, DownloadUrl), temp, temp.Exists ? temp.Length : -1);
                     temp.MoveTo(destFile);
                     if (Downloaded != null) Downloaded(destFile);
                 }

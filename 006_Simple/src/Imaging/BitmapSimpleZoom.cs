@@ -41,9 +41,10 @@ namespace Simple.Imaging
         /// </summary>
         public static void ZoomImage(string srcFile, string destFile, int width, int height)
         {
-            using (var img = Image.FromFile(srcFile))
-            using (var bmp = ZoomImage(img, width, height, Color.Empty))
-                bmp.Save(destFile, GetImageEnCodeInfo(Path.GetExtension(destFile)), null);
+            using (var src = File.OpenRead(srcFile))
+            using (var bmp = ZoomImage(src, width, height, Color.Empty))
+            using (var dest = File.Create(destFile))
+                bmp.Save(dest, GetImageEnCodeInfo(Path.GetExtension(destFile)), null);
         }
 
         /// <summary>
