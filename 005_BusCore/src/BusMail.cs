@@ -9,6 +9,7 @@ using Bus.Tools;
 using System.Xml.Linq;
 using System.Xml.XPath;
 using Simple.Config;
+using Simple.Net;
 
 namespace Bus.Core
 {
@@ -215,8 +216,8 @@ namespace Bus.Core
             (
                 string.Format
                 (
-            @"REPLACE INTO Msg (ID, mType, Tit, Msg, Files, Sms, SendID, SendName, SendToIDs, SendToNames, Stus, Tag, SendTime, Intime) 
-VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}, '{12:s}', '{13:s}')",
+            @"REPLACE INTO Msg (ID, mType, Tit, Msg, Files, Sms, SendID, SendName, SendToIDs, SendToNames, Stus, Tag, SendTime, Intime, SchID) 
+VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}, '{12:s}', '{13:s}', {14})",
                     new object[]{
                         _id,
                         (int)_type,
@@ -231,7 +232,8 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
                         (int)_state,
                         _tagID,
                         _sendTime,
-                        _intime}
+                        _intime,
+                        GardenInfo.Current.ID}
                 )
             );
 
@@ -279,7 +281,7 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
         public MailFile AddFile(string fullName)
         {
             var mf = default(MailFile);
-            if (ID < 0)
+            if (ID < 1)
             {
                 if (_files == null)
                     _files = new List<MailFile>(5);
@@ -429,7 +431,7 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
         {
             string cmd = string.Format
                     (
-                        @"SELECT COUNT(1) FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5};",
+                        @"SELECT COUNT(1) FROM Msg WHERE{0} SchID={6} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5};",
                         //条件
                         tagID < 0 ? "" : string.Format(" Tag={0} AND", tagID),//tag
                         (int)state,//max stus
@@ -450,7 +452,7 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
 
             using (var conn = new SQLiter())
             {
-                return (int)(conn.GetScalar(cmd));
+                return conn.GetScalar(cmd).ToInt32(0);
             }
         }
 
@@ -664,7 +666,7 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
             {
                 var pe = AppConfig.Default.DbSettings["SchMsgEarly"].ToDateTime();
                 var pl = AppConfig.Default.DbSettings["SchMsgLast"].ToDateTime();
-                if (pe < start)
+                if (pe <= start)
                 {
                     early = pe;
                     if (pl < end)
@@ -727,7 +729,7 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
             if (arr.Count > 0)
             {
                 AppConfig.Default.DbSettings["SchMsgEarly"] = early.ToString("s");
-                AppConfig.Default.DbSettings["SchMsgLast"] = last.ToString("s");
+                AppConfig.Default.DbSettings["SchMsgLast"] = (last > XDate.Now ? XDate.Now : last).ToString("s");//此后发送的消息尚未取得
                 AppConfig.Default.DbSettings.FlushSettings();
             }
             return res;
@@ -746,8 +748,8 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                     stus = item.Attribute("stus").Value;
                     strCmd.AppendFormat
                     (
-                        @"REPLACE INTO Msg (ID, mType, Tit, Msg, Files, Sms, SendID, SendName, SendToIDs, SendToNames, Stus, Tag, SendTime, Intime) 
-VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}, '{12:s}', '{13:s}');
+                        @"REPLACE INTO Msg (ID, mType, Tit, Msg, Files, Sms, SendID, SendName, SendToIDs, SendToNames, Stus, Tag, SendTime, Intime, SchID) 
+VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}, '{12:s}', '{13:s}', {14});
 "
                         , item.Attribute("msgid").Value.ToInt32(0)
                         , item.Attribute("mtype").Value.ToInt32(0)
@@ -763,6 +765,7 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
                         , item.Attribute("tagid").Value.ToInt32(0)
                         , item.Attribute("sendtime").Value.ToDateTime()
                         , Bus.Tools.XDate.Now
+                        , GardenInfo.Current.ID
                     );
                 }
 
@@ -866,5 +869,88 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
         }
 
         #endregion
+    }
+
+    /// <summary>
+    /// 消息附件。记号为“服务器文件名|显示名”，多个记号以“?”连接成 FileString。
+    /// </summary>
+    public class MailFile
+    {
+        string _fileName;
+        string _displayName;
+        System.IO.FileInfo _localFile;
+
+        /// <summary>
+        /// 由记号还原附件（来自消息库或查看窗口，文件在服务器上，不关联本地文件）
+        /// </summary>
+        public MailFile(string token, bool remote)
+        {
+            var ps = token.Split('|');
+            _fileName = ps[0];
+            _displayName = ps.Length > 1 ? ps[1] : ps[0];
+        }
+
+        /// <summary>
+        /// 服务器上的文件名：内容的MD5加扩展名，前4个字符为存放目录
+        /// </summary>
+        public string FileNamae { get { return _fileName; } }
+        public string DisplayName { get { return _displayName; } }
+        public System.IO.FileInfo LocalFile { get { return _localFile; } }
+
+        /// <summary>
+        /// 从本地文件创建要发送的附件
+        /// </summary>
+        public static MailFile LoadFile(string localFullPath)
+        {
+            var fi = new System.IO.FileInfo(localFullPath);
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+            using (var fs = fi.OpenRead())
+                return new MailFile(BitConverter.ToString(md5.ComputeHash(fs)).Replace("-", "").ToLower() + fi.Extension.ToLower() + "|" + fi.Name, false) { _localFile = fi };
+        }
+
+        public override string ToString()
+        {
+            return _fileName + "|" + _displayName;
+        }
+    }
+
+    /// <summary>
+    /// 消息状态（按位）
+    /// </summary>
+    [Flags]
+    public enum MessageState
+    {
+        None = 0,
+        Unread = 0x1,
+        Deleted = 0x4,
+        Inbox = 0x8,
+        Outbox = 0x10,
+        /// <summary>园内消息历史（GetSchMsgList 写入）</summary>
+        SchHistory = 0x8000000
+    }
+
+    /// <summary>
+    /// 消息类型（按位）
+    /// </summary>
+    [Flags]
+    public enum MessageType
+    {
+        SystemAnnounce = 0x1,
+        UserMessage = 0x2
+    }
+
+    /// <summary>
+    /// 消息分类，与 BusMail.Type 按位比较
+    /// </summary>
+    public static class BusMailTypes
+    {
+        public const MessageType 系统消息 = MessageType.SystemAnnounce;
+        public const MessageType 园内通知 = MessageType.SystemAnnounce | (MessageType)0x4;
+        public const MessageType 班级通知 = MessageType.SystemAnnounce | (MessageType)0x8;
+        public const MessageType 育儿知识 = MessageType.SystemAnnounce | (MessageType)0x10;
+        public const MessageType 老师消息 = MessageType.UserMessage | (MessageType)0x20;
+        public const MessageType 园长消息 = MessageType.UserMessage | (MessageType)0x40;
+        public const MessageType 家长消息 = MessageType.UserMessage | (MessageType)0x80;
+        public const MessageType 请求回执 = (MessageType)0x100;
     }
 }

@@ -170,6 +170,12 @@ namespace Bus.Core
         private bool _loaded = false;
         public bool Loaded { get { return _loaded; } set { _loaded = value; } }
 
+        /// <summary>
+        /// 控件的操作角色（按位，页面控件的 type）
+        /// </summary>
+        [Flags]
+        public enum ControlMode { UserRole = 1, TeacherRole = 2 }
+
         public RecordModel(int id, ClassTerm term)
         {
             _id = id;

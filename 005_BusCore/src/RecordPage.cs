@@ -514,4 +514,9 @@ namespace Bus.Core
 
         #endregion
     }
+
+    /// <summary>
+    /// 页面的操作状态（页面的 stus）
+    /// </summary>
+    public enum GeneralState { Enable = 1 }
 }
