@@ -24,10 +24,10 @@ namespace Bus.PubUI
 
 		private static string[] s_imgExts = new string[] { ".jpg", ".jpeg", ".png", ".bmp" };
 		/// <summary>
-		/// {0} is the file path and {1} is the control's window handle that the player draws into.
+		/// {0} is the file path, {1} is the control's window handle that the player draws into and {2} is the volume (0-100).
 		/// -slave lets commands be written to standard input.
 		/// </summary>
-		private static string s_fmtPlayer = "\"{0}\" -wid {1} -slave -quiet -nokeepaspect -osdlevel 0 -framedrop -colorkey 0x000000 -mc 1 -vo direct3d -af volume=1";
+		private static string s_fmtPlayer = "\"{0}\" -wid {1} -slave -quiet -nokeepaspect -osdlevel 0 -framedrop -colorkey 0x000000 -mc 1 -vo direct3d -af volume=1 -volume {2}";
 		private static Regex s_patWH = new Regex(@"(\d{1,6})x(\d{1,6}) =>", RegexOptions.IgnoreCase);
 
 		private BProcessor m_procPalyer = new BProcessor(Path.Combine(Pather.DomainPath, @"Util\mplayer.exe")) { AsyncExecute = true, RedirectStandardInput = true };
@@ -381,7 +381,7 @@ namespace Bus.PubUI
 		{
 			FileName = filename;
 
-			if (!AutoPlay)
+			if (AutoPlay)
 				Play();
 		}
 

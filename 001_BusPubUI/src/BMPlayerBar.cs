@@ -1,4 +1,5 @@
 using System;
+using Simple;
 using Simple.Forms;
 using Bus.Tools;
 using Simple.Imaging;

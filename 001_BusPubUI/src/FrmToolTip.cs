@@ -6,9 +6,6 @@ using Bus.PubUI;
 using Bus.Tools;
 namespace Bus.PubUI {
   public partial class FrmToolTip : Form {
-    [DllImport("user32.dll", CharSet = CharSet.Auto)]
-    public static extern bool ShowWindow(System.IntPtr hWnd, int nCmdShow);
-
     public FrmToolTip() {
       InitializeComponent();
       TopMost = true;
@@ -31,11 +28,11 @@ namespace Bus.PubUI {
         }
         this.labText.MaximumSize = maxSize;
         this.Size = this.labText.Size;
-        // Shows the window without activating it, so focus stays where it was; Form.Show would
-        // activate this one.
-        ShowWindow(this.Handle, (int)Simple.Api.ShowWindowCommand.SW_SHOWNOACTIVATE);
+        // Shows the window without activating it (ShowWithoutActivation), so focus stays where it was.
+        this.Show();
       }
     }
+    protected override bool ShowWithoutActivation { get { return true; } }
     protected override void OnVisibleChanged(EventArgs e) {
       base.OnVisibleChanged(e);
       Point p = this.Location;

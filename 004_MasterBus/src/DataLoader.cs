@@ -410,9 +410,9 @@ namespace MasterBus {
                 usesetele = null; connstr = null;
 
                 string tlcdir = AppDomain.CurrentDomain.BaseDirectory;
-                // Directory.GetFiles throws DirectoryNotFoundException when the Aoccunt folder
+                // Directory.GetFiles throws DirectoryNotFoundException when the Account folder
                 // does not exist.
-                string[] filist = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Aoccunt\", "user.config", SearchOption.AllDirectories);
+                string[] filist = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Account\", "user.config", SearchOption.AllDirectories);
                 foreach (string fil in filist) {
                     usesetele = XElement.Load(fil);
 

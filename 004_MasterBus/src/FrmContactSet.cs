@@ -5,7 +5,9 @@ using System.Windows.Forms;
 using Bus.Tools;
 using Simple;
 using Simple.Config;
+using Simple.Forms;
 using Simple.Net;
+using Expansion = Simple.Expansion;
 
 namespace MasterBus
 {

@@ -72,7 +72,7 @@ namespace MasterBus
             this.proBar.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
             this.proBar.Location = new System.Drawing.Point(10, 26);
-            this.proBar.Maximum = 8;
+            this.proBar.Maximum = 9;
             this.proBar.Name = "proBar";
             this.proBar.Size = new System.Drawing.Size(440, 17);
             this.proBar.Step = 1;

@@ -455,9 +455,9 @@ namespace Simple.Forms
                     _result = DialogResult.Ignore;
                     break;
             }
-            // Hiding the modal form ends ShowDialog. The choice is kept in _result rather than in
-            // Form.DialogResult.
-            Hide();
+            // Setting Form.DialogResult ends ShowDialog and gives the owner back its input (a plain
+            // Hide leaves the owner disabled under Mono). The choice is kept in _result.
+            base.DialogResult = System.Windows.Forms.DialogResult.OK;
         }
         private void lnkDetail_LinkClicked(object sender, EventArgs e)
         {

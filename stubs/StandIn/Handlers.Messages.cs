@@ -95,7 +95,8 @@ namespace StandIn
             DateTime from = DateTime.Parse(c.Args[1]), to = DateTime.Parse(c.Args[2]);
             lock (Data)
                 return Reply.Ok(new XElement("ms", Messages.Elements("msg")
-                    .Where(m => (string)m.Attribute("gid") == c.Args[0] && (DateTime)m.Attribute("time") >= from && (DateTime)m.Attribute("time") <= to)
+                    .Where(m => (string)m.Attribute("gid") == c.Args[0] && (DateTime)m.Attribute("time") >= from && (DateTime)m.Attribute("time") <= to
+                        && !m.Elements("r").Any(r => (int)r.Attribute("uid") == c.UserID)) // what the caller received stays in his own list
                     .Select(m => new XElement("m", new XAttribute("id", (string)m.Attribute("id")), new XAttribute("mt", (string)m.Attribute("type")),
                         new XAttribute("mtit", (string)m.Attribute("title")), new XAttribute("msg", (string)m.Element("body")),
                         new XAttribute("mfs", (string)m.Attribute("files")), new XAttribute("sms", (string)m.Attribute("sms") != "0"),

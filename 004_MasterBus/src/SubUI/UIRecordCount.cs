@@ -9,6 +9,7 @@ using Simple.Collection;
 using Simple.Forms;
 using System.IO;
 using Bus.PubUI;
+using Expansion = Simple.Expansion;
 
 namespace MasterBus.SubUI
 {
@@ -114,7 +115,7 @@ namespace MasterBus.SubUI
                             item.ItemImage = child.Sex == PersonSex.Boy ? Images.ReadRes("DefBoy") : (child.Sex == PersonSex.Girl ? Images.ReadRes("DefGirl") : Images.ReadRes("DefBog"));
                             DownPool.QueueWorkItem("ChildFace", child.HeadPic, imgPath, args =>
                             {
-                                if (args.State == DownloadedState.Succeed)
+                                if (args.State == DownloadedState.Success)
                                     item.ItemImage = Images.ReadFile(imgPath);
                             });
                         }

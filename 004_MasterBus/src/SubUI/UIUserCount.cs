@@ -124,7 +124,7 @@ namespace MasterBus.SubUI
 
                         DownPool.QueueWorkItem("ChildFace", cld.HeadPic, d, (args) =>
                         {
-                            if (args.State == DownloadedState.Completed)
+                            if (args.State == DownloadedState.Success)
                                 item.ItemImage = Images.ReadFile(d, true);
                         });
                     }

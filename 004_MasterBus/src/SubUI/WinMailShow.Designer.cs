@@ -91,7 +91,7 @@ namespace MasterBus.SubUI
             // 
             this.labSender.AutoSize = true;
             this.labSender.Location = new System.Drawing.Point(71, 28);
-            this.labSender.MinimumSize = new System.Drawing.Size(12, 12);
+            this.labSender.MinimumSize = new System.Drawing.Size(0, 12);
             this.labSender.Name = "labSender";
             this.labSender.Size = new System.Drawing.Size(12, 12);
             this.labSender.TabIndex = 0;
@@ -112,13 +112,14 @@ namespace MasterBus.SubUI
             this.btnReply.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.btnReply.UseVisualStyleBackColor = false;
             this.btnReply.Visible = false;
+            this.btnReply.Click += new System.EventHandler(this.btnReply_Click);
             // 
             // labTit
             // 
             this.labTit.AutoSize = true;
             this.labTit.BackColor = System.Drawing.Color.Transparent;
             this.labTit.Location = new System.Drawing.Point(59, 6);
-            this.labTit.MinimumSize = new System.Drawing.Size(12, 12);
+            this.labTit.MinimumSize = new System.Drawing.Size(0, 12);
             this.labTit.Name = "labTit";
             this.labTit.Size = new System.Drawing.Size(12, 12);
             this.labTit.TabIndex = 0;
@@ -139,6 +140,7 @@ namespace MasterBus.SubUI
             this.btnViewR.TextImageRelation = System.Windows.Forms.TextImageRelation.ImageBeforeText;
             this.btnViewR.UseVisualStyleBackColor = false;
             this.btnViewR.Visible = false;
+            this.btnViewR.Click += new System.EventHandler(this.btnViewR_Click);
             // 
             // webDetail
             // 
@@ -164,7 +166,7 @@ namespace MasterBus.SubUI
             // 
             this.labTime.AutoSize = true;
             this.labTime.Location = new System.Drawing.Point(279, 28);
-            this.labTime.MinimumSize = new System.Drawing.Size(12, 12);
+            this.labTime.MinimumSize = new System.Drawing.Size(0, 12);
             this.labTime.Name = "labTime";
             this.labTime.Size = new System.Drawing.Size(12, 12);
             this.labTime.TabIndex = 0;

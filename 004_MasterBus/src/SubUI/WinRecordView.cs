@@ -132,7 +132,8 @@ namespace MasterBus.SubUI
         private void btnDowPage_Click(object sender, EventArgs e)
         {
             // Wraps forward: with 5 items, index 4 goes to 0, and no selection (-1) goes to 0.
-            dropPage.SelectedIndex = (dropPage.SelectedIndex + 1) % dropPage.Items.Count;
+            if (dropPage.Items.Count > 0)
+                dropPage.SelectedIndex = (dropPage.SelectedIndex + 1) % dropPage.Items.Count;
         }
         private void btnUpChild_Click(object sender, EventArgs e)
         {
@@ -143,7 +144,8 @@ namespace MasterBus.SubUI
         }
         private void btnDowChild_Click(object sender, EventArgs e)
         {
-            dropChild.SelectedIndex = (dropChild.SelectedIndex + 1) % dropChild.Items.Count;
+            if (dropChild.Items.Count > 0)
+                dropChild.SelectedIndex = (dropChild.SelectedIndex + 1) % dropChild.Items.Count;
         }
 
         /* 设计器 */

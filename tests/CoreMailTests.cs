@@ -1,0 +1,122 @@
+// Bus.Core records and mail against the stand-in and the local database: record template and child values,
+// received mail (count, tag, state, delete), sending with attachment uploads.
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Xml.Linq;
+using Bus.Core;
+using Bus.Tools;
+using MasterBus;
+using Simple;
+using Simple.DB;
+using Xunit;
+
+[Collection("StandIn")]
+public class CoreMailTests
+{
+    static readonly MessageType All = MessageType.SystemAnnounce | MessageType.UserMessage;
+
+    public CoreMailTests()
+    {
+        StandInHost.Ensure();
+        NetWatcher.Initialization();
+        if (GardenInfo.Current != null) return;
+        // as WinLoad: log in, sync, wait for the templates and record values
+        var res = ReqHelper.Get("UserCore.UserService:GMasterLogin", "yz", "123456");
+        ReqHelper.SessionCode = res.ReceiveText().Split('|')[0];
+        res.Dispose();
+        var done = new ManualResetEventSlim();
+        Action completed = done.Set;
+        DataLoader.RecordUpdateCompleted += completed;
+        DataLoader.SyncData(1, () => { }, s => { });
+        done.Wait(60000);
+        DataLoader.RecordUpdateCompleted -= completed;
+    }
+
+    static XDocument StandInData() { return XDocument.Load(Path.Combine(StandInHost.Work, "data.xml")); }
+
+    static string TempFile(string name, string text)
+    {
+        var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), name);
+        Directory.CreateDirectory(Path.GetDirectoryName(path));
+        File.WriteAllText(path, text + Guid.NewGuid());
+        return path;
+    }
+
+    [Fact]
+    public void RecordTemplateLoadsAndAChildValueIsSavedAndSubmitted()
+    {
+        var term = GardenInfo.Current[1].CurrentTerm;
+        var model = new RecordModel(1, term);   // stored by the sync (DataLoader.UpdateModel)
+        Assert.Equal(new[] { "family", "health", "growth" }, model.Pages.Select(p => p.Name));
+
+        model.Pages[2].Values[1003] = (RecordValue)"<page id=\"3\"><i id=\"1\" v=\"好\" /></page>";
+        model.Pages[2].Values[1003].Update();
+
+        var again = new RecordModel(1, term);
+        again.LoadPageValue();
+        Assert.Equal(1, again.GetTeacherDoneCount(1003));
+        Assert.Contains(StandInData().Descendants("trace"), t => (string)t.Attribute("cid") == "1003" && (string)t.Attribute("oid") == "3");
+    }
+
+    [Fact]
+    public void ReceivedMailIsCountedTaggedReadAndDeleted()
+    {
+        BusMail.Receive();
+        var inbox = BusMail.GetMessages(-1, 0, All, MessageState.Inbox, DateTime.MinValue, DateTime.MinValue);
+        Assert.Equal(inbox.Count, BusMail.GetMessageCount(-1, 0, All, MessageState.Inbox, DateTime.MinValue, DateTime.MinValue));
+        var mail = inbox.First(m => m.Title == "中一班采购申请");
+        Assert.Equal(MessageState.Inbox | MessageState.Unread, mail.State);
+
+        ReqHelper.OpenShareRequester();
+        try { MailTag.SyncMailTag(); }
+        finally { ReqHelper.CloseShareRequester(); }
+        var tag = MailTag.GetMailTags().First(t => t.Tag == "待办");
+        mail.TagID = tag.ID;
+        mail.Update();
+        Assert.Equal(1, BusMail.GetMessageCount(tag.ID, 0, All, MessageState.Inbox, DateTime.MinValue, DateTime.MinValue));
+
+        mail.ChangeState(mail.State ^ MessageState.Unread);
+        Assert.Equal("8", StandInData().Descendants("msg").First(m => (string)m.Attribute("id") == mail.ID.ToString())
+            .Elements("r").Single(r => (string)r.Attribute("uid") == UserInfo.Current.ID.ToString()).Attribute("stus").Value);
+
+        BusMail.Remove(mail);
+        BusMail.Receive();
+        Assert.Equal(inbox.Count - 1, BusMail.GetMessageCount(-1, 0, All, MessageState.Inbox, DateTime.MinValue, DateTime.MinValue));
+    }
+
+    [Fact]
+    public void MailToTwoParentsUploadsBothFilesAndOneDownloadsBack()
+    {
+        DateTime start = XDate.Now.Date.AddMonths(-1), end = XDate.Now.Date.AddDays(1);   // as UISchMsg
+        BusMail.GetSchHistory(GardenInfo.Current.ID, start, end);
+        var mail = new BusMail { Type = BusMailTypes.园长消息, Title = "体检通知", Body = "周五体检。", SenderID = UserInfo.Current.ID,
+            ChildIDString = "1003,1004", SendToNames = "王浩,赵欣" };
+        mail.AddFile(TempFile("体检.txt", "体检安排"));
+        var photo = mail.AddFile(TempFile("场地.jpg", "场地照片"));
+        var id = mail.Send();
+
+        BusMail.GetSchHistory(GardenInfo.Current.ID, start, end);   // the history opened again shows it with its receipts
+        using (var db = new SQLiter())
+            Assert.Equal(2, db.GetScalar("SELECT COUNT(1) FROM MsgRelat WHERE MsgID=" + id).ToInt32(0));
+        // as WinMailShow opens an attachment
+        var save = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        DownHelper.DownFile(string.Format("MsgFile/{0}/{1}/{2}{{$name={3}}}", TextEncoder.UrlEncode(Path.GetExtension(photo.FileNamae).ToUpper(), Encoding.UTF8),
+            photo.FileNamae.Substring(0, 4), photo.FileNamae, photo.DisplayName), save, RemoteFileNameType.RelativeUri);
+        Assert.Equal(File.ReadAllBytes(photo.LocalFile.FullName), File.ReadAllBytes(save));
+    }
+
+    [Fact]
+    public void SendingARemovedAttachmentStopsAndSendsNothing()
+    {
+        var mail = new BusMail { Type = BusMailTypes.园长消息, Title = "已删除的附件", SenderID = UserInfo.Current.ID, ChildIDString = "1003" };
+        var file = TempFile("说明.txt", "说明");
+        mail.AddFile(file);
+        File.Delete(file);
+        var ex = Assert.Throws<Exception>(() => mail.Send());
+        Assert.Equal(string.Format("本地文件“{0}”不存在！", file), ex.Message);
+        Assert.DoesNotContain(StandInData().Descendants("msg"), m => (string)m.Attribute("title") == mail.Title);
+    }
+}

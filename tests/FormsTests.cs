@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Simple.Forms;
+using Xunit;
+
+public class FormsTests
+{
+    static void Pump(int ms)
+    {
+        for (var end = DateTime.Now.AddMilliseconds(ms); DateTime.Now < end; Thread.Sleep(20))
+            Application.DoEvents();
+    }
+
+    static ILList NewList(params string[] texts)
+    {
+        var list = new ILList { Size = new Size(300, 200), ListStyle = ListStyle.List, MultiSelect = false };
+        foreach (var t in texts) list.Items.Add(t);
+        return list;
+    }
+
+    [Fact]
+    public void FormWithSplitPanelButtonsListAndDropListOpensAndLaysOut()
+    {
+        var form = new ILForm { ClientSize = new Size(640, 400), Text = "布局" };
+        var split = new SplitPanel { Location = new Point(3, 30), Size = new Size(600, 300), Panel2MinWidth = 150 };
+        var btn = new SButton { Text = "按钮", Location = new Point(5, 5), Size = new Size(80, 28) };
+        var list = new ILList { Location = new Point(5, 40), Size = new Size(400, 200), ListStyle = ListStyle.Details, ShowColumns = true, ColumnHeight = 30, ItemSize = new Size(100, 28) };
+        list.Columns.AddRange(new[] { new ILListColumn("名称") { Width = 150 }, new ILListColumn("次数") { Width = 80 } });
+        list.Columns[0].AutoColumn = true;
+        for (int i = 0; i < 12; i++) list.Items.Add(new[] { "孩子" + i, i.ToString() });
+        var drop = new SDropList { Location = new Point(5, 5), Size = new Size(140, 28) };
+        drop.Items.Add("第一页", 1);
+        drop.Items.Add("第二页", 2);
+        int changed = 0;
+        drop.SelectedIndexChanged += (s, e) => changed++;
+        split.Panel1.Controls.Add(btn);
+        split.Panel1.Controls.Add(list);
+        split.Panel2.Controls.Add(drop);
+        form.Controls.Add(split);
+        form.Show();
+        try
+        {
+            Pump(500);
+            Assert.Equal(new Rectangle(600 - 150, 0, 150, 300), split.Panel2.Bounds);
+            Assert.Equal(600 - 150 - split.PanelSpan, split.Panel1.Width);
+            split.HidePanel = FixedPanel.Panel2;
+            Assert.Equal(split.ClientRectangle, split.Panel1.Bounds);
+            Assert.False(split.Panel2.Visible);
+
+            // Rows one below another under the 30-pixel header, each as wide as the inner panel.
+            var items = list.Items.ToArray();
+            Assert.True(items[0].Bottom <= items[1].Top && items[1].Left == items[0].Left);
+            Assert.Equal(items[0].Width, items[11].Width);
+            Assert.True(items[0].Parent.Top >= 30 && items[0].Parent.Height >= items[11].Bottom);
+            var cols = list.Columns.Cast<ILListColumn>().ToArray();
+            Assert.Equal(cols[0].Right, cols[1].Left);
+            Assert.Equal(cols[0].Parent.Width, cols[1].Right);
+
+            drop.SelectedValue = 2;
+            Assert.Equal(1, drop.SelectedIndex);
+            Assert.Equal(1, changed);
+
+            // A press and release on the drawn close box closes the form.
+            bool closed = false;
+            form.FormClosed += (s, e) => closed = true;
+            var box = new Point(form.Width - form.ControlBoxOffset.X - form.CloseBoxSize.Width / 2, form.CloseBoxSize.Height / 2);
+            foreach (var m in new[] { "OnMouseDown", "OnMouseUp" })
+                typeof(Control).GetMethod(m, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new MouseEventArgs(MouseButtons.Left, 1, box.X, box.Y, 0) });
+            Assert.True(closed);
+        }
+        finally { form.Close(); form.Dispose(); }
+    }
+
+    [Fact]
+    public void MsgBoxShowsInItsOwnersStyleAndReturnsTheButtonClicked()
+    {
+        var owner = new ILForm { ClientSize = new Size(400, 300), Text = "窗口", BackColor = Color.Khaki };
+        owner.Show();
+        MsgBox.BoxStyleParent = FormAutoStyle.AutoParentStyle;
+        ILForm shown = null;
+        var timer = new System.Windows.Forms.Timer { Interval = 300 };
+        timer.Tick += (s, e) =>
+        {
+            shown = Application.OpenForms.OfType<MsgBox>().FirstOrDefault();
+            if (shown == null) return;
+            timer.Stop();
+            Assert.Same(owner.Renderer, shown.Renderer);
+            shown.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<ILButton>().First(b => b.Visible && b.Text.StartsWith("否")).PerformClick();
+        };
+        timer.Start();
+        try
+        {
+            var result = MsgBox.Show(owner, "要继续吗？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            Assert.NotNull(shown);
+            Assert.Equal(DialogResult.No, result);
+        }
+        finally { timer.Dispose(); owner.Close(); owner.Dispose(); }
+    }
+
+    [Fact]
+    public void ItemsAddCheckAndRemoveKeepCollectionsIndexesAndEvents()
+    {
+        var list = NewList("a", "b", "c", "d");
+        var checkEvents = new List<ILCheckChangedEventArgs>();
+        list.CheckedChanged += (s, e) => checkEvents.Add(e);
+        var b = list.Items[1];
+        var c = list.Items[2];
+
+        b.Checked = true;
+        Assert.Single(checkEvents);
+        Assert.Equal(new[] { b }, list.CheckedItems.Cast<ILListItem>());
+        list.CheckedItems.AddRange(list.Items);
+        Assert.Equal(2, checkEvents.Count);
+        Assert.Equal(4, checkEvents[1].NewCheckedItems.Length);
+        Assert.True(list.Items.All(i => i.Checked));
+
+        c.Selected = true;
+        list.Items.Remove(c);
+        Assert.False(c.Checked);
+        Assert.False(c.Selected);
+        Assert.Equal(0, list.SelectedItems.Count);
+        Assert.Equal(new[] { "a", "b", "d" }, list.CheckedItems.Cast<ILListItem>().Select(i => i.Text));
+        Assert.Equal(new[] { 0, 1, 2 }, list.Items.Select(i => i.Index));
+        Assert.Same(list.Items[2], list.Items[2].Parent.Controls[2]);
+
+        list.CheckedItems.Clear();
+        Assert.True(list.Items.All(i => !i.Checked));
+        Assert.Equal(0, list.CheckedItems.Count);
+    }
+
+    [Fact]
+    public void SelectingReplacesTheSelectionAndRaisesSelectedChanged()
+    {
+        var list = NewList("a", "b", "c");
+        var events = new List<ILSelectChangedEventArgs>();
+        list.SelectedChanged += (s, e) => events.Add(e);
+        ILListItem a = list.Items[0], b = list.Items[1], c = list.Items[2];
+
+        a.Selected = true;
+        c.Selected = true;
+        Assert.False(a.Selected);
+        Assert.Equal(new[] { c }, list.SelectedItems.Cast<ILListItem>());
+        Assert.Equal(2, events.Count);
+        Assert.Equal(new[] { a }, events[1].OldSelectedItems);
+        Assert.Equal(new[] { c }, events[1].NewSelectedItems);
+
+        // The drag-select path hands over a detached collection.
+        list.MultiSelect = true;
+        list.SelectedItems = (ILListSelectionCollection)new List<ILListItem> { a, b };
+        Assert.Equal(new[] { a, b }, events.Last().NewSelectedItems);
+        Assert.True(a.Selected && b.Selected && !c.Selected);
+        Assert.Equal(new[] { a, b }, list.SelectedItems.Cast<ILListItem>());
+    }
+
+    [Fact]
+    public void RemovingAColumnOrSubItemRemovesOnlyItsOwnControl()
+    {
+        var list = NewList();
+        ILListColumn a = list.Columns.Add("a"), b = list.Columns.Add("b"), c = list.Columns.Add("c");
+        var header = a.Parent;
+        list.Columns.Remove(b);
+        Assert.Null(b.Parent);
+        list.Columns.RemoveAt(0);
+        Assert.Null(a.Parent);
+        Assert.Same(header, c.Parent);
+        Assert.Equal(0, c.Index);
+        list.Columns.Clear();
+        Assert.Single(header.Controls.OfType<CheckBox>());
+        Assert.Empty(header.Controls.OfType<ILListColumn>());
+
+        var item = list.Items.Add(new[] { "row", "x", "y" });
+        var box = new TextBox();
+        item.SubItems[1].AddControl(box);
+        item.SubItems.RemoveAt(0);
+        Assert.Same(item, box.Parent);
+        Assert.Equal(0, item.SubItems[0].Index);
+    }
+}

@@ -1,0 +1,179 @@
+// Bus.Tools: recent logins, the download queue, the image cache, the updater and the video encoder.
+// Needs set.config and the local SQLite database beside the tests, stubs/StandIn built, mono and ffmpeg on PATH, MONO_IOMAP=all.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Runtime.CompilerServices;
+using System.Threading;
+using Bus.Tools;
+using Xunit;
+
+public class ToolsTests
+{
+    static string Repo([CallerFilePath] string f = "") { return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(f), "..")); }
+
+    static string TempDir()
+    {
+        string d = Path.Combine(Path.GetTempPath(), "bt-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(d);
+        return d;
+    }
+
+    static int FreePort()
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        int p = ((IPEndPoint)l.LocalEndpoint).Port;
+        l.Stop();
+        return p;
+    }
+
+    [Fact]
+    public void RecentLoginIsSavedAndReadBack()
+    {
+        string user = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        RecentLogin.Set(user, "pwd1", true);
+        RecentLogin.Close();
+        RecentLogin.Open();
+        var li = RecentLogin.GetRecentLogin(user);
+        Assert.Equal("pwd1", li.UserPwd);
+        Assert.True(li.AutoLogin);
+
+        RecentLogin.Set(user, string.Empty, false);   // password not remembered
+        RecentLogin.Close();
+        RecentLogin.Open();
+        li = RecentLogin.GetRecentLogin(user);
+        Assert.Equal(string.Empty, li.UserPwd);
+        Assert.False(li.AutoLogin);
+    }
+
+    [Fact]
+    public void QueuedDownloadReportsSuccessThenFailure()
+    {
+        byte[] body = { 1, 2, 3, 4, 5 };
+        bool ok = true;
+        int port = FreePort();
+        var http = new HttpListener();
+        http.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+        http.Start();
+        new Thread(() =>
+        {
+            while (http.IsListening)
+            {
+                var ctx = http.GetContext();
+                ctx.Response.StatusCode = ok ? 200 : 404;
+                ctx.Response.ContentLength64 = ok ? body.Length : 0;
+                if (ok) ctx.Response.OutputStream.Write(body, 0, body.Length);
+                ctx.Response.Close();
+            }
+        }) { IsBackground = true }.Start();
+        string host = ReqHelper.DownHost, dir = TempDir();
+        ReqHelper.DownHost = string.Format("http://127.0.0.1:{0}/", port);
+        var done = new BlockingCollection<QueueDownloadedEventArgs>();
+        QueueDownloadedEventArgs args;
+        try
+        {
+            DownPool.QueueWorkItem("ChildFace", "Face/1.png", Path.Combine(dir, "1.png"), a => done.Add(a));
+            Assert.True(done.TryTake(out args, 20000));
+            Assert.Equal(DownloadedState.Success, args.State);
+            Assert.Equal(body, File.ReadAllBytes(Path.Combine(dir, "1.png")));
+
+            ok = false;
+            DownPool.QueueWorkItem("ChildFace", "Face/2.png", Path.Combine(dir, "2.png"), a => done.Add(a));
+            Assert.True(done.TryTake(out args, 20000));
+            Assert.Equal(DownloadedState.Failed, args.State);
+            Assert.False(File.Exists(Path.Combine(dir, "2.png")));
+        }
+        finally
+        {
+            ReqHelper.DownHost = host;
+            http.Close();
+        }
+    }
+
+    [Fact]
+    public void ImagesAreSharedUntilTheLastReferenceIsReleased()
+    {
+        string file = Path.Combine(TempDir(), "a.png");
+        using (var b = new Bitmap(4, 4)) b.Save(file);
+        var img = Images.ReadFile(file);
+        Assert.Same(img, Images.ReadFile(file));
+        img.RemoveEx();
+        Assert.True(img.ContainsRes());
+        img.RemoveEx();
+        Assert.False(img.ContainsRes());
+    }
+
+    [Fact]
+    public void UpdaterAppliesPatchFromStandIn()
+    {
+        // a copy of the program folder, at version 1.0.0.0, with a leftover file the patch removes
+        string prog = TempDir(), work = TempDir();
+        foreach (string f in Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory))
+            File.Copy(f, Path.Combine(prog, Path.GetFileName(f)));
+        File.WriteAllText(Path.Combine(prog, "set.config"), "<config><set key=\"version\" value=\"1.0.0.0\" /><set key=\"ServerHost\" value=\"127.0.0.1\" /></config>");
+        Directory.CreateDirectory(Path.Combine(prog, "Res"));
+        Directory.CreateDirectory(Path.Combine(prog, "Util"));
+        File.WriteAllText(Path.Combine(prog, "Util", "tempCoder.coder"), "x");
+
+        int thhp = FreePort(), port = FreePort();
+        var server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" --work \"{1}\" --thhp {2} --http {3}",
+            Path.Combine(Repo(), "stubs", "StandIn", "bin", "Debug", "StandIn.exe"), work, thhp, port)) { UseShellExecute = false, RedirectStandardOutput = true });
+        try
+        {
+            server.StandardOutput.ReadLine();   // listening
+            var dom = AppDomain.CreateDomain("prog", null, new AppDomainSetup { ApplicationBase = prog + Path.DirectorySeparatorChar });
+            dom.SetData("thhp", thhp);
+            dom.SetData("http", port);
+            dom.DoCallBack(RunUpdate);
+            Assert.Equal("1.0.1.0", dom.GetData("status"));
+        }
+        finally
+        {
+            server.Kill();
+        }
+        Assert.Equal("1.0.1.0\n", File.ReadAllText(Path.Combine(prog, "Res", "version.txt")));
+        Assert.False(File.Exists(Path.Combine(prog, "Util", "tempCoder.coder")));
+        Assert.Contains("value=\"1.0.1.0\"", File.ReadAllText(Path.Combine(prog, "set.config")));
+    }
+
+    static void RunUpdate()
+    {
+        var d = AppDomain.CurrentDomain;
+        ReqHelper.ServerTHHPPort = (int)d.GetData("thhp");
+        ReqHelper.DownHost = string.Format("http://127.0.0.1:{0}/", d.GetData("http"));
+        if (Updater.CheckVersion() == VersionStatus.Optional)
+        {
+            Updater.DownloadPatch();
+            Updater.UnZipPatch();
+            Updater.ApplyUpdate();
+        }
+        d.SetData("status", Updater.Version.ToString());
+    }
+
+    [Fact]
+    public void VideoEncoderReadsInfoAndMakesThumbnails()
+    {
+        // Util\ffmpeg.exe is the launcher from stubs/Util
+        Directory.CreateDirectory(Path.Combine(Pather.DomainPath, "Util"));
+        File.Copy(Path.Combine(Repo(), "stubs", "Util", "ffmpeg.exe"), Path.Combine(Pather.DomainPath, "Util", "ffmpeg.exe"), true);
+        string dir = TempDir();
+        // the digit at index 34 of the name is the number of sizes, index 35 is replaced by each size's number
+        string name = "0123456789abcdef0123456789abcdef_v30", video = Path.Combine(dir, name + ".flv");
+        Process.Start(new ProcessStartInfo("ffmpeg", "-loglevel error -f lavfi -i testsrc=size=320x240:rate=25 -f lavfi -i sine=sample_rate=44100 -t 3 -c:v flv1 -c:a libmp3lame -b:a 64k \"" + video + "\"") { UseShellExecute = false }).WaitForExit();
+
+        var info = VideoEncoder.GetInfo(video);
+        Assert.Equal(new Size(320, 240), info.Size);
+        Assert.Equal(TimeSpan.FromSeconds(3), info.Duration);
+        Assert.Equal(44100, info.AudioRate);
+
+        VideoEncoder.ZoomImage(1, video, dir, 320, 240);
+        Assert.Equal(new Size(320, 240), Images.GetImageSize(Path.Combine(dir, name + ".jpg")));
+        Assert.Equal(new Size(120, 90), Images.GetImageSize(Path.Combine(dir, name.Remove(35) + "2.jpg")));
+        Assert.Equal(new Size(320, 240), Images.GetImageSize(Path.Combine(dir, name.Remove(35) + "1.jpg")));
+    }
+}
