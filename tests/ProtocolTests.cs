@@ -22,9 +22,7 @@ public static class StandInHost
         lock (typeof(StandInHost))
         {
             if (s_proc != null) return;
-            // Under the test host BaseDirectory lacks its trailing separator, so AppConfig misses set.config.
-            if (Simple.Config.AppConfig.Default == null)
-                Simple.Config.AppConfig.LoadDefaultConfig(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "set.config"));
+            LoadSetConfigAttribute.Load();
             string exeDir = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../stubs/StandIn/bin/Debug"));
             Work = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Work);
