@@ -1,16 +1,13 @@
 // Bus.Core records and mail against the stand-in and the local database: record template and child values,
-// received mail (count, tag, state, delete), sending with attachment uploads.
+// received mail (count, tag, state, delete), a send stopped by a removed attachment.
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using Bus.Core;
 using Bus.Tools;
 using MasterBus;
-using Simple;
-using Simple.DB;
 using Xunit;
 
 [Collection("StandIn")]
@@ -37,7 +34,7 @@ public class CoreMailTests
 
     static XDocument StandInData() { return XDocument.Load(Path.Combine(StandInHost.Work, "data.xml")); }
 
-    static string TempFile(string name, string text)
+    internal static string TempFile(string name, string text)
     {
         var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), name);
         Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -85,27 +82,6 @@ public class CoreMailTests
         BusMail.Remove(mail);
         BusMail.Receive();
         Assert.Equal(inbox.Count - 1, BusMail.GetMessageCount(-1, 0, All, MessageState.Inbox, DateTime.MinValue, DateTime.MinValue));
-    }
-
-    [Fact]
-    public void MailToTwoParentsUploadsBothFilesAndOneDownloadsBack()
-    {
-        DateTime start = XDate.Now.Date.AddMonths(-1), end = XDate.Now.Date.AddDays(1);   // as UISchMsg
-        BusMail.GetSchHistory(GardenInfo.Current.ID, start, end);
-        var mail = new BusMail { Type = BusMailTypes.园长消息, Title = "体检通知", Body = "周五体检。", SenderID = UserInfo.Current.ID,
-            ChildIDString = "1003,1004", SendToNames = "王浩,赵欣" };
-        mail.AddFile(TempFile("体检.txt", "体检安排"));
-        var photo = mail.AddFile(TempFile("场地.jpg", "场地照片"));
-        var id = mail.Send();
-
-        BusMail.GetSchHistory(GardenInfo.Current.ID, start, end);   // the history opened again shows it with its receipts
-        using (var db = new SQLiter())
-            Assert.Equal(2, db.GetScalar("SELECT COUNT(1) FROM MsgRelat WHERE MsgID=" + id).ToInt32(0));
-        // as WinMailShow opens an attachment
-        var save = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-        DownHelper.DownFile(string.Format("MsgFile/{0}/{1}/{2}{{$name={3}}}", TextEncoder.UrlEncode(Path.GetExtension(photo.FileNamae).ToUpper(), Encoding.UTF8),
-            photo.FileNamae.Substring(0, 4), photo.FileNamae, photo.DisplayName), save, RemoteFileNameType.RelativeUri);
-        Assert.Equal(File.ReadAllBytes(photo.LocalFile.FullName), File.ReadAllBytes(save));
     }
 
     [Fact]

@@ -5,12 +5,15 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using Bus.Core;
 using Bus.Tools;
 using MasterBus;
 using MasterBus.SubUI;
+using Simple;
+using Simple.DB;
 using Simple.Forms;
 using Xunit;
 
@@ -137,5 +140,40 @@ public class MessagesTests
             Call(ui, "ListMails");
             Assert.Null(Item(list, 3));
         }
+    }
+
+    [Fact]
+    public void MessageWithTwoAttachmentsIsSentToTwoParentsPickedAtTheSide()
+    {
+        var files = new[] { CoreMailTests.TempFile("体检.txt", "体检安排"), CoreMailTests.TempFile("场地.jpg", "场地照片") };
+        var ui = new UIMailSender();
+        using (var f = Show(ui))
+        {
+            f.Controls.Add(ui.RightArea);
+            StartDriver.Click(ui, "btnWrite");
+            StartDriver.Find(ui, "txtTitle").Text = "体检通知";
+            StartDriver.Find(ui, "txtBody").Text = "周五体检。";
+            Call(ui, "AddFiles", new object[] { files });   // what btnAddFile does with the dialog's files
+            var parents = ((ILList)StartDriver.Find(ui.RightArea, "listData")).Items;   // 小一班
+            parents[2].Checked = parents[3].Checked = true;   // as a click on each tile
+            Assert.Equal("王浩,赵欣", StartDriver.Find(ui, "txtSendTo").Text);
+            StartDriver.Click(ui, "btnSend");
+        }
+
+        var stored = StoredMsg("体检通知");
+        Assert.Equal("1003,1004", (string)stored.Attribute("cids"));
+        Assert.Equal("周五体检。", System.Net.WebUtility.HtmlDecode(stored.Element("body").Value));   // HTML, as WinMailShow shows it
+        var sent = ((string)stored.Attribute("files")).Split('?').Select(t => new MailFile(t, true)).ToArray();
+        Assert.Equal(new[] { "体检.txt", "场地.jpg" }, sent.Select(m => m.DisplayName));
+
+        // the history opened again (as UISchMsg) shows it with its receipts
+        BusMail.GetSchHistory(GardenInfo.Current.ID, XDate.Now.Date.AddMonths(-1), XDate.Now.Date.AddDays(1));
+        using (var db = new SQLiter())
+            Assert.Equal(2, db.GetScalar("SELECT COUNT(1) FROM MsgRelat WHERE MsgID=" + stored.Attribute("id").Value).ToInt32(0));
+        // as WinMailShow opens an attachment
+        var save = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+        DownHelper.DownFile(string.Format("MsgFile/{0}/{1}/{2}{{$name={3}}}", TextEncoder.UrlEncode(Path.GetExtension(sent[1].FileNamae).ToUpper(), Encoding.UTF8),
+            sent[1].FileNamae.Substring(0, 4), sent[1].FileNamae, sent[1].DisplayName), save, RemoteFileNameType.RelativeUri);
+        Assert.Equal(File.ReadAllBytes(files[1]), File.ReadAllBytes(save));
     }
 }

@@ -143,6 +143,7 @@ public class StartTests
         closed.Start();
         ReqHelper.ServerTHHPPort = ((IPEndPoint)closed.LocalEndpoint).Port;
         closed.Stop();
+        RecentLogin.Close(); RecentLogin.Open(); // the program started again: recent logins newest first
         try
         {
             string user = null, pwd = null;

@@ -1,14 +1,16 @@
-// The main window's usage and record views (issue 9), after a login through WinLogin/WinLoad against the stand-in.
+// The main window (its five views and side panels) and its usage and record views (issue 9), after a login through WinLogin/WinLoad against the stand-in.
 using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using AxShockwaveFlashObjects;
 using Bus.Core;
 using Bus.Max;
 using Bus.Tools;
+using MasterBus;
 using MasterBus.SubUI;
 using Simple.Forms;
 using Xunit;
@@ -38,6 +40,53 @@ public class ViewsTests
     static string[] Row(ILListItem item)
     {
         return new[] { item.Text }.Concat(item.SubItems.Cast<ILSubItem>().Select(s => s.Text)).ToArray();
+    }
+
+    [Fact]
+    public void MainWindowOpensEachViewOnceWithItsSidePanel()
+    {
+        StandInHost.Ensure();
+        // WinMain's constructor shows WinLogin; log in through it and wait for the background record sync.
+        var done = new ManualResetEventSlim();
+        Action completed = done.Set;
+        DataLoader.RecordUpdateCompleted += completed;
+        StartDriver.Later(() =>
+        {
+            var login = Application.OpenForms.OfType<WinLogin>().Single();
+            StartDriver.Fill(login, "yz", "123456", true);
+            StartDriver.Click(login, "btnLogin");
+        }, () => Application.OpenForms.OfType<WinLogin>().Any(l => l.Visible));
+        WinMain main;
+        try
+        {
+            main = new WinMain();
+            Assert.True(done.Wait(60000), "record sync did not complete");
+        }
+        finally { DataLoader.RecordUpdateCompleted -= completed; }
+
+        using (main)
+        {
+            main.Show();
+            var split = (SplitPanel)StartDriver.Find(main, "pnlMain");
+            var first = split.Panel1.Controls.Cast<Control>().Single();
+            Assert.IsType<UIUserCount>(first);
+            var seen = new[] { first, null, null, null, null };
+            var navs = new[] { "btnUCount", "btnTCount", "btnRCount", "btnMCount", "btnMsg" };
+            var types = new[] { typeof(UIUserCount), typeof(UITeachCount), typeof(UIRecordCount), typeof(UISchMsg), typeof(UIMailSender) };
+            for (int round = 0; round < 2; round++)
+                for (int i = 0; i < navs.Length; i++)
+                {
+                    StartDriver.Click(main, navs[i]);
+                    var view = split.Panel1.Controls.Cast<Control>().Single();
+                    Assert.IsType(types[i], view);
+                    Assert.Same(seen[i] ?? (seen[i] = view), view);
+                    var right = ((IMaxChild)view).RightArea;
+                    // UISchMsg has no side panel: WinMain then hides Panel2.
+                    Assert.Equal(right == null ? new Control[0] : new[] { right }, split.Panel2.Controls.Cast<Control>());
+                    Assert.Equal(right != null, split.Panel2.Visible);
+                    Assert.True(right == null || right.Visible);
+                }
+        }
     }
 
     [Fact]
