@@ -169,7 +169,7 @@ public class MessagesTests
         // the history opened again (as UISchMsg) shows it with its receipts
         BusMail.GetSchHistory(GardenInfo.Current.ID, XDate.Now.Date.AddMonths(-1), XDate.Now.Date.AddDays(1));
         using (var db = new SQLiter())
-            Assert.Equal(2, db.GetScalar("SELECT COUNT(1) FROM MsgRelat WHERE MsgID=" + stored.Attribute("id").Value).ToInt32(0));
+            Assert.Equal(2, db.GetScalar("SELECT COUNT(1) FROM MsgRelat WHERE MsgID=@id", new Dictionary<string, object> { { "@id", (int)stored.Attribute("id") } }).ToInt32(0));
         // as WinMailShow opens an attachment
         var save = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         DownHelper.DownFile(string.Format("MsgFile/{0}/{1}/{2}{{$name={3}}}", TextEncoder.UrlEncode(Path.GetExtension(sent[1].FileNamae).ToUpper(), Encoding.UTF8),

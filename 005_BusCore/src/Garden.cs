@@ -43,15 +43,16 @@ namespace Bus.Core
         public static void InitCurrent(int gardenId)
         {
             var g = new GardenInfo { ID = gardenId, TermInfo = new TermInfo() };
-            string cids = string.Format("(SELECT ID FROM Classes WHERE GID={0} AND Stus&1=1)", gardenId);
+            string cids = "(SELECT ID FROM Classes WHERE GID=@gid AND Stus&1=1)";
+            var pars = new Dictionary<string, object> { { "@gid", gardenId } };
             using (var db = new SQLiter())
             {
-                var users = db.GetArray(string.Format("SELECT ID, uName, RealName FROM Users WHERE SchID={0}", gardenId))
+                var users = db.GetArray("SELECT ID, uName, RealName FROM Users WHERE SchID=@gid", pars)
                     .Select(UserInfo.FromRow).ToDictionary(u => u.ID);
-                var rels = db.GetArray("SELECT CID, UserID FROM TClassRelat WHERE CID IN " + cids);
-                var terms = db.GetArray("SELECT ID, CID, ModelID FROM ClassTerms WHERE Stus&1=1 AND CID IN " + cids + " ORDER BY ID");
-                var childs = db.GetArray("SELECT ID, CID, Name, Sex, GMobile, HeadPic FROM Children WHERE CID IN " + cids + " ORDER BY ID");
-                g.Classes = db.GetArray(string.Format("SELECT ID, tName FROM Classes WHERE GID={0} AND Stus&1=1 ORDER BY ID", gardenId)).Select(r =>
+                var rels = db.GetArray("SELECT CID, UserID FROM TClassRelat WHERE CID IN " + cids, pars);
+                var terms = db.GetArray("SELECT ID, CID, ModelID FROM ClassTerms WHERE Stus&1=1 AND CID IN " + cids + " ORDER BY ID", pars);
+                var childs = db.GetArray("SELECT ID, CID, Name, Sex, GMobile, HeadPic FROM Children WHERE CID IN " + cids + " ORDER BY ID", pars);
+                g.Classes = db.GetArray("SELECT ID, tName FROM Classes WHERE GID=@gid AND Stus&1=1 ORDER BY ID", pars).Select(r =>
                 {
                     int id = r[0].ToInt32();
                     var ci = new ClassInfo
@@ -309,7 +310,7 @@ namespace Bus.Core
         public static void InitCurrent(string loginName, string password)
         {
             using (var db = new SQLiter())
-                Current = db.GetArray(string.Format("SELECT ID, uName, RealName FROM Users WHERE SchID={0}", GardenInfo.Current.ID))
+                Current = db.GetArray("SELECT ID, uName, RealName FROM Users WHERE SchID=@p0", new Dictionary<string, object> { { "@p0", GardenInfo.Current.ID } })
                     .Select(FromRow).FirstOrDefault(u => u._login.EqualsIgnoreCase(loginName));
         }
 
@@ -319,7 +320,7 @@ namespace Bus.Core
         public static UserInfo GetUser(int id)
         {
             using (var db = new SQLiter())
-                return db.GetArray(string.Format("SELECT ID, uName, RealName FROM Users WHERE ID={0}", id)).Select(FromRow).FirstOrDefault();
+                return db.GetArray("SELECT ID, uName, RealName FROM Users WHERE ID=@p0", new Dictionary<string, object> { { "@p0", id } }).Select(FromRow).FirstOrDefault();
         }
 
         internal static UserInfo FromRow(object[] r)
@@ -380,7 +381,7 @@ namespace Bus.Core
         internal static DateTime Last(string sql, int id)
         {
             using (var db = new SQLiter())
-                return db.GetScalar(string.Format(sql, id)).ToDateTime(XDate.MinValue);
+                return db.GetScalar(string.Format(sql, "@p0"), new Dictionary<string, object> { { "@p0", id } }).ToDateTime(XDate.MinValue);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Bus.Core
         {
             List<object[]> rows;
             using (var db = new SQLiter())
-                rows = db.GetArray(string.Format("SELECT ChildID, CountTerm, CountIn30Day, CountIn7Day, LastIP, LastLoginTime FROM LoginStat WHERE CID={0}", classId));
+                rows = db.GetArray("SELECT ChildID, CountTerm, CountIn30Day, CountIn7Day, LastIP, LastLoginTime FROM LoginStat WHERE CID=@p0", new Dictionary<string, object> { { "@p0", classId } });
             lock (s_classes)
                 s_classes[classId] = rows.ToDictionary(r => r[0].ToInt32(), r => new LoginInfo
                 {
@@ -109,7 +109,7 @@ namespace Bus.Core
         {
             object[] r;
             using (var db = new SQLiter())
-                r = db.GetRow(string.Format("SELECT CountTerm, CountIn30Day, CountIn7Day, LastTime FROM FileStat WHERE UserID={0}", userId));
+                r = db.GetRow("SELECT CountTerm, CountIn30Day, CountIn7Day, LastTime FROM FileStat WHERE UserID=@p0", new Dictionary<string, object> { { "@p0", userId } });
             return r.Length < 1 ? new FileStat() : new FileStat
             {
                 CountTerm = r[0].ToInt32(),

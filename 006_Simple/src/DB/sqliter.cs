@@ -369,6 +369,34 @@ namespace Simple.DB
         }
 
         /// <summary>
+        /// 执行带参数的查询语句，返回首行首列的值
+        /// </summary>
+        /// <param name="sql">计算查询结果语句</param>
+        /// <param name="pars">参数</param>
+        /// <returns>查询结果（object）</returns>
+        public Object GetScalar(string sql, Dictionary<string, object> pars)
+        {
+            lock (_connStr)
+            {
+                if (_myConn.State != ConnectionState.Open)
+                    OpenConn();
+                SQLiteCommand Comm = _myConn.CreateCommand();
+                try
+                {
+                    Comm.CommandText = sql;
+                    setPar(Comm, pars);
+                    return Comm.ExecuteScalar();
+                }
+                finally
+                {
+                    Comm.Dispose();
+                    if (!KeepConnect)
+                        _myConn.Close();
+                }
+            }
+        }
+
+        /// <summary>
         /// 返回单行数据
         /// </summary>
         /// <param name="sql">Sql</param>
@@ -398,6 +426,40 @@ namespace Simple.DB
                 catch (Exception e)
                 {
                     throw e;
+                }
+                finally
+                {
+                    Comm.Dispose();
+                    if (!KeepConnect)
+                        _myConn.Close();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 返回带参数查询的单行数据；没有记录时为空数组
+        /// </summary>
+        /// <param name="sql">Sql</param>
+        /// <param name="pars">参数</param>
+        /// <returns>object[]</returns>
+        public object[] GetRow(string sql, Dictionary<string, object> pars)
+        {
+            lock (_connStr)
+            {
+                if (_myConn.State != ConnectionState.Open)
+                    OpenConn();
+                SQLiteCommand Comm = _myConn.CreateCommand();
+                try
+                {
+                    Comm.CommandText = sql;
+                    setPar(Comm, pars);
+                    using (SQLiteDataReader myDr = Comm.ExecuteReader(CommandBehavior.SingleRow))
+                    {
+                        object[] result = new object[myDr.Read() ? myDr.FieldCount : 0];
+                        for (int i = 0; i < result.Length; i++)
+                            result[i] = myDr[i];
+                        return result;
+                    }
                 }
                 finally
                 {
@@ -481,6 +543,35 @@ namespace Simple.DB
             }
         }
 
+
+        /// <summary>
+        /// 获取带参数查询的返回结果集
+        /// </summary>
+        /// <param name="sql"></param>
+        /// <param name="pars">参数</param>
+        /// <returns></returns>
+        public List<object[]> GetArray(string sql, Dictionary<string, object> pars)
+        {
+            lock (_connStr)
+            {
+                if (_myConn.State != ConnectionState.Open)
+                    OpenConn();
+                SQLiteCommand Comm = _myConn.CreateCommand();
+                try
+                {
+                    Comm.CommandText = sql;
+                    setPar(Comm, pars);
+                    using (SQLiteDataReader mydr = Comm.ExecuteReader())
+                        return drtoarray(mydr);
+                }
+                finally
+                {
+                    Comm.Dispose();
+                    if (!KeepConnect)
+                        _myConn.Close();
+                }
+            }
+        }
 
         /// <summary>
         /// Walks every result set of a batch, so rows from several SELECTs end up in one list and
