@@ -1,5 +1,6 @@
 // Bus.Tools: recent logins, the download queue, the image cache, the updater and the video encoder.
-// Needs set.config and the local SQLite database beside the tests, stubs/StandIn built, mono and ffmpeg on PATH, MONO_IOMAP=all.
+// Needs set.config and the local SQLite database beside the tests, stubs/StandIn built, mono, ffmpeg, mencoder and HandBrakeCLI
+// on PATH, MONO_IOMAP=all.
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;
@@ -155,16 +156,28 @@ public class ToolsTests
         d.SetData("status", Updater.Version.ToString());
     }
 
+    /// <summary>Copies launchers from stubs/Util into Util beside the program, as the README says.</summary>
+    static void CopyLaunchers(params string[] names)
+    {
+        Directory.CreateDirectory(Path.Combine(Pather.DomainPath, "Util"));
+        foreach (var exe in names)
+            File.Copy(Path.Combine(Repo(), "stubs", "Util", exe), Path.Combine(Pather.DomainPath, "Util", exe), true);
+    }
+
+    /// <summary>Makes a 3-second 320x240 flv with 44.1 kHz mp3 sound.</summary>
+    static string Clip(string video)
+    {
+        Process.Start(new ProcessStartInfo("ffmpeg", "-loglevel error -f lavfi -i testsrc=size=320x240:rate=25 -f lavfi -i sine=sample_rate=44100 -t 3 -c:v flv1 -c:a libmp3lame -b:a 64k \"" + video + "\"") { UseShellExecute = false }).WaitForExit();
+        return video;
+    }
+
     [Fact]
     public void VideoEncoderReadsInfoAndMakesThumbnails()
     {
-        // Util\ffmpeg.exe is the launcher from stubs/Util
-        Directory.CreateDirectory(Path.Combine(Pather.DomainPath, "Util"));
-        File.Copy(Path.Combine(Repo(), "stubs", "Util", "ffmpeg.exe"), Path.Combine(Pather.DomainPath, "Util", "ffmpeg.exe"), true);
+        CopyLaunchers("ffmpeg.exe");
         string dir = TempDir();
         // the digit at index 34 of the name is the number of sizes, index 35 is replaced by each size's number
-        string name = "0123456789abcdef0123456789abcdef_v30", video = Path.Combine(dir, name + ".flv");
-        Process.Start(new ProcessStartInfo("ffmpeg", "-loglevel error -f lavfi -i testsrc=size=320x240:rate=25 -f lavfi -i sine=sample_rate=44100 -t 3 -c:v flv1 -c:a libmp3lame -b:a 64k \"" + video + "\"") { UseShellExecute = false }).WaitForExit();
+        string name = "0123456789abcdef0123456789abcdef_v30", video = Clip(Path.Combine(dir, name + ".flv"));
 
         var info = VideoEncoder.GetInfo(video);
         Assert.Equal(new Size(320, 240), info.Size);
@@ -175,5 +188,28 @@ public class ToolsTests
         Assert.Equal(new Size(320, 240), Images.GetImageSize(Path.Combine(dir, name + ".jpg")));
         Assert.Equal(new Size(120, 90), Images.GetImageSize(Path.Combine(dir, name.Remove(35) + "2.jpg")));
         Assert.Equal(new Size(320, 240), Images.GetImageSize(Path.Combine(dir, name.Remove(35) + "1.jpg")));
+    }
+
+    [Fact]
+    public void VideoEncoderConvertsThroughMP4CreatorAndHandBrake()
+    {
+        CopyLaunchers("ffmpeg.exe", "mencoder.exe", "mp4creator.exe", "HandBrakeCLI.exe");
+        string video = Clip(Path.Combine(TempDir(), "clip.flv"));
+
+        foreach (bool compatible in new[] { false, true })
+        {
+            string tmp = TempDir() + "/", output = TempDir() + "/";
+            var encoder = new VideoEncoder { HighCompatible = compatible };
+            int percent = 0;
+            encoder.ConvertStateChanged += (sender, e) => { if (e.State == VideoConvertState.Converting) percent = Math.Max(percent, e.Percent); };
+            encoder.DoConvert(video, tmp, output, VideoEncoder.DefaultQuality);
+            // mencoder's "Pos:" lines report the progress; HandBrakeCLI prints its own only at the end of so short a clip
+            if (!compatible) Assert.InRange(percent, 90, 100);
+            var info = VideoEncoder.GetInfo(output + "clip.mp4");
+            Assert.Equal(TimeSpan.FromSeconds(3), info.Duration);
+            Assert.InRange(info.Size.Width, 200, 320);
+            Assert.Equal(240, info.Size.Height);
+            Assert.Equal(44100, info.AudioRate);
+        }
     }
 }
