@@ -180,4 +180,76 @@ public class FormsTests
         Assert.Same(item, box.Parent);
         Assert.Equal(0, item.SubItems[0].Index);
     }
+
+    // Holds or lets go of Shift and Ctrl in Mono's X11 key state, which Control.ModifierKeys reads.
+    static void Hold(Keys keys)
+    {
+        var kb = Type.GetType("System.Windows.Forms.XplatUIX11, System.Windows.Forms").GetField("Keyboard", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var state = (byte[])kb.GetType().GetField("key_state_table", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(kb);
+        state[0x10] = (byte)((keys & Keys.Shift) != 0 ? 0x80 : 0);
+        state[0x11] = (byte)((keys & Keys.Control) != 0 ? 0x80 : 0);
+    }
+
+    static ILList NewMultiList(int n, params int[] ctrlClicks)
+    {
+        var list = NewList(Enumerable.Range(0, n).Select(i => i.ToString()).ToArray());
+        list.MultiSelect = true;
+        Hold(Keys.Control);
+        try { foreach (var i in ctrlClicks) list.Items[i].Selected = !list.Items[i].Selected; }
+        finally { Hold(Keys.None); }
+        return list;
+    }
+
+    static int[] ShiftClick(ILList list, int index)
+    {
+        Hold(Keys.Shift);
+        try { list.Items[index].Selected = true; }
+        finally { Hold(Keys.None); }
+        Assert.Equal(list.Items.Where(i => i.Selected), list.SelectedItems.Cast<ILListItem>());
+        return list.SelectedItems.Cast<ILListItem>().Select(i => i.Index).ToArray();
+    }
+
+    [Fact]
+    public void ShiftClickSelectsFromTheAnchorAndUnselectsTheRest()
+    {
+        // Selected 0, 4, 5 and then 2, the anchor; below it and above it.
+        Assert.Equal(new[] { 2, 3 }, ShiftClick(NewMultiList(6, 0, 4, 5, 2), 3));
+        Assert.Equal(new[] { 1, 2 }, ShiftClick(NewMultiList(6, 0, 4, 5, 2), 1));
+        // The anchor unselected again leaves none: the range starts at the first row.
+        Assert.Equal(new[] { 0 }, ShiftClick(NewMultiList(6, 1, 2, 3, 3), 0));
+    }
+
+    [Fact]
+    public void SettingTheSelectionRaisesOneEventWithTheOldItems()
+    {
+        var list = NewMultiList(4, 0, 1);
+        var events = new List<ILListItem[]>();
+        list.SelectedChanged += (s, e) => events.Add(e.OldSelectedItems);
+        list.SelectedItems = (ILListSelectionCollection)new List<ILListItem> { list.Items[3] };
+        Assert.Equal(new[] { list.Items[0], list.Items[1] }, events.Single());
+    }
+
+    [Fact]
+    public void CollectionsFindNoEntryOfAnotherRowListOrOneRemoved()
+    {
+        var list = NewList("a", "b");
+        ILListItem a = list.Items[0], b = list.Items[1];
+        b.Checked = b.Selected = true;
+        list.Items.Remove(a);
+        Assert.False(list.SelectedItems.Contains(a));
+        ((System.Collections.IList)list.CheckedItems).Remove(a);
+        Assert.Equal(new[] { b }, list.CheckedItems.Cast<ILListItem>());
+        list.Items.Remove(a);
+        Assert.Equal(new[] { b }, list.Items);
+
+        ILListItem r1 = list.Items.Add(new[] { "r1", "x", "y" }), r2 = list.Items.Add(new[] { "r2", "x", "y" });
+        r1.SubItems.Remove(r2.SubItems[1]);
+        Assert.Equal(2, r1.SubItems.Count);
+        var other = NewList();
+        other.Columns.Add("p");
+        var q = other.Columns.Add("q");
+        ILListColumn c0 = list.Columns.Add("c0"), c1 = list.Columns.Add("c1");
+        list.Columns.Remove(q);
+        Assert.Equal(new[] { c0, c1 }, list.Columns.Cast<ILListColumn>());
+    }
 }

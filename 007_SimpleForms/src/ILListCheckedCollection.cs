@@ -123,6 +123,7 @@ namespace Simple.Forms
                             index = i;
                             break;
                         }
+                        if (i == _items.Count - 1) index = -1;
                     }
                 }
             }

@@ -152,7 +152,7 @@ namespace Simple.Forms
                 if (Parent != null && Parent.Parent != null)
                 {
                     var lst = Parent.Parent as ILList;
-                    if (lst.ListPanel != null)
+                    if (lst != null && lst.ListPanel != null)
                     {
                         lst.ListPanel.Invalidate(true);
                     }

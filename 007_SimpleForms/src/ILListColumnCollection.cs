@@ -161,6 +161,7 @@ namespace Simple.Forms {
                             index = i;
                             break;
                         }
+                        if(i == _cols.Count - 1) index = -1;
                     }
                 }
             }

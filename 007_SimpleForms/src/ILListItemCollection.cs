@@ -51,11 +51,12 @@ namespace Simple.Forms
                 // 设置链表的下一个元素在 List 中的 Index
                 if (index > 0)
                 {
-                    // The previous last entry now points to the new one. The new entry keeps
-                    // whatever next link it already had.
+                    // The previous last entry now points to the new one.
                     ILListItem i = _items[index - 1];
                     i.SetNext(item);
                 }
+                // The new last entry points to nothing, whatever link it had before.
+                item.SetNext(null);
                 // 设置大小
                 if (_list.ListStyle == ListStyle.List)
                 {
@@ -185,6 +186,7 @@ namespace Simple.Forms
                             index = i;
                             break;
                         }
+                        if (i == _items.Count - 1) index = -1;
                     }
                 }
             }

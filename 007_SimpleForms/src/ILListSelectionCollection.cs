@@ -87,7 +87,7 @@ namespace Simple.Forms {
                                     Drop(nextSelIndex);
                                 }
                                 lastIndex = _items.SortIndexOf<ILListItem, ILListItem>(item, (e, v) => e.Index.CompareTo(v.Index));
-                                for (int i = lastIndex; i >= 0; i--) {
+                                for (int i = lastIndex - 1; i >= 0; i--) {
                                     Drop(i);
                                 }
                             }
@@ -257,6 +257,7 @@ namespace Simple.Forms {
                             break;
                         }
                     }
+                    if (fi == _items.Count) result = -1;
                 }
             }
             return result;
@@ -274,7 +275,8 @@ namespace Simple.Forms {
                 if (index >= 0) {
                     ILListItem[] old = _items.ToArray();
 
-                    _args.SetOldItems(old);
+                    if (!fromRange)
+                        _args.SetOldItems(old);
 
                     this._items.RemoveAt(index);
 
@@ -283,8 +285,10 @@ namespace Simple.Forms {
                     if (item == _lastFocus) {
                         _lastFocus = null;
                     }
-                    _args.SetNewItems(_items.ToArray());
-                    _list.OnSelectedChanged(_args);
+                    if (!fromRange) {
+                        _args.SetNewItems(_items.ToArray());
+                        _list.OnSelectedChanged(_args);
+                    }
                 }
 
             }

@@ -115,6 +115,7 @@ namespace Simple.Forms
                             result = i;
                             break;
                         }
+                        if (i == this._subItems.Count - 1) result = -1;
                     }
                 }
             }
