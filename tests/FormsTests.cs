@@ -252,4 +252,29 @@ public class FormsTests
         list.Columns.Remove(q);
         Assert.Equal(new[] { c0, c1 }, list.Columns.Cast<ILListColumn>());
     }
+
+    [Fact]
+    public void SubItemControlHiddenBeyondTheColumnsShowsAgainWhenItsColumnReturns()
+    {
+        var form = new Form { ClientSize = new Size(400, 300) };
+        var list = NewList();
+        form.Controls.Add(list);
+        ILListColumn c0 = list.Columns.Add("c0"), c1 = list.Columns.Add("c1");
+        var item = list.Items.Add(new[] { "row", "x" });
+        var box = new TextBox();
+        item.SubItems[0].AddControl(box);
+        form.Show();
+        try
+        {
+            Pump(200);
+            list.Columns.Remove(c1);
+            item.PerformLayout();
+            Assert.False(box.Visible);
+            list.Columns.Add("c1");
+            item.PerformLayout();
+            Assert.True(box.Visible);
+            Assert.Equal(c0.Width - item.Parent.Margin.Left, box.Left - box.Margin.Left);
+        }
+        finally { form.Close(); form.Dispose(); }
+    }
 }

@@ -69,6 +69,10 @@ namespace Simple.Forms
         private string _text = string.Empty;
         private Rectangle _rect = Rectangle.Empty;
         private List<Control> _ctrls = new List<Control>(4);
+        /// <summary>
+        /// The controls an empty rectangle hid, shown again by the next non-empty one.
+        /// </summary>
+        private List<Control> _hidden = new List<Control>(4);
 
         public ILSubItem()
         {
@@ -191,10 +195,12 @@ namespace Simple.Forms
                     // An empty rectangle hides every control.
                     if (_rect.IsEmpty)
                     {
+                        if (ctrl.Visible) _hidden.Add(ctrl);
                         ctrl.Visible = false;
                         continue;
                     }
-                    // Controls that are not visible are neither shown nor moved here.
+                    if (_hidden.Remove(ctrl)) ctrl.Visible = true;
+                    // Other controls that are not visible are neither shown nor moved here.
                     if (!ctrl.Visible)
                         continue;
 
@@ -304,6 +310,7 @@ namespace Simple.Forms
                 if (_item != null)
                     _item.Controls.Remove(c);
                 _ctrls.Remove(c);
+                _hidden.Remove(c);
             }
         }
     }
