@@ -180,4 +180,26 @@ public class FormsTests
         Assert.Same(item, box.Parent);
         Assert.Equal(0, item.SubItems[0].Index);
     }
+
+    [Fact]
+    public void SelectorTakesNonControlMembersAndDeselectingKeepsTabsInPlace()
+    {
+        // A style holder that is no Control stands for the lone active colour.
+        var tabs = new Simple.Forms.Drawing.ISControl[] { new ISControlStatus { GradientStart = Color.Red }, new SButton { GradientStart = Color.Gray }, new SButton { GradientStart = Color.Gray } };
+        var built = new Bus.Utils.SControlSelector(tabs);
+        Assert.Same(tabs[0], built.ActiveControl);
+
+        var selector = new Bus.Utils.SControlSelector { OffsetPosition = new Point(0, -2) };
+        var a = new SButton { Location = new Point(10, 10) };
+        var b = new SButton { Location = new Point(100, 10) };
+        selector.Add(a);
+        selector.Add(b);
+        selector.ActiveSelect(a);
+        Assert.Equal(8, a.Top);
+        selector.ActiveControl = null;
+        Assert.Null(selector.ActiveControl);
+        selector.ActiveSelect(b);
+        Assert.Equal(10, a.Top);
+        Assert.Equal(8, b.Top);
+    }
 }

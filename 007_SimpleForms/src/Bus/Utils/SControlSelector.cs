@@ -232,7 +232,7 @@ namespace Bus.Utils
                         _actSC = grp.ToArray( )[ 0 ];
                         Control c = _actSC as Control;
                         SControl.CopyProperty( _actSC , _ActiveStus );//记录激活按钮状态
-                        _ActiveForeColor = c.ForeColor;
+                        if ( c != null ) _ActiveForeColor = c.ForeColor;
                     }
                     else
                     {
@@ -241,7 +241,7 @@ namespace Bus.Utils
                         ISControl nsc = grp.ToArray( )[ 0 ];
                         SControl.CopyProperty( nsc , _LostStus );//记录失活按钮状态
                         Control c = nsc as Control;
-                        _LostForeColor = c.ForeColor;
+                        if ( c != null ) _LostForeColor = c.ForeColor;
                     }
                 }
                 #endregion
@@ -386,8 +386,7 @@ namespace Bus.Utils
                 if ( _actSC != null )
                 {
                     // Runs before the membership check, so selecting null or an unregistered
-                    // control deactivates the current one and leaves nothing active while _actSC
-                    // still points at it.
+                    // control deactivates the current one and leaves nothing active.
                     SetLostStus( _actSC );//将原来活动的按钮设置失活
                     SetLostPos( _actSC );
                 }
@@ -399,6 +398,7 @@ namespace Bus.Utils
                     _prevSC = _actSC;
                     _actSC = c;//记录活动按钮，供外界使用
                 }
+                else _actSC = null;
             }
         }
         #region IExtenderProvider 成员
