@@ -202,4 +202,12 @@ public class FormsTests
         Assert.Equal(10, a.Top);
         Assert.Equal(8, b.Top);
     }
+
+    [Fact]
+    public void GetZoomFitsTheSizeInsideTheTarget()
+    {
+        Assert.Equal(new Rectangle(0, 25, 100, 50), new Rectangle(0, 0, 100, 100).GetZoom(new Size(200, 100)));
+        Assert.Equal(new Rectangle(100, 0, 200, 100), new Rectangle(0, 0, 400, 100).GetZoom(new Size(200, 100)));
+        Assert.Equal(new Rectangle(0, 100, 100, 200), new Rectangle(0, 0, 100, 400).GetZoom(new Size(100, 200)));
+    }
 }

@@ -12,9 +12,9 @@ namespace Simple.Forms
         public static Rectangle GetZoom(this Rectangle p, Size s)
         {
             Rectangle r = Rectangle.Empty;
-            // Wide sizes fill p's width, centred vertically; others fill its height, centred
-            // horizontally. 200x100 in 100x100 gives 100x50 at Top + 25.
-            if (s.Width > s.Height)
+            // Sizes wider than p for their height fill p's width, centred vertically; others fill
+            // its height, centred horizontally. 200x100 in 100x100 gives 100x50 at Top + 25.
+            if ((long)s.Width * p.Height > (long)s.Height * p.Width)
             {
                 s = new Size(p.Width, (int)((double)p.Width / s.Width * s.Height));
                 r = new Rectangle(p.Left, p.Top + (p.Height - s.Height) / 2, s.Width, s.Height);
