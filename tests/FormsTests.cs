@@ -181,6 +181,13 @@ public class FormsTests
         Assert.Equal(0, item.SubItems[0].Index);
     }
 
+    static object CallHidden(object target, string name, params object[] args)
+    {
+        var m = target.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance).First(x => x.Name == name && x.GetParameters().Length == args.Length);
+        m.Invoke(target, args);
+        return args.Length > 0 ? args[0] : null;
+    }
+
     [Fact]
     public void SelectorTakesNonControlMembersAndDeselectingKeepsTabsInPlace()
     {
@@ -209,5 +216,22 @@ public class FormsTests
         Assert.Equal(new Rectangle(0, 25, 100, 50), new Rectangle(0, 0, 100, 100).GetZoom(new Size(200, 100)));
         Assert.Equal(new Rectangle(100, 0, 200, 100), new Rectangle(0, 0, 400, 100).GetZoom(new Size(200, 100)));
         Assert.Equal(new Rectangle(0, 100, 100, 200), new Rectangle(0, 0, 100, 400).GetZoom(new Size(100, 200)));
+    }
+
+    [Fact]
+    public void FormDragMoveOffLeavesALeftPressToTheForm()
+    {
+        var form = new ILForm { StartPosition = FormStartPosition.Manual, Location = new Point(100, 100), ClientSize = new Size(400, 300), FormDragMove = false };
+        int downs = 0;
+        form.MouseDown += (s, e) => downs++;
+        form.Show();
+        try
+        {
+            Pump(200);
+            var p = form.PointToClient(Control.MousePosition);
+            CallHidden(form, "WndProc", Message.Create(form.Handle, 0x0201, (IntPtr)1, (IntPtr)((p.Y << 16) | (p.X & 0xFFFF))));
+            Assert.Equal(1, downs);
+        }
+        finally { form.Close(); form.Dispose(); }
     }
 }

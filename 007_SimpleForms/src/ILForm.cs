@@ -684,9 +684,9 @@ namespace Simple.Forms
                 case NativeMethods.WM_LBUTTONDOWN:
                     // A left press in the client area outside the boxes is rewritten as a
                     // non-client caption press, so the form can be dragged from any blank spot.
-                    // This happens even when FormDragMove is false.
+                    // This happens only when FormDragMove is true.
                     Point p = this.PointToClient(MousePosition);
-                    if (!this.ControlBoxManager.MaximizeBoxRect.Contains(p)
+                    if (this.FormDragMove && !this.ControlBoxManager.MaximizeBoxRect.Contains(p)
                         && !this.ControlBoxManager.MinimizeBoxRect.Contains(p)
                         && !this.ControlBoxManager.CloseBoxRect.Contains(p))
                     {
