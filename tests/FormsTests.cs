@@ -234,4 +234,48 @@ public class FormsTests
         }
         finally { form.Close(); form.Dispose(); }
     }
+
+    [Fact]
+    public void ScrollbarKeepsItsPositionInRangeAndItsThumbInTheTrack()
+    {
+        var bar = new ILScrollbar { Size = new Size(16, 102) };
+        var events = new List<float>();
+        bar.ScrollEvent += (s, e) => events.Add(e.NewValue);
+        var thumb = typeof(ILScrollbar).GetField("_moveBar", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        // Content shorter than the view leaves nothing to scroll.
+        bar.ScrollInfo = new ILScrollInfo(100, 50);
+        bar.ScrollPostion += 30;
+        Assert.Equal(0, bar.ScrollPostion);
+
+        // View 100 of 400 on a track of 73 and then 173: the thumb is a quarter of it.
+        bar.ScrollInfo = new ILScrollInfo(100, 400);
+        bar.Size = new Size(16, 202);
+        Assert.Equal(43f, ((RectangleF)thumb.GetValue(bar)).Height);
+
+        // Shorter content pulls a position past its end back and reports it.
+        bar.ScrollPostion = 280;
+        bar.ScrollInfo = new ILScrollInfo(100, 300);
+        Assert.Equal(200, bar.ScrollPostion);
+        Assert.Equal(200, events.Last());
+    }
+
+    [Fact]
+    public void AsyncScrollRaisesItsEventOnTheUiThread()
+    {
+        var form = new Form { ClientSize = new Size(100, 200) };
+        var bar = new ILScrollbar { Size = new Size(16, 200), AsyncScroll = true };
+        form.Controls.Add(bar);
+        form.Show();
+        var threads = new List<int>();
+        bar.ScrollEvent += (s, e) => threads.Add(Thread.CurrentThread.ManagedThreadId);
+        try
+        {
+            bar.ScrollInfo = new ILScrollInfo(200, 1000);
+            bar.ScrollPostion = 300;
+            Pump(400);
+            Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, threads);
+        }
+        finally { form.Close(); form.Dispose(); }
+    }
 }

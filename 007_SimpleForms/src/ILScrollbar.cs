@@ -21,7 +21,7 @@ namespace Simple.Forms
         #region Fields
 
         /// <summary>
-        /// ContentHeight minus ViewHeight, the largest position ScrollPostion accepts.
+        /// ContentHeight minus ViewHeight but at least 0, the largest position ScrollPostion accepts.
         /// </summary>
         private float _maxScroll = 0;
 
@@ -113,11 +113,13 @@ namespace Simple.Forms
 
             _clrMouseOver = _clrStyle.GetColor(24, 24, 24);
 
-            // Elapsed runs on a thread-pool thread because no SynchronizingObject is set, so in
-            // async mode ScrollEvent handlers run off the UI thread. Stopping after the first tick
-            // makes the timer one-shot.
+            // Elapsed is marshalled onto the UI thread through SynchronizingObject, so in async
+            // mode ScrollEvent handlers run on it. AutoReset off makes the timer one-shot, so a
+            // slow handler does not queue further ticks.
             _timer.BeginInit();
             _timer.Interval = 50;
+            _timer.SynchronizingObject = this;
+            _timer.AutoReset = false;
             _timer.Elapsed += (s, e) =>
             {
                 DoScrollEvent();
@@ -166,9 +168,11 @@ namespace Simple.Forms
             set
             {
                 // Geometry is recomputed from the new heights against the current track, so the
-                // track size from OnSizeChanged must already be in place.
+                // track size from OnSizeChanged must already be in place. A position past the new
+                // largest one is pulled back to it, which ScrollEvent reports.
                 _scrInfo = value;
                 CalcRect();
+                if (_curScroll > _maxScroll) ScrollPostion = _maxScroll;
                 Invalidate();
             }
         }
@@ -249,7 +253,8 @@ namespace Simple.Forms
                 _midBar = Rectangle.Empty;
             }
 
-            _scrollSpan = _midBar.Height - _moveBar.Height;
+            // The thumb's height, span and place are recomputed for the new track.
+            CalcRect();
 
             // Arrows sit at X 1 inside the border, and the track keeps X 0.
             _upArrow.X = _downArrow.X = 1;
@@ -432,7 +437,7 @@ namespace Simple.Forms
             // The thumb height is the view/content share of the track. E.g. view 100, content 400
             // and track 73 give thumb 18, span 55 and _maxScroll 300. Position 150 then puts the
             // thumb at 14 + 28 = 42.
-            _maxScroll = _scrInfo.ContentHeight - _scrInfo.ViewHeight;
+            _maxScroll = Math.Max(0, _scrInfo.ContentHeight - _scrInfo.ViewHeight);
 
             var percent = (double)_scrInfo.ViewHeight / (double)_scrInfo.ContentHeight;
             _moveBar.Height = (float)Math.Floor((_midBar.Height * percent));
@@ -465,8 +470,9 @@ namespace Simple.Forms
             if (Y > _scrollSpan + _upArrow.Height) Y = _scrollSpan + _upArrow.Height;
             if (Y < _upArrow.Height) Y = _upArrow.Height;
 
-            // A change that rounds to the same thumb pixel updates _curScroll but raises no event.
-            if (_moveBar.Y.Equals(Y)) return;
+            // A change that rounds to the same thumb pixel still raises the event; only a setter
+            // call that clamps back to the old position raises none.
+            if (_moveBar.Y.Equals(Y) && e.NewValue.Equals(e.OldValue)) return;
 
             _moveBar.Y = Y;
 
