@@ -278,4 +278,13 @@ public class FormsTests
         }
         finally { form.Close(); form.Dispose(); }
     }
+
+    [Fact]
+    public void UserControlPaintsWithNoWidthOrNoHeight()
+    {
+        using (var bmp = new Bitmap(20, 20))
+        using (var g = Graphics.FromImage(bmp))
+            foreach (var size in new[] { new Size(0, 20), new Size(20, 0) })
+                CallHidden(new ILUserControl { Size = size }, "OnPaintBackground", new PaintEventArgs(g, new Rectangle(0, 0, 20, 20)));
+    }
 }

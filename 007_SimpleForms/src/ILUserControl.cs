@@ -163,8 +163,8 @@ namespace Simple.Forms
             base.OnPaintBackground(e);
 
             Rectangle r = this.ClientRectangle;
-            // Nothing is drawn when the client area is 0 by 0.
-            if (r.Size.IsEmpty)
+            // Nothing is drawn when the client area has no width or no height.
+            if (r.Width == 0 || r.Height == 0)
                 return;
 
             // A transparent border colour skips both outlines.
