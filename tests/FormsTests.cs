@@ -287,4 +287,20 @@ public class FormsTests
             foreach (var size in new[] { new Size(0, 20), new Size(20, 0) })
                 CallHidden(new ILUserControl { Size = size }, "OnPaintBackground", new PaintEventArgs(g, new Rectangle(0, 0, 20, 20)));
     }
+
+    [Fact]
+    public void MatchTextBoxAcceptsRequiredTextAndLetsClipboardKeysThrough()
+    {
+        var box = new MatchTextBox { MustInput = true, Text = "有内容" };
+        Assert.True(box.IsMatch);
+        box.Text = "";
+        Assert.False(box.IsMatch);
+
+        var digits = new MatchTextBox(@"^\d*$") { Text = "12" };
+        foreach (var c in new[] { 3, 22, 24, 26, 'x' })
+        {
+            var m = (Message)CallHidden(digits, "ProcessKeyMessage", Message.Create(digits.Handle, 258, (IntPtr)c, IntPtr.Zero));
+            Assert.Equal(c == 'x' ? 0 : 258, m.Msg);
+        }
+    }
 }

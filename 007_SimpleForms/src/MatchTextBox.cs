@@ -13,7 +13,8 @@ namespace Simple.Forms
     public class MatchTextBox : TextBox
     {
         /// <summary>
-        /// Null means no pattern: no keystroke filtering and IsMatch depends only on MustInput.
+        /// Null means no pattern: no keystroke filtering and IsMatch fails only on an empty box
+        /// with MustInput.
         /// </summary>
         private Regex _patText = null;
         private ToolTip _alertTip = null;
@@ -134,7 +135,7 @@ namespace Simple.Forms
                 // otherwise it passes whatever the pattern says.
                 if ( _patText != null && this.Text.Length > 0 )
                     b = _patText.IsMatch( this.Text );
-                else if ( _patText == null && !MustInput )
+                else if ( _patText == null && ( !MustInput || this.Text.Length > 0 ) )
                     b = true;
                 else if ( MustInput && this.Text.Length < 1 )
                     b = false;
@@ -181,8 +182,10 @@ namespace Simple.Forms
         protected override bool ProcessKeyMessage( ref Message m )
         {
             // 258 is WM_CHAR. The text after the keystroke is rebuilt and tested, so the pattern
-            // must also accept every partial entry on the way to a valid one.
-            if ( m.Msg == 258 && IsKeyMatch && _patText != null )
+            // must also accept every partial entry on the way to a valid one. 3, 22, 24 and 26 are
+            // the characters of Ctrl+C, Ctrl+V, Ctrl+X and Ctrl+Z: they insert no text and pass
+            // untested.
+            if ( m.Msg == 258 && IsKeyMatch && _patText != null && Array.IndexOf( new[] { 3 , 22 , 24 , 26 } , m.WParam.ToInt32( ) ) < 0 )
             {
                 string str_str = this.Text;
                 char c;
