@@ -303,4 +303,13 @@ public class FormsTests
             Assert.Equal(c == 'x' ? 0 : 258, m.Msg);
         }
     }
+
+    [Fact]
+    public void TextAboveImageGetsTheSpaceAboveTheImage()
+    {
+        var btn = new SButton { Size = new Size(80, 60), Image = new Bitmap(18, 18), TextImageRelation = TextImageRelation.TextAboveImage };
+        var rects = new object[2];
+        typeof(SButton).GetMethod("CalculateRect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(btn, rects);
+        Assert.Equal(((Rectangle)rects[0]).Top, ((Rectangle)rects[1]).Bottom);
+    }
 }

@@ -887,7 +887,7 @@ namespace Simple.Forms {
             imageRect = new Rectangle( ( Width - ImageWidth ) / 2 + _imageMargin.Left,
               Height - ImageWidth - _imageMargin.Bottom, ImageWidth, ImageWidth );
             textRect = new Rectangle( 0, 2,
-              Width, Height - imageRect.Y - 2 );
+              Width, imageRect.Y - 2 );
 
             break;
           case TextImageRelation.ImageBeforeText:
