@@ -277,4 +277,136 @@ public class FormsTests
         }
         finally { form.Close(); form.Dispose(); }
     }
+
+    static object CallHidden(object target, string name, params object[] args)
+    {
+        var m = target.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance).First(x => x.Name == name && x.GetParameters().Length == args.Length);
+        m.Invoke(target, args);
+        return args.Length > 0 ? args[0] : null;
+    }
+
+    [Fact]
+    public void SelectorTakesNonControlMembersAndDeselectingKeepsTabsInPlace()
+    {
+        // A style holder that is no Control stands for the lone active colour.
+        var tabs = new Simple.Forms.Drawing.ISControl[] { new ISControlStatus { GradientStart = Color.Red }, new SButton { GradientStart = Color.Gray }, new SButton { GradientStart = Color.Gray } };
+        var built = new Bus.Utils.SControlSelector(tabs);
+        Assert.Same(tabs[0], built.ActiveControl);
+
+        var selector = new Bus.Utils.SControlSelector { OffsetPosition = new Point(0, -2) };
+        var a = new SButton { Location = new Point(10, 10) };
+        var b = new SButton { Location = new Point(100, 10) };
+        selector.Add(a);
+        selector.Add(b);
+        selector.ActiveSelect(a);
+        Assert.Equal(8, a.Top);
+        selector.ActiveControl = null;
+        Assert.Null(selector.ActiveControl);
+        selector.ActiveSelect(b);
+        Assert.Equal(10, a.Top);
+        Assert.Equal(8, b.Top);
+    }
+
+    [Fact]
+    public void GetZoomFitsTheSizeInsideTheTarget()
+    {
+        Assert.Equal(new Rectangle(0, 25, 100, 50), new Rectangle(0, 0, 100, 100).GetZoom(new Size(200, 100)));
+        Assert.Equal(new Rectangle(100, 0, 200, 100), new Rectangle(0, 0, 400, 100).GetZoom(new Size(200, 100)));
+        Assert.Equal(new Rectangle(0, 100, 100, 200), new Rectangle(0, 0, 100, 400).GetZoom(new Size(100, 200)));
+    }
+
+    [Fact]
+    public void FormDragMoveOffLeavesALeftPressToTheForm()
+    {
+        var form = new ILForm { StartPosition = FormStartPosition.Manual, Location = new Point(100, 100), ClientSize = new Size(400, 300), FormDragMove = false };
+        int downs = 0;
+        form.MouseDown += (s, e) => downs++;
+        form.Show();
+        try
+        {
+            Pump(200);
+            var p = form.PointToClient(Control.MousePosition);
+            CallHidden(form, "WndProc", Message.Create(form.Handle, 0x0201, (IntPtr)1, (IntPtr)((p.Y << 16) | (p.X & 0xFFFF))));
+            Assert.Equal(1, downs);
+        }
+        finally { form.Close(); form.Dispose(); }
+    }
+
+    [Fact]
+    public void ScrollbarKeepsItsPositionInRangeAndItsThumbInTheTrack()
+    {
+        var bar = new ILScrollbar { Size = new Size(16, 102) };
+        var events = new List<float>();
+        bar.ScrollEvent += (s, e) => events.Add(e.NewValue);
+        var thumb = typeof(ILScrollbar).GetField("_moveBar", BindingFlags.NonPublic | BindingFlags.Instance);
+
+        // Content shorter than the view leaves nothing to scroll.
+        bar.ScrollInfo = new ILScrollInfo(100, 50);
+        bar.ScrollPostion += 30;
+        Assert.Equal(0, bar.ScrollPostion);
+
+        // View 100 of 400 on a track of 73 and then 173: the thumb is a quarter of it.
+        bar.ScrollInfo = new ILScrollInfo(100, 400);
+        bar.Size = new Size(16, 202);
+        Assert.Equal(43f, ((RectangleF)thumb.GetValue(bar)).Height);
+
+        // Shorter content pulls a position past its end back and reports it.
+        bar.ScrollPostion = 280;
+        bar.ScrollInfo = new ILScrollInfo(100, 300);
+        Assert.Equal(200, bar.ScrollPostion);
+        Assert.Equal(200, events.Last());
+    }
+
+    [Fact]
+    public void AsyncScrollRaisesItsEventOnTheUiThread()
+    {
+        var form = new Form { ClientSize = new Size(100, 200) };
+        var bar = new ILScrollbar { Size = new Size(16, 200), AsyncScroll = true };
+        form.Controls.Add(bar);
+        form.Show();
+        var threads = new List<int>();
+        bar.ScrollEvent += (s, e) => threads.Add(Thread.CurrentThread.ManagedThreadId);
+        try
+        {
+            bar.ScrollInfo = new ILScrollInfo(200, 1000);
+            bar.ScrollPostion = 300;
+            Pump(400);
+            Assert.Equal(new[] { Thread.CurrentThread.ManagedThreadId }, threads);
+        }
+        finally { form.Close(); form.Dispose(); }
+    }
+
+    [Fact]
+    public void UserControlPaintsWithNoWidthOrNoHeight()
+    {
+        using (var bmp = new Bitmap(20, 20))
+        using (var g = Graphics.FromImage(bmp))
+            foreach (var size in new[] { new Size(0, 20), new Size(20, 0) })
+                CallHidden(new ILUserControl { Size = size }, "OnPaintBackground", new PaintEventArgs(g, new Rectangle(0, 0, 20, 20)));
+    }
+
+    [Fact]
+    public void MatchTextBoxAcceptsRequiredTextAndLetsClipboardKeysThrough()
+    {
+        var box = new MatchTextBox { MustInput = true, Text = "有内容" };
+        Assert.True(box.IsMatch);
+        box.Text = "";
+        Assert.False(box.IsMatch);
+
+        var digits = new MatchTextBox(@"^\d*$") { Text = "12" };
+        foreach (var c in new[] { 3, 22, 24, 26, 'x' })
+        {
+            var m = (Message)CallHidden(digits, "ProcessKeyMessage", Message.Create(digits.Handle, 258, (IntPtr)c, IntPtr.Zero));
+            Assert.Equal(c == 'x' ? 0 : 258, m.Msg);
+        }
+    }
+
+    [Fact]
+    public void TextAboveImageGetsTheSpaceAboveTheImage()
+    {
+        var btn = new SButton { Size = new Size(80, 60), Image = new Bitmap(18, 18), TextImageRelation = TextImageRelation.TextAboveImage };
+        var rects = new object[2];
+        typeof(SButton).GetMethod("CalculateRect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(btn, rects);
+        Assert.Equal(((Rectangle)rects[0]).Top, ((Rectangle)rects[1]).Bottom);
+    }
 }
