@@ -46,8 +46,20 @@ public class PlayerTests
         form.Show();
         try
         {
+            // a click on the bar's track while stopped seeks nothing, drops its time tip, and the slider follows the playback
+            var bar = (BMPlayerBar)Field(player, "m_playbar");
+            var track = Field(bar, "tbProc");
+            var line = (Control)Field(track, "line");
+            Action clickMiddle = () =>
+            {
+                Cursor.Position = line.PointToScreen(new Point(line.Width / 2, line.Height / 2));
+                track.GetType().GetMethod("line_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(track, new object[] { line, EventArgs.Empty });
+            };
+            clickMiddle();
+            Assert.False(((Form)Field(bar, "m_tipTime")).Visible);
             player.Play(clip);
             WaitFor(() => player.CheckStatus(PlayerStatus.Play) && player.Duration >= 29 && player.Position > 0.5);
+            WaitFor(() => bar.Position >= 2);
             // the bar's volume (50) is on the player's command line
             Assert.Contains(Directory.GetDirectories("/proc").Select(d => { try { return File.ReadAllText(d + "/cmdline"); } catch { return ""; } }),
                 c => c.Contains(clip) && c.Contains("\0-volume\0" + "50\0"));
@@ -62,12 +74,13 @@ public class PlayerTests
             Pump(500);
             Assert.InRange(player.Position, paused - 0.3, paused + 0.3);
 
+            // Play while paused stops the paused file first (its length is dropped), then plays it again
+            player.Play();
+            Assert.Equal(0, player.Duration);
+            WaitFor(() => player.CheckStatus(PlayerStatus.Play) && player.Duration >= 29 && player.Position > 0.5);
+
             // a click in the middle of the bar's track seeks the player there
-            var bar = (BMPlayerBar)Field(player, "m_playbar");
-            var track = Field(bar, "tbProc");
-            var line = (Control)Field(track, "line");
-            Cursor.Position = line.PointToScreen(new Point(line.Width / 2, line.Height / 2));
-            track.GetType().GetMethod("line_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(track, new object[] { line, EventArgs.Empty });
+            clickMiddle();
             Assert.InRange(bar.Position, 12, 16);
             WaitFor(() => { player.RefreshPos(); return Math.Abs(player.Position - bar.Position) < 1.5; });
 

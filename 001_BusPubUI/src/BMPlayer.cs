@@ -389,7 +389,7 @@ namespace Bus.PubUI
 		{
 			// The same process object is reused, so any running file is stopped and its process
 			// killed before a new start.
-			if (GetPStus(PlayerStatus.Play))
+			if (!GetPStus(PlayerStatus.Stop))
 			{
 				Stop();
 				if (!m_procPalyer.HasExited)

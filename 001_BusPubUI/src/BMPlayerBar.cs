@@ -144,9 +144,9 @@ namespace Bus.PubUI
             {
                 m_player.Seek(args.Value);
                 this.Position = args.Value;
-                if (m_tipTime.Visible) m_tipTime.Hide();
-                this.OnTack = true;
             }
+            if (m_tipTime.Visible) m_tipTime.Hide();
+            this.OnTack = true;
         }
         void tbProc_TackValueChanged(object sender, XTackBarValueChangedEventArgs args)
         {

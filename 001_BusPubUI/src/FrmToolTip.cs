@@ -38,7 +38,7 @@ namespace Bus.PubUI {
       Point p = this.Location;
       // Moves the tooltip above the point when its bottom would run past the screen.
       if (this.PointToScreen(labText.Location).Y + labText.Bottom > Screen.PrimaryScreen.Bounds.Bottom) { p.Y -= this.Height; }
-      if (labText.Right > Screen.PrimaryScreen.Bounds.Right) { p.X -= this.Width; }
+      if (this.PointToScreen(labText.Location).X + labText.Right > Screen.PrimaryScreen.Bounds.Right) { p.X -= this.Width; }
       this.Location = p;
     }
   }
