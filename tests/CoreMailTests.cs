@@ -1,6 +1,7 @@
-// Bus.Core records and mail against the stand-in and the local database: record template and child values,
-// received mail (count, tag, state, delete), a send stopped by a removed attachment.
+// Bus.Core records and mail against the stand-in and the local database: record template and child values, a page's
+// teacher done count, received mail (count, tag, state, delete), a send stopped by a removed attachment.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -56,6 +57,23 @@ public class CoreMailTests
         again.LoadPageValue();
         Assert.Equal(1, again.GetTeacherDoneCount(1003));
         Assert.Contains(StandInData().Descendants("trace"), t => (string)t.Attribute("cid") == "1003" && (string)t.Attribute("oid") == "3");
+    }
+
+    [Fact]
+    public void PageTeacherDoneCountReadsTheModelsTermAndSkipsUntypedControls()
+    {
+        // a stored template whose page has a control without a type beside a teacher's one
+        var term = GardenInfo.Current[1].CurrentTerm;
+        RecordModel.Update(XElement.Parse("<book id=\"91\" in=\"2026-09-01T08:00:00\"><rs><r oid=\"1\" pid=\"9\" sort=\"1\" stus=\"1\" /></rs>"
+            + "<page id=\"9\" ename=\"note\"><i id=\"1\" /><i id=\"2\" type=\"2\" /></page></book>"));
+        var page = new RecordModel(91, term).Pages[0];
+        // the same child's value for this page in another term, where the teacher did nothing
+        using (var db = new Simple.DB.SQLiter())
+            db.ExeSql("REPLACE INTO RecordData (ChildID, CTID, MID, OID, Data) VALUES (1003, @t, 91, 1, '<page><i id=\"1\">a</i></page>')",
+                new Dictionary<string, object> { { "@t", term.ID - 1 } });
+        page.Values[1003] = (RecordValue)"<page id=\"9\"><i id=\"1\">a</i><i id=\"2\">好</i></page>";
+        page.Values[1003].Update(false);
+        Assert.Equal(1, page.GetTeacherDoneCount(1003));
     }
 
     [Fact]

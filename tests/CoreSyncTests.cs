@@ -1,5 +1,6 @@
 // Bus.Core sync: DataLoader.SyncData against the stand-in fills the local database (garden, classes, terms, teachers,
-// children, login and upload statistics, SMS counts, child record values); the offline login path loads it back.
+// children, login and upload statistics, SMS counts, child record values, a template changed on the server); the offline
+// login path loads it back.
 using System;
 using System.Linq;
 using System.Threading;
@@ -46,6 +47,13 @@ public class CoreSyncTests
             Assert.NotEqual(XDate.MinValue, RecordValue.LastChange(1005, 2, 1));
         }
         finally { DataLoader.RecordUpdateCompleted -= completed; }
+
+        // a template changed on the server after the local copy: its pages come again and refill the stored ones in order
+        using (var db = new Simple.DB.SQLiter())
+            db.ExeSql("UPDATE Model SET Change='2026-01-01T00:00:00' WHERE ID=1;");
+        var model = new RecordModel(1, GardenInfo.Current[1].CurrentTerm);
+        model.SyncModelInfo();
+        Assert.Equal(new[] { "family:1", "health:2", "growth:3" }, model.Pages.Select(p => p.Name + ":" + p.Sort));
 
         // offline login (WinLoad): from the local database only
         GardenInfo.InitCurrent(1);

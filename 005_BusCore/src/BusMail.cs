@@ -387,9 +387,11 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
             mf.LocalFile.Refresh();
             if (mf.LocalFile.Exists)
             {
-                var stream = mf.LocalFile.OpenRead();
-                resp.Request.SendBytes(BitConverter.GetBytes((int)stream.Length));
-                resp.Request.SendStream(stream);
+                using (var stream = mf.LocalFile.OpenRead())
+                {
+                    resp.Request.SendBytes(BitConverter.GetBytes((int)stream.Length));
+                    resp.Request.SendStream(stream);
+                }
             }
             else
                 throw new Exception(string.Format("本地文件“{0}”不存在！", mf.LocalFile.FullName));

@@ -293,7 +293,7 @@ namespace Bus.Core
                         foreach (var op in _pages.Where(op => op.ID.Equals(pid)))
                         {
                             op.AnalysePage();
-                            op.Sort = _relats[op.OID].Sort;
+                            op.Sort = _relats.First(r => r.OID.Equals(op.OID)).Sort;
                         }
                     }
                     else
@@ -314,22 +314,22 @@ namespace Bus.Core
                 {
                     _pages.Add(new RecordPage(this, r.OID, r.Sort, _xPages[r.PageID]));
                 }
-                if (xdata.HasAttributes || ps.Length > 0)
-                {
-                    var xrs = xdata.Element("rs");
-                    if (xrs != null)
-                    {
-                        var rsNode = ModelXml.Element("rs");
-                        if (rsNode != null) rsNode.Remove();
-                        xrs.Remove();
-                        // The server's "rs" node replaces the stored one and is kept first in the
-                        // element.
-                        ModelXml.AddFirst(xrs);
-                    }
-                    Update(ModelXml);
-                }
-                _teacherCtrlCount = _pages.Sum(p => p.TeacherCtrlCount);
             }
+            if (xdata.HasAttributes || ps.Length > 0)
+            {
+                var xrs = xdata.Element("rs");
+                if (xrs != null)
+                {
+                    var rsNode = ModelXml.Element("rs");
+                    if (rsNode != null) rsNode.Remove();
+                    xrs.Remove();
+                    // The server's "rs" node replaces the stored one and is kept first in the
+                    // element.
+                    ModelXml.AddFirst(xrs);
+                }
+                Update(ModelXml);
+            }
+            _teacherCtrlCount = _pages.Sum(p => p.TeacherCtrlCount);
             rdict.Clear();
             rdict = null;
             ps = null;

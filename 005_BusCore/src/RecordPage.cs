@@ -303,9 +303,8 @@ namespace Bus.Core
         {
             int count = 0;
             XElement xvalue = null;
-            // Unlike LoadValueData this lookup does not filter by term ID, so it returns whichever
-            // row the database yields first for this child, model and page.
-            object dbValue = dbConnecter.GetScalar(string.Format("SELECT Data FROM RecordData WHERE ChildID={0} AND MID={1} AND OID={2};", childID, _parent.ID, OID));
+            // Like LoadValueData this lookup is limited to the model's term.
+            object dbValue = dbConnecter.GetScalar(string.Format("SELECT Data FROM RecordData WHERE ChildID={0} AND MID={1} AND OID={2} AND CTID={3};", childID, _parent.ID, OID, _parent.TermInfo.ID));
             if (dbValue != null)
             {
                 try
@@ -331,8 +330,9 @@ namespace Bus.Core
                 foreach (var item in items.ToArray())
                 {
                     // Only teacher-role controls whose answer element has non-empty text count as
-                    // done, so a control answered only through attributes is not counted.
-                    if ((int.Parse(item.Ctrl.Attribute("type").Value) & (int)RecordModel.ControlMode.TeacherRole) == (int)RecordModel.ControlMode.TeacherRole && !string.IsNullOrEmpty(item.Value.Value))
+                    // done, so a control answered only through attributes is not counted; controls
+                    // without a "type" attribute are skipped as in AnalysePage.
+                    if (item.Ctrl.Attribute("type") != null && (int.Parse(item.Ctrl.Attribute("type").Value) & (int)RecordModel.ControlMode.TeacherRole) == (int)RecordModel.ControlMode.TeacherRole && !string.IsNullOrEmpty(item.Value.Value))
                     {
                         count++;
                     }

@@ -253,7 +253,7 @@ namespace Bus.Core
                     // inspected from the exception.
                     throw new Exception("无效的数据格式引发了异常。", ex)
                     {
-                        Data = { { "XValue", _value }, { "XPage", _page.XPage } }
+                        Data = { { "XValue", _value }, { "XPage", _page == null ? null : _page.XPage } }
                     };
                 }
             }
