@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Linq;
 using Simple;
 using Simple.Collection;
@@ -83,11 +84,36 @@ public class SimpleTests
             + "<SqlConactStrings><connString name=\"Default\" string=\"" + db + "\"/></SqlConactStrings></appSettings>");
 
         new AppConfig("SimpleTests.db1", file, false).DbSettings["GID_Anna"] = "12";
-        var again = new AppConfig("SimpleTests.db2", file, false).DbSettings;
+        var cfg = new AppConfig("SimpleTests.db2", file, false);
+        var again = cfg.DbSettings;
         Assert.Equal("12", again["gid_anna"]);
         again["GID_Anna"] = "13";
         Assert.Equal("13", new AppConfig("SimpleTests.db3", file, false).DbSettings["GID_Anna"]);
         Assert.Null(again["GardenID"]);
+
+        // The file changes but its database setting does not: the loaded settings stay.
+        File.SetLastWriteTime(file, DateTime.Now.AddMinutes(1));
+        cfg.Refresh();
+        Assert.Equal("13", cfg.DbSettings["GID_Anna"]);
+    }
+
+    [Fact]
+    public void AMissingOrHalfWrittenSetFileIsReportedAndALaterSaveIsLoaded()
+    {
+        var file = Path.Combine(TempDir(), "set.config");
+        var missing = Task.Run(() => new AppConfig("SimpleTests.missing", file, false));
+        Assert.True(((IAsyncResult)missing).AsyncWaitHandle.WaitOne(5000), "loading a missing file hangs");
+        Assert.True(missing.IsFaulted);
+
+        File.WriteAllText(file, "<appSettings><set key=\"ServerHost\" value=\"127.0.0.1\"/></appSettings>");
+        var cfg = new AppConfig("SimpleTests.watch", file, true);
+        File.WriteAllText(file, "<appSettings><set key=\"ServerHost\" ");
+        File.SetLastWriteTime(file, DateTime.Now.AddMinutes(1));
+        Thread.Sleep(3000);
+        File.WriteAllText(file, "<appSettings><set key=\"ServerHost\" value=\"10.0.0.2\"/></appSettings>");
+        File.SetLastWriteTime(file, DateTime.Now.AddMinutes(2));
+        for (int i = 0; i < 100 && cfg["ServerHost"] != "10.0.0.2"; i++) Thread.Sleep(100);
+        Assert.Equal("10.0.0.2", cfg["ServerHost"]);
     }
 
     [Fact]
@@ -154,5 +180,110 @@ public class SimpleTests
         Assert.Equal(new[] { 9, 5, 3, 3, 1 }, desc.ToArray());
         Assert.Equal(1, asc.IndexOf(3));
         Assert.Equal(-1, desc.IndexOf(4));
+    }
+
+    [Fact]
+    public void WidthConversionAndPathEncodingKeepTheText()
+    {
+        Assert.Equal("ＡＢ１　ａ\n\té", TextEncoder.GetFullWidth("AB1 a\n\té"));
+        Assert.Equal("AB1 a ￥5", TextEncoder.GetHalfWidth("ＡＢ１　ａ　￥５"));
+        Assert.Equal("/a%20b/c/", SimpEncoder.PathEncode("/a b/c/", Encoding.UTF8));
+        Assert.Equal("/a/?x=1", SimpEncoder.PathEncode("/a/?x=1", Encoding.UTF8));
+        Assert.Equal("/a/%e4%b8%ad.txt?x=1", SimpEncoder.PathEncode("/a/中.txt?x=1", Encoding.UTF8));
+    }
+
+    [Fact]
+    public void ErrorsQueriesAndComparersHandleTheirPlainCases()
+    {
+        var ex = ErrBuilder.NewException(null, "出错了");
+        Assert.Equal("", ex.GetErrCode());
+        Assert.StartsWith("出错了", ex.ToTipMessage());
+
+        var q = new SQLQuery("SELECT 1");
+        q.SetParmValue(1);
+        Assert.Null(q.Parameters);
+        // No server listens there: the failure reaches the caller instead of an empty result.
+        Assert.ThrowsAny<Exception>(() => new SQLer("Data Source=127.0.0.1,1;Connect Timeout=2;User ID=u;Password=p").GetDataTable(q));
+
+        var noCase = new SComparer<string> { EqualsFunc = (a, b) => string.Equals(a, b, StringComparison.OrdinalIgnoreCase) };
+        Assert.Equal(new[] { "a", "b" }, new[] { "a", "A", "b" }.Distinct(noCase).ToArray());
+
+        var log = new SimLogs(new StreamWriter(new MemoryStream()));
+        int calls = 0;
+        log.LogingEvent += i => { if (++calls < 50) throw new InvalidOperationException("handler"); };
+        log.Log("entry");
+        Assert.Equal(1, calls);
+    }
+
+    /// <summary>Accepts one connection on 127.0.0.1 and runs <paramref name="talk"/> on it.</summary>
+    static int ServeOnce(Action<NetworkStream> talk)
+    {
+        var l = new TcpListener(IPAddress.Loopback, 0);
+        l.Start();
+        new Thread(() =>
+        {
+            using (var c = l.AcceptTcpClient())
+            using (var s = c.GetStream())
+                try { talk(s); } catch (IOException) { }
+            l.Stop();
+        }) { IsBackground = true }.Start();
+        return ((IPEndPoint)l.LocalEndpoint).Port;
+    }
+
+    static byte[] Read(Stream s, int n)
+    {
+        var b = new byte[n];
+        for (int i = 0, r; i < n; i += r)
+            if ((r = s.Read(b, i, n - i)) == 0) throw new IOException("closed");
+        return b;
+    }
+
+    static string Pong(Socket s)
+    {
+        s.Send(Encoding.ASCII.GetBytes("ping"));
+        var b = new byte[4];
+        int n = 0;
+        for (int r = 1; n < 4 && r > 0; n += r) r = s.Receive(b, n, 4 - n, SocketFlags.None);
+        return Encoding.ASCII.GetString(b, 0, n);
+    }
+
+    [Fact]
+    public void ProxiesOpenATunnelToTheDestination()
+    {
+        // SOCKS5 with user name and password (RFC 1929 sub-negotiation version 1).
+        string user = null;
+        var socks = new Socks5Proxy("127.0.0.1", ServeOnce(s =>
+        {
+            Read(s, 4);
+            s.Write(new byte[] { 5, 2 }, 0, 2);
+            var head = Read(s, 2);
+            user = Encoding.ASCII.GetString(Read(s, head[1])) + ":" + Encoding.ASCII.GetString(Read(s, Read(s, 1)[0]));
+            s.Write(new byte[] { 1, (byte)(head[0] == 1 ? 0 : 0xFF) }, 0, 2);
+            Read(s, 4);
+            Read(s, Read(s, 1)[0] + 2);
+            s.Write(new byte[] { 5, 0, 0, 1, 127, 0, 0, 1, 0x1F, 0x90 }, 0, 10);
+            Read(s, 4);
+            s.Write(Encoding.ASCII.GetBytes("pong"), 0, 4);
+        }), "u", "p");
+        using (var t = socks.ContactDest("dest.simple-tests.invalid", 80))
+            Assert.Equal("pong", Pong(t));
+        Assert.Equal("u:p", user);
+        Assert.Equal(8080, socks.RemoteBindPort);
+
+        // HTTP CONNECT whose reply comes in two segments, with a long header.
+        var http = new HttpProxy("127.0.0.1", ServeOnce(s =>
+        {
+            var h = new StringBuilder();
+            while (!h.ToString().EndsWith("\r\n\r\n")) h.Append((char)Read(s, 1)[0]);
+            var first = Encoding.ASCII.GetBytes("HTTP/1.1 200 Connection established\r\n");
+            s.Write(first, 0, first.Length);
+            Thread.Sleep(300);
+            var rest = Encoding.ASCII.GetBytes("Proxy-agent: fake\r\nX-Pad: " + new string('a', 1200) + "\r\n\r\n");
+            s.Write(rest, 0, rest.Length);
+            Read(s, 4);
+            s.Write(Encoding.ASCII.GetBytes("pong"), 0, 4);
+        }));
+        using (var t = http.ContactDest("dest.simple-tests.invalid", 80))
+            Assert.Equal("pong", Pong(t));
     }
 }

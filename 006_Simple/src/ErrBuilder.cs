@@ -250,9 +250,8 @@ namespace Simple
         /// <returns></returns>
         public static string GetErrCode(this Exception ex)
         {
-            // A key that is present with a null value would throw at ToString. NewException always
-            // stores errCode even when it is null, so a null code reaches this line.
-            if (ex.Data.Contains(KEY_EER_CODE)) return ex.Data[KEY_EER_CODE].ToString();
+            // NewException always stores errCode even when it is null; a null code reads as empty.
+            if (ex.Data.Contains(KEY_EER_CODE) && ex.Data[KEY_EER_CODE] != null) return ex.Data[KEY_EER_CODE].ToString();
             else return string.Empty;
         }
 

@@ -33,6 +33,10 @@ namespace Simple
         #endregion
 
         private Stopwatch swlog = null;
+        /// <summary>
+        /// 正在记录日志事件处理程序的异常。
+        /// </summary>
+        private bool onEventError = false;
         #endregion
         #region 写入基础Log
         public void WriteLog(Exception er)
@@ -106,14 +110,16 @@ namespace Simple
                     writer.Write(logFormat, time, type, log, ++stime, ts);
                 try
                 {
-                    if (LogingEvent != null) LogingEvent(new LogInfo(stime, type, log, time, ts));
+                    if (LogingEvent != null && !onEventError) LogingEvent(new LogInfo(stime, type, log, time, ts));
                 }
                 catch (Exception er)
                 {
                     // An exception thrown by a handler is logged through the same writer; the lock
-                    // is re-entrant on the same thread, so this does not deadlock, but a handler
-                    // that fails on every entry recurses without bound.
-                    WriteLog(er);
+                    // is re-entrant on the same thread, so this does not deadlock. That entry
+                    // raises no event, so a handler that fails on every entry is not called again.
+                    onEventError = true;
+                    try { WriteLog(er); }
+                    finally { onEventError = false; }
                 }
                 // The stopwatch is restarted only after the write and the event, so each span
                 // measures from the end of the previous entry's processing.

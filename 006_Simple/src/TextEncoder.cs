@@ -30,12 +30,16 @@ namespace Simple
                 byte[] bArr = Encoding.Unicode.GetBytes(cArr, i, 1);
                 if (bArr.Length == 2)
                 {
-                    if (bArr[1] == 0)
+                    // Only printable ASCII has full-width forms (U+FF01-U+FF5E); the space becomes
+                    // U+3000 and other characters stay as they are.
+                    if (bArr[1] == 0 && bArr[0] > 32 && bArr[0] < 127)
                     {
                         bArr[0] -= 32;
                         bArr[1] = 255;
                         cArr[i] = Encoding.Unicode.GetChars(bArr)[0];
                     }
+                    else if (cArr[i] == ' ')
+                        cArr[i] = '\u3000';
                 }
             }
             string _str = new string(cArr);
@@ -53,12 +57,15 @@ namespace Simple
                 byte[] bArr = Encoding.Unicode.GetBytes(cArr, i, 1);
                 if (bArr.Length == 2)
                 {
-                    if (bArr[1] == 255)
+                    // Only U+FF01-U+FF5E map back to ASCII; U+3000 becomes the space.
+                    if (bArr[1] == 255 && bArr[0] > 0 && bArr[0] < 95)
                     {
                         bArr[0] += 32;
                         bArr[1] = 0;
                         cArr[i] = Encoding.Unicode.GetChars(bArr)[0];
                     }
+                    else if (cArr[i] == '\u3000')
+                        cArr[i] = ' ';
                 }
             }
             string _str = new string(cArr);

@@ -33,8 +33,8 @@ namespace Simple.Collection
         public int GetHashCode(T obj)
         {
             // Items that EqualsFunc treats as equal must also have equal hash codes here, or
-            // hashed collections will not match them.
-            return obj.GetHashCode();
+            // hashed collections will not match them; with EqualsFunc all share one code.
+            return EqualsFunc == null ? obj.GetHashCode() : 0;
         }
 
         #endregion

@@ -288,7 +288,10 @@ namespace Simple.Config
                 _onRefresh = true;
                 ThreadPool.QueueUserWorkItem((s) =>
                 {
-                    this.Refresh();
+                    // A file that fails to load, for example one saved half-written, is logged
+                    // rather than ending the process.
+                    try { this.Refresh(); }
+                    catch (Exception ex) { Simlog.TraceError(ex); }
                     _onRefresh = false;
                 });
             }
@@ -304,10 +307,12 @@ namespace Simple.Config
             while (true)
             {
                 // Moving the file onto its own path fails while another process holds it. This
-                // waits until the file is free, retrying every 500 ms with no limit.
+                // waits until the file is free, retrying every 500 ms with no limit; a missing
+                // file goes on to the existence check below.
                 try { _setInfo.MoveTo(_setInfo.FullName); }
                 catch
                 {
+                    if (!File.Exists(_setInfo.FullName)) break;
                     Thread.Sleep(500);
                     continue;
                 }
@@ -413,9 +418,6 @@ namespace Simple.Config
                         // only SQLite is accepted.
                         if (!AppSettings["DBSetType"].IsNullOrEmpty())
                         {
-                            if (_dbSets != null)
-                                _dbSets.Dispose();
-
                             string dbType = AppSettings["DBSetType"].IsNullOrEmpty() ? "SQLite" : AppSettings["DBSetType"];
                             switch (dbType)
                             {
@@ -440,6 +442,8 @@ namespace Simple.Config
                                     // keeps the loaded database collection.
                                     if (!conn.IsNullOrEmpty() && (_dbSets == null || !_dbSets.DBConnecter.ConnectionString.EqualsIgnoreCase(conn)))
                                     {
+                                        if (_dbSets != null)
+                                            _dbSets.Dispose();
                                         _dbSets = new DBSetingsCollection(
                                             new SQLiteDBConnecter(conn, AppSettings["DBSetTable"])
                                             , true, true);

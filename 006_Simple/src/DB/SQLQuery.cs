@@ -50,7 +50,7 @@ namespace Simple.DB
         /// <param name="parvalueobject">参数值序列</param>
         public void SetParmValue(params object[] parvalueobject)
         {
-            if (parvalueobject != null)
+            if (parvalueobject != null && Parameters != null)
             {
                 // Null values are dropped before positional matching, so each value after a null
                 // shifts onto the parameter before it.

@@ -539,12 +539,9 @@ namespace Simple.DB
                 adp.Fill(dt);
                 return dt;
             }
-            catch
+            catch (Exception ex)
             {
-                // Any failure returns null with no exception. GetDataTable, GetDataRow and
-                // GetDataScalar pass that null on, so a query error looks the same as an empty
-                // result.
-                return null;
+                throw new Exception(string.Format(TextEncoder.CurrentCultureInfo, "GetDataSet异常:\r\n{0};\r\n错误信息:{1};", sql.Message(), ex.ToString()));
             }
             finally
             {

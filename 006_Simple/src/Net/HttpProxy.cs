@@ -50,13 +50,22 @@ namespace Simple.Net
             // The 60-second timeouts cover only the CONNECT handshake. RecveiveData also uses
             // ReceiveTimeout as its polling limit.
             client.SendTimeout = client.ReceiveTimeout = 60000;
-            this.SendData(client, destHost, destPort);
-            string info = this.RecveiveData(client);
+            try
+            {
+                this.SendData(client, destHost, destPort);
+                string info = this.RecveiveData(client);
 
-            // Any reply without " 200 " fails, and the whole status text becomes the exception
-            // message, e.g. "HTTP/1.1 407 Proxy Authentication Required".
-            if (info.IndexOf(" 200 ") < 0)
-                throw new Exception(info);
+                // Any reply without " 200 " fails, and the whole status text becomes the exception
+                // message, e.g. "HTTP/1.1 407 Proxy Authentication Required".
+                if (info.IndexOf(" 200 ") < 0)
+                    throw new Exception(info);
+            }
+            catch
+            {
+                // A failed handshake closes the socket before the error goes on to the caller.
+                client.Close();
+                throw;
+            }
 
             // Zero means no timeout, so the tunnelled socket blocks indefinitely once it is
             // returned to the caller.
@@ -92,9 +101,9 @@ namespace Simple.Net
             int ret = 0;
             int avail = 0;
             int totals = 0;
-            // The loop stops only when the bytes read so far end in CR LF, so a reply that never
-            // ends that way keeps reading until the timeout.
-            while (ret < 2 || (!recv[ret - 2].Equals((byte)13) || !recv[ret - 1].Equals((byte)10)))
+            // The loop stops only when the bytes read so far hold the blank line (CR LF CR LF) that
+            // ends the headers, so a reply without one keeps reading until the timeout.
+            while (Encoding.Default.GetString(recv, 0, ret).IndexOf("\r\n\r\n") < 0)
             {
                 avail = client.Available;
                 if (avail < 1)
@@ -110,8 +119,9 @@ namespace Simple.Net
                 // Any data that arrives resets the idle counter, so a slow but steady proxy never
                 // times out.
                 if (totals > 0) totals = 0;
-                // Only the bytes reported as available are read. A reply longer than the 1024-byte
-                // buffer makes Receive throw, because the offset and count run past the array.
+                // Only the bytes reported as available are read; the buffer grows to hold a reply
+                // longer than 1024 bytes.
+                if (ret + avail > recv.Length) Array.Resize(ref recv, ret + avail);
                 ret += client.Receive(recv, ret, avail < 1 ? 1 : avail, SocketFlags.None);
             }
             revstr = Encoding.Default.GetString(recv, 0, ret);

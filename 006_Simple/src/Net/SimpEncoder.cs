@@ -21,9 +21,9 @@ namespace Simple.Net
 		{
 			StringBuilder sb = new StringBuilder();
 			// Group 1 is everything up to the last '/' before any '?'. Group 2 is the remaining
-			// name plus an optional query. A path with no '/' does not match and is returned
-			// unchanged.
-			Match match = Regex.Match(path,@"^([^?]*/)([\S\s]{1,256}(?:\.\w{1,50})?(?:\?.+)?)$");
+			// name, which may be empty, plus an optional query. A path with no '/' does not match
+			// and is returned unchanged.
+			Match match = Regex.Match(path,@"^([^?]*/)([\S\s]{0,256}(?:\.\w{1,50})?(?:\?.+)?)$");
 
 			if (!match.Success || match.Groups.Count < 3) return path;
 			string[] subs = match.Groups[1].Value.Split(new char[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
@@ -40,7 +40,7 @@ namespace Simple.Net
 			}
 			// The query after the first '?' is appended without encoding. Only the last segment is
 			// encoded.
-			subs = match.Groups[2].Value.Split(new char[] { '?' }, 2, StringSplitOptions.RemoveEmptyEntries);
+			subs = match.Groups[2].Value.Split(new char[] { '?' }, 2, StringSplitOptions.None);
 			sb.Append(HttpUtility.UrlEncode(subs[0], e).Replace("+", "%20"));
 			if (subs.Length > 1) {
 				sb.Append("?" + subs[1]);
