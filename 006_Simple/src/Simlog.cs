@@ -183,9 +183,9 @@ namespace Simple
                 // several threads.
                 lock (m_trace)
                 {
-                    // The one shared TraceEventCache is used for every call, so cached fields such
-                    // as the thread id or timestamp may not match the current call.
-                    m_trace.TraceEvent(s_cache,TRACE_NAME, traceType , id, Format(message, values));
+                    // A new TraceEventCache for each call, so the thread id and timestamp are this
+                    // call's.
+                    m_trace.TraceEvent(new TraceEventCache(),TRACE_NAME, traceType , id, Format(message, values));
                     if (AutoFlush) m_trace.Flush();
                 }
             }
@@ -340,8 +340,8 @@ namespace Simple
         }
         #endregion
         /// <summary>
-        /// The field is initialised in declaration order, after s_traces. TraceMsg reads it only
-        /// after the static initialisers have finished.
+        /// The field is initialised in declaration order, after s_traces. TraceMsg makes its own
+        /// cache for each call instead of reading this one.
         /// </summary>
         private static TraceEventCache s_cache = new TraceEventCache();
     }

@@ -76,7 +76,7 @@ namespace Simple.Collection
                 for (int i = index; i < count; i++)
                 {
                     t = _list[i];
-                    if (!t.CompareTo(item).Equals(0) || !t.CompareTo(item).Equals(0) && i + 1 >= count)
+                    if (!t.CompareTo(item).Equals(0) || !t.Equals(item) && i + 1 >= count)
                     {
                         if (index > 0 && _list[index - 1].CompareTo(item).Equals(0))
                         {

@@ -220,9 +220,7 @@ namespace Simple.DB
 
             int IEqualityComparer<SQLQuery.Parameter>.GetHashCode(SQLQuery.Parameter obj)
             {
-                // The hash is case-sensitive while Equals ignores case, so names differing only in
-                // case can land in different hash buckets.
-                return obj.Name.GetHashCode();
+                return StringComparer.CurrentCultureIgnoreCase.GetHashCode(obj.Name);
             }
 
             #endregion

@@ -507,7 +507,7 @@ namespace Simple.DB
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(string.Format(TextEncoder.CurrentCultureInfo, "ExeSqlSaving异常:\r\n存储过程名称:{0};参数:\r\n{1};\r\n错误信息:{2};", saving, string.Join("\r\n",parvalue.Select(t => t.ToString()).ToArray()), ex.ToString()));
+                    throw new Exception(string.Format(TextEncoder.CurrentCultureInfo, "ExeSqlSaving异常:\r\n存储过程名称:{0};参数:\r\n{1};\r\n错误信息:{2};", saving, string.Join("\r\n",parvalue.Select(t => Convert.ToString(t)).ToArray()), ex.ToString()));
                 }
                 finally
                 {
@@ -648,7 +648,7 @@ namespace Simple.DB
                 }
                 catch (Exception ex)
                 {
-                    throw new Exception(string.Format(TextEncoder.CurrentCultureInfo, "ExeStoreProc异常:\r\n存储过程名称:{0};参数:\r\n{1};\r\n错误信息:{2};", storename, string.Join("\r\n",pars.Select((t) => t.ToString()).ToArray()), ex.ToString()));
+                    throw new Exception(string.Format(TextEncoder.CurrentCultureInfo, "ExeStoreProc异常:\r\n存储过程名称:{0};参数:\r\n{1};\r\n错误信息:{2};", storename, string.Join("\r\n",pars.Select((t) => Convert.ToString(t)).ToArray()), ex.ToString()));
                 }
                 finally
                 {
