@@ -138,11 +138,7 @@ public class StartTests
     {
         StandInHost.Ensure();
         Assert.Equal(DialogResult.OK, StartDriver.ShowLogin(l => { StartDriver.Fill(l, "yz", "123456", true); StartDriver.Click(l, "btnLogin"); }));
-        int port = ReqHelper.ServerTHHPPort;
-        var closed = new TcpListener(IPAddress.Loopback, 0);
-        closed.Start();
-        ReqHelper.ServerTHHPPort = ((IPEndPoint)closed.LocalEndpoint).Port;
-        closed.Stop();
+        int port = ServerDown();
         RecentLogin.Close(); RecentLogin.Open(); // the program started again: recent logins newest first
         try
         {
@@ -161,6 +157,56 @@ public class StartTests
             Assert.Equal(new[] { 1008, 1009, 1010 }, GardenInfo.Current[3].CurrentTerm.Children.Select(c => c.ID));
         }
         finally { ReqHelper.ServerTHHPPort = port; }
+    }
+
+    [Fact]
+    public void OfflineLoginRefusesAWrongCasePasswordAndAnAccountWithNoStoredGarden()
+    {
+        StandInHost.Ensure();
+        int port = ServerDown();
+        try
+        {
+            RecentLogin.Set("yz", "Abc123", false);   // remembered at an earlier login
+            Assert.Equal("用户名或密码错误。", OfflineLoginRefused("abc123"));
+            AppConfig.DefaultDbSettings["GID_yz"] = "";   // its garden was never synced here
+            Assert.Equal("请检查计算机是否正确连接到互联网。", OfflineLoginRefused("Abc123"));
+        }
+        finally
+        {
+            ReqHelper.ServerTHHPPort = port;
+            RecentLogin.Set("yz", "123456", false);
+            AppConfig.DefaultDbSettings["GID_yz"] = "1";
+        }
+    }
+
+    /// <summary>Points the program at a closed port and returns the stand-in's.</summary>
+    static int ServerDown()
+    {
+        int port = ReqHelper.ServerTHHPPort;
+        var closed = new TcpListener(IPAddress.Loopback, 0);
+        closed.Start();
+        ReqHelper.ServerTHHPPort = ((IPEndPoint)closed.LocalEndpoint).Port;
+        closed.Stop();
+        return port;
+    }
+
+    /// <summary>Logs in as yz with pwd; returns the message WinLoad shows (its dialog is closed after 20 s).</summary>
+    static string OfflineLoginRefused(string pwd)
+    {
+        string shown = null;
+        bool done = false;
+        var end = DateTime.Now.AddSeconds(20);
+        StartDriver.Later(() =>
+        {
+            var box = Application.OpenForms.OfType<MsgBox>().First();
+            shown = StartDriver.Find(box, "labMsg").Text;
+            StartDriver.Click(box, "btnOK");
+        }, () => Application.OpenForms.OfType<MsgBox>().Any());
+        StartDriver.Later(() => { if (!done) Application.OpenForms.OfType<WinLoad>().ToList().ForEach(f => f.Close()); }, () => done || DateTime.Now > end);
+        var result = StartDriver.ShowLogin(l => { StartDriver.Fill(l, "yz", pwd, true); StartDriver.Click(l, "btnLogin"); l.Close(); });
+        done = true;
+        Assert.NotEqual(DialogResult.OK, result);
+        return shown;
     }
 
     [Fact]

@@ -106,7 +106,7 @@ namespace MasterBus
                         }
                         else
                         {
-                            if (!ri.UserPwd.EqualsIgnoreCase(_upwd))
+                            if (ri.UserPwd.IsNullOrEmpty() || !ri.UserPwd.Equals(_upwd))
                             {
                                 //有，但密码错误
                                 Invk(() =>
@@ -116,7 +116,7 @@ namespace MasterBus
                                                                     });
                                 return;
                             }
-                            else if (ri.UserPwd.EqualsIgnoreCase(_upwd))
+                            else if (ri.UserPwd.Equals(_upwd))
                             {
                                 //有，且密码正确
                                 text = "OFF_LINE";
@@ -182,6 +182,14 @@ namespace MasterBus
                         Bus.Core.UserInfo.InitCurrent(_uname, _upwd);
                         Pather.InitUserPath(_uname);
                         CloseReturn(DialogResult.OK);
+                    }
+                    else
+                    {
+                        Invk(() =>
+                        {
+                            MsgBox.Show((Owner as ILForm), text == "OFF_LINE" ? "请检查计算机是否正确连接到互联网。" : "无效的园长帐号。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                            CloseReturn(DialogResult.Abort);
+                        });
                     }
                 });
         }
