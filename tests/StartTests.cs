@@ -179,6 +179,14 @@ public class StartTests
         }
     }
 
+    [Fact]
+    public void SyncOfAGardenTheServerDoesNotKnowReportsFailure()
+    {
+        StandInHost.Ensure();
+        try { Assert.False(DataLoader.SyncData(99, () => { }, t => { })); }
+        finally { GardenInfo.InitCurrent(1); }
+    }
+
     /// <summary>Points the program at a closed port and returns the stand-in's.</summary>
     static int ServerDown()
     {

@@ -30,7 +30,8 @@ namespace MasterBus {
         /// <param name="gid">园ID</param>
         /// <param name="procAct">处理的触发动作，每个执行完成后必须调用此方法</param>
         /// <param name="showText">文本更新动作</param>
-        public static void SyncData(int gid, Action procAct, Action<string> showText) {
+        /// <returns>同步失败时返回 false</returns>
+        public static bool SyncData(int gid, Action procAct, Action<string> showText) {
             // The shared requester stays open only until the finally block closes it. That covers
             // every GetByShare call made below; the queued background work runs after it is
             // closed.
@@ -83,17 +84,25 @@ namespace MasterBus {
 
                 // UpdateModel runs first because UpdateTrace relies on each term's RecordModel,
                 // which UpdateModel loads. RecordUpdateCompleted is raised only when both return
-                // without throwing.
+                // without throwing; a failure is logged.
                 ThreadPool.QueueUserWorkItem(state => {
-                    UpdateModel();
+                    try {
+                        UpdateModel();
 
-                    UpdateTrace();
+                        UpdateTrace();
 
-                    //加载数据完成时可以关闭窗体
-                    if (RecordUpdateCompleted != null) RecordUpdateCompleted();
+                        //加载数据完成时可以关闭窗体
+                        if (RecordUpdateCompleted != null) RecordUpdateCompleted();
+                    }
+                    catch (Exception err) {
+                        Simlog.TraceError("同步档案数据失败。", err);
+                    }
                 });
+                return true;
             }
-            catch {
+            catch (Exception err) {
+                Simlog.TraceError("同步园数据失败。", err);
+                return false;
             }
             finally {
                 ReqHelper.CloseShareRequester();

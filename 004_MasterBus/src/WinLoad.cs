@@ -170,7 +170,15 @@ namespace MasterBus
                         }
                         //将GID保存到本地
                         ShowText("开始同步数据……");
-                        DataLoader.SyncData(GID, () => { AddProc(); }, (tx) => { ShowText(tx); });
+                        if (!DataLoader.SyncData(GID, () => { AddProc(); }, (tx) => { ShowText(tx); }))
+                        {
+                            Invk(() =>
+                            {
+                                MsgBox.Show((Owner as ILForm), "同步数据失败。", "错误", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                CloseReturn(DialogResult.Abort);
+                            });
+                            return;
+                        }
                         Simple.Config.AppConfig.DefaultDbSettings["GID_" + _uname] = GID.ToString();
 
                         CloseReturn(DialogResult.OK);
