@@ -186,6 +186,11 @@ namespace MasterBus
                          {
                              MsgBox.Show ( "代理服务器可用！", "成功" );
                          } ) );
+                    else
+                        this.Invoke ( new Action ( delegate
+                         {
+                             MsgBox.Show ( "代理服务器无法使用：" + responseStr, "失败", MessageBoxButtons.OK, MessageBoxIcon.Error );
+                         } ) );
                 }
                 catch ( Exception ex )
                 {

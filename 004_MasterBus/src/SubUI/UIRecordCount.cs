@@ -47,8 +47,8 @@ namespace MasterBus.SubUI
             if (cla.CurrentTerm == null || cla.CurrentTerm.RecordModel == null) return;
             if (!cla.CurrentTerm.ModelLoaded)
                 cla.CurrentTerm.LoadModel();
-            // The model is still syncing, so the handler is registered only once, guarded by the
-            // UPCOMLETED_REGED status flag.
+            // The model is still syncing, so the handler is registered only once until it runs,
+            // guarded by the UPCOMLETED_REGED status flag.
             if (!cla.CurrentTerm.RecordModel.Loaded)
             {
                 DivWindow.ShowAutoClose(this, "档案信息正在同步中……", 2);
@@ -64,6 +64,7 @@ namespace MasterBus.SubUI
                         // finishes gets listed. The call is marshalled to the UI thread.
                         if (InvokeRequired) this.Invoke(new Action<ClassInfo>(ListChilds), _class); else ListChilds(_class);
                         DataLoader.RecordUpdateCompleted -= completed;
+                        Expansion.SetStatus(this, UPCOMLETED_REGED, false);
                     };
                     DataLoader.RecordUpdateCompleted += completed;
                     Expansion.SetStatus(this, UPCOMLETED_REGED, true);
