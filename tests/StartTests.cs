@@ -160,6 +160,26 @@ public class StartTests
     }
 
     [Fact]
+    public void StartsFromAMovedFolderBeforeAnyoneLoggedIn()
+    {
+        string from = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../004_MasterBus/bin/Debug"));
+        string dir = Path.Combine(Path.GetTempPath(), "masterbus-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        foreach (var f in Directory.GetFiles(from).Where(f => !new[] { "set.config", "IBus.dll" }.Contains(Path.GetFileName(f))))
+            File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+        var set = XElement.Load(Path.Combine(from, "../../res/set.config"));
+        set.Descendants("connString").First().SetAttributeValue("string", Path.Combine(from, "IBus.dll"));   // written where it ran before
+        set.Save(Path.Combine(dir, "set.config"));
+        var program = Process.Start(new ProcessStartInfo("mono", "MasterBus.exe") { WorkingDirectory = dir, UseShellExecute = false });
+        try
+        {
+            Assert.False(program.WaitForExit(8000), "the program ended at its start");
+            Assert.Equal(Path.Combine(dir, "IBus.dll"), XElement.Load(Path.Combine(dir, "set.config")).Descendants("connString").First().Attribute("string").Value);
+        }
+        finally { if (!program.HasExited) program.Kill(); Directory.Delete(dir, true); }
+    }
+
+    [Fact]
     public void OfflineLoginRefusesAWrongCasePasswordAndAnAccountWithNoStoredGarden()
     {
         StandInHost.Ensure();

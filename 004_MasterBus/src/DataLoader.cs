@@ -419,9 +419,8 @@ namespace MasterBus {
                 usesetele = null; connstr = null;
 
                 string tlcdir = AppDomain.CurrentDomain.BaseDirectory;
-                // Directory.GetFiles throws DirectoryNotFoundException when the Account folder
-                // does not exist.
-                string[] filist = Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Account\", "user.config", SearchOption.AllDirectories);
+                // There is no Account folder until someone has logged in.
+                string[] filist = Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Account\") ? Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Account\", "user.config", SearchOption.AllDirectories) : new string[0];
                 foreach (string fil in filist) {
                     usesetele = XElement.Load(fil);
 
