@@ -167,8 +167,11 @@ public class StartTests
         Directory.CreateDirectory(dir);
         foreach (var f in Directory.GetFiles(from).Where(f => !new[] { "set.config", "IBus.dll" }.Contains(Path.GetFileName(f))))
             File.Copy(f, Path.Combine(dir, Path.GetFileName(f)));
+        string before = Path.Combine(dir, "before", "IBus.dll");   // the database where it ran before
+        Directory.CreateDirectory(Path.GetDirectoryName(before));
+        File.Copy(Path.Combine(from, "../../res/IBus.dll"), before);
         var set = XElement.Load(Path.Combine(from, "../../res/set.config"));
-        set.Descendants("connString").First().SetAttributeValue("string", Path.Combine(from, "IBus.dll"));   // written where it ran before
+        set.Descendants("connString").First().SetAttributeValue("string", before);
         set.Save(Path.Combine(dir, "set.config"));
         var program = Process.Start(new ProcessStartInfo("mono", "MasterBus.exe") { WorkingDirectory = dir, UseShellExecute = false });
         try
