@@ -8,7 +8,9 @@ using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
 using System.Threading;
 using Bus.Tools;
 using Xunit;
@@ -52,11 +54,11 @@ public class ToolsTests
         Assert.False(li.AutoLogin);
     }
 
-    [Fact]
-    public void QueuedDownloadReportsSuccessThenFailure()
+    static readonly byte[] Body = { 1, 2, 3, 4, 5 };
+
+    /// <summary>Answers each download with Body, or 404 where ok() says no, and points ReqHelper.DownHost at itself.</summary>
+    static HttpListener Serve(Func<bool> ok)
     {
-        byte[] body = { 1, 2, 3, 4, 5 };
-        bool ok = true;
         int port = FreePort();
         var http = new HttpListener();
         http.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
@@ -66,14 +68,24 @@ public class ToolsTests
             while (http.IsListening)
             {
                 var ctx = http.GetContext();
-                ctx.Response.StatusCode = ok ? 200 : 404;
-                ctx.Response.ContentLength64 = ok ? body.Length : 0;
-                if (ok) ctx.Response.OutputStream.Write(body, 0, body.Length);
+                bool y = ok();
+                ctx.Response.StatusCode = y ? 200 : 404;
+                ctx.Response.ContentLength64 = y ? Body.Length : 0;
+                if (y) ctx.Response.OutputStream.Write(Body, 0, Body.Length);
                 ctx.Response.Close();
             }
         }) { IsBackground = true }.Start();
-        string host = ReqHelper.DownHost, dir = TempDir();
         ReqHelper.DownHost = string.Format("http://127.0.0.1:{0}/", port);
+        return http;
+    }
+
+    [Fact]
+    public void QueuedDownloadReportsSuccessThenFailure()
+    {
+        byte[] body = Body;
+        bool ok = true;
+        string host = ReqHelper.DownHost, dir = TempDir();
+        var http = Serve(() => ok);
         var done = new BlockingCollection<QueueDownloadedEventArgs>();
         QueueDownloadedEventArgs args;
         try
@@ -94,6 +106,89 @@ public class ToolsTests
             ReqHelper.DownHost = host;
             http.Close();
         }
+    }
+
+    [Fact]
+    public void QueueGoesOnAfterCallbacksFailAndItemsAreRemoved()
+    {
+        string host = ReqHelper.DownHost, dir = TempDir(), f;
+        int requests = 0;
+        var gates = new[] { new ManualResetEventSlim(), new ManualResetEventSlim() };   // hold the 4th and 5th download
+        var http = Serve(() => { int n = Interlocked.Increment(ref requests) - 4; if (n == 0 || n == 1) gates[n].Wait(20000); return true; });
+        var done = new BlockingCollection<string>();
+        int max = DownPool.DomainDefaultMaxRequest;
+        try
+        {
+            // a callback failing on a released COM object ends its worker; the next items still download
+            for (int i = 0; i < 3; i++)
+            {
+                f = Path.Combine(dir, i + ".png");
+                DownPool.QueueWorkItem("Rcw", "Face/" + i + ".png", f, a => { done.Add(a.DownloadInfoItem.SavePath); throw new InvalidComObjectException("COM object that has been separated from its underlying RCW cannot be used."); });
+                Assert.True(done.TryTake(out f, 10000));
+            }
+
+            // one at a time: a waiting item is removed while a runs, then b while it runs; each runs once
+            DownPool.DomainDefaultMaxRequest = 1;
+            QueueWorkItemInfo a1 = DownPool.QueueWorkItem("Remove", "Face/a.png", Path.Combine(dir, "a.png"), a => done.Add("a " + a.State));
+            while (Volatile.Read(ref requests) < 4) Thread.Sleep(10);
+            QueueWorkItemInfo b1 = DownPool.QueueWorkItem("Remove", "Face/b.png", Path.Combine(dir, "b.png"), a => done.Add("b " + a.State));
+            QueueWorkItemInfo c1 = DownPool.QueueWorkItem("Remove", "Face/c.png", Path.Combine(dir, "c.png"), a => done.Add("c " + a.State));
+            var remove = typeof(QueueWorkDomain).GetMethod("RemoveItem", BindingFlags.NonPublic | BindingFlags.Instance);
+            remove.Invoke(a1.Domain, new object[] { c1.Key });
+            gates[0].Set();
+            Assert.True(done.TryTake(out f, 10000));
+            Assert.Equal("a Success", f);
+            while (Volatile.Read(ref requests) < 5) Thread.Sleep(10);
+            remove.Invoke(a1.Domain, new object[] { b1.Key });
+            gates[1].Set();
+            Assert.True(done.TryTake(out f, 10000));
+            Assert.Equal("b Success", f);
+            Assert.False(done.TryTake(out f, 1000));
+            Assert.Equal(5, requests);
+        }
+        finally
+        {
+            DownPool.DomainDefaultMaxRequest = max;
+            gates[0].Set();
+            gates[1].Set();
+            ReqHelper.DownHost = host;
+            http.Close();
+        }
+    }
+
+    [Fact]
+    public void DownloadCallbacksRunForTheirOwnDownloadAndHearOfFailure()
+    {
+        bool ok = true;
+        string host = ReqHelper.DownHost, dir = TempDir();
+        var http = Serve(() => ok);
+        var hc = new Simple.Net.HttpClient();
+        int first = 0;
+        var failed = new BlockingCollection<DownloadedArgs>();
+        DownloadedArgs args;
+        try
+        {
+            DownHelper.DownFile(hc, "a.bin", Path.Combine(dir, "a.bin"), RemoteFileNameType.RelativeUri, null, null, a => first++);
+            DownHelper.DownFile(hc, "b.bin", Path.Combine(dir, "b.bin"), RemoteFileNameType.RelativeUri);
+            Assert.Equal(1, first);
+
+            ok = false;
+            DownHelper.DownFile(hc, "c.bin", Path.Combine(dir, "c.bin"), RemoteFileNameType.RelativeUri, null, null, a => failed.Add(a), true);
+            Assert.True(failed.TryTake(out args, 10000));
+            Assert.Equal(DownloadedState.Failed, args.State);
+        }
+        finally
+        {
+            ReqHelper.DownHost = host;
+            http.Close();
+        }
+    }
+
+    [Fact]
+    public void DomainNameKeepsHyphensAndSecureScheme()
+    {
+        Assert.Equal("a-1.service.example", ReqHelper.GetDomainName("http://a-1.service.example/u.do"));
+        Assert.Equal("a.service.example", ReqHelper.GetDomainName("https://a.service.example/"));
     }
 
     [Fact]

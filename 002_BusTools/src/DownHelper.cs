@@ -120,11 +120,14 @@ namespace Bus.Tools
                     break;
             }            
             var saveInfo = new FileInfo(savePath);
+            HttpClientEventHandler b = null;
+            HttpClientEventHandler p = null;
+            HttpClientEventHandler d = null;
+            // The callbacks are detached when the download ends, so a later download on the same
+            // client does not call them again.
+            Action unhook = () => { hc.BeginDownload -= b; hc.OnDownloading -= p; hc.Downloaded -= d; };
             if (downloadBeginCallBack != null || downloadedCallBack != null || downloadingCallBack != null)
             {
-                HttpClientEventHandler b = null;
-                HttpClientEventHandler p = null;
-                HttpClientEventHandler d = null;
                 // One args object is shared by all three callbacks. Data is overwritten by each
                 // event, and State stays Success.
                 var args = new DownloadedArgs(remoteFileName, savePath, DownloadedState.Success, null);
@@ -163,18 +166,28 @@ namespace Bus.Tools
                             }
                             catch (Exception ex)
                             {
-                                // The completion callback receives the exception in its args
-                                // before it is rethrown.
+                                // The completion callback receives the exception in its args; it
+                                // is not rethrown, as that would end the process on this pool thread.
                                 if (downloadedCallBack != null)
                                     downloadedCallBack.Invoke(new DownloadedArgs(remoteFileName, savePath, DownloadedState.Failed, ex));
-                                throw ex;
+                            }
+                            finally
+                            {
+                                unhook();
                             }
                         }
                     });
             }
             else
             {
-                hc.Download(url, savePath, saveInfo.Exists ? appendPos.Equals(-2) ? (long)saveInfo.Length : (long)appendPos : -1);
+                try
+                {
+                    hc.Download(url, savePath, saveInfo.Exists ? appendPos.Equals(-2) ? (long)saveInfo.Length : (long)appendPos : -1);
+                }
+                finally
+                {
+                    unhook();
+                }
             }
         }
         public static void DownFile(string remoteFileName, string savePath)

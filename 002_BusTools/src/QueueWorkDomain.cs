@@ -188,6 +188,11 @@ namespace Bus.Tools
                                     catch (Exception ex)
                                     {
                                         Simlog.TraceError(string.Format("“{0}”域内子线程异常。", string.IsNullOrEmpty(this.Name) ? "DEFAULT" : this.Name), ex);
+                                        // The worker ends here, so it is no longer counted.
+                                        lock (this)
+                                        {
+                                            this._aliveCount--;
+                                        }
                                         // An exception whose message mentions RCW is logged and
                                         // swallowed. Any other is rethrown on the pool thread,
                                         // which in .NET ends the process.
@@ -276,13 +281,17 @@ namespace Bus.Tools
                     // A finished item can only be among the started entries, so only the range
                     // before _pointer is searched.
                     int index = this._qlist.IndexOf(key, 0, this._pointer);
-                    this._qlist.RemoveAt(index);
-                    this._qdict.Remove(key);
-                    // The removed entry sat before the pointer, so later indexes shift down by
-                    // one.
-                    this._pointer--;
-                    if (this._qdict.Count < 1) this._firstMP4 = -1;
-                    else if (this._firstMP4 > 0) this._firstMP4--;
+                    // An item removed by RemoveItem while it ran is no longer listed.
+                    if (index >= 0)
+                    {
+                        this._qlist.RemoveAt(index);
+                        this._qdict.Remove(key);
+                        // The removed entry sat before the pointer, so later indexes shift down by
+                        // one.
+                        this._pointer--;
+                        if (this._qdict.Count < 1) this._firstMP4 = -1;
+                        else if (this._firstMP4 > 0) this._firstMP4--;
+                    }
                 }
                 // Handlers run under the domain lock, so workers and AddItem wait until they
                 // return. Handler exceptions are dropped.
@@ -428,10 +437,13 @@ namespace Bus.Tools
             {
                 if (this.Open)
                 {
+                    int index = this._qlist.IndexOf(md5Key);
+                    if (index < 0) return;
                     this._qdict.Remove(md5Key);
-                    this._qlist.Remove(md5Key);
-                    if (this._pointer > 0) this._pointer--;
-                    if (this._firstMP4 >= 0 && this._qlist.Count > 0) this._firstMP4--;
+                    this._qlist.RemoveAt(index);
+                    // Only an entry before the pointer or the MP4 boundary moves them back.
+                    if (index < this._pointer) this._pointer--;
+                    if (index < this._firstMP4) this._firstMP4--;
                 }
             }
         }

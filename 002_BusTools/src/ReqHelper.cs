@@ -754,7 +754,7 @@ namespace Bus.Tools
         public static string GetDomainName(string host)
         {
             string domain = host;
-            Match m1 = Regex.Match(host, @"^(?:http://)?([\.\w]{3,256})/?", RegexOptions.IgnoreCase);
+            Match m1 = Regex.Match(host, @"^(?:https?://)?([-\.\w]{3,256})/?", RegexOptions.IgnoreCase);
             if (m1.Success)
             {
                 domain = m1.Groups[1].Value;
