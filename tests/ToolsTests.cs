@@ -227,6 +227,7 @@ public class ToolsTests
             dom.SetData("http", port);
             dom.DoCallBack(RunUpdate);
             Assert.Equal("1.0.1.0", dom.GetData("status"));
+            Assert.Equal(false, dom.GetData("corrupt"));
         }
         finally
         {
@@ -245,6 +246,13 @@ public class ToolsTests
         if (Updater.CheckVersion() == VersionStatus.Optional)
         {
             Updater.DownloadPatch();
+            // a patch whose second file fails its check is not unpacked; once whole again, it is
+            string zip = Pather.TempPath + @"Update\" + Path.GetFileName(Updater.DownloadUrl);
+            byte[] good = File.ReadAllBytes(zip), bad = (byte[])good.Clone();
+            bad[System.Text.Encoding.ASCII.GetString(bad).LastIndexOf("PK\u0003\u0004") + 14] ^= 1;   // its CRC
+            File.WriteAllBytes(zip, bad);
+            try { Updater.UnZipPatch(); } catch (Exception) { d.SetData("corrupt", Updater.CheckFree()); }
+            File.WriteAllBytes(zip, good);
             Updater.UnZipPatch();
             Updater.ApplyUpdate();
         }
@@ -274,12 +282,16 @@ public class ToolsTests
         // the digit at index 34 of the name is the number of sizes, index 35 is replaced by each size's number
         string name = "0123456789abcdef0123456789abcdef_v30", video = Clip(Path.Combine(dir, name + ".flv"));
 
+        // the processes run to their end, so none stays in BProcessor's registry of running ones
+        var procs = (System.Collections.IDictionary)typeof(BProcessor).GetField("s_procs", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        int running = procs.Count;
         var info = VideoEncoder.GetInfo(video);
         Assert.Equal(new Size(320, 240), info.Size);
         Assert.Equal(TimeSpan.FromSeconds(3), info.Duration);
         Assert.Equal(44100, info.AudioRate);
 
         VideoEncoder.ZoomImage(1, video, dir, 320, 240);
+        Assert.Equal(running, procs.Count);
         Assert.Equal(new Size(320, 240), Images.GetImageSize(Path.Combine(dir, name + ".jpg")));
         Assert.Equal(new Size(120, 90), Images.GetImageSize(Path.Combine(dir, name.Remove(35) + "2.jpg")));
         Assert.Equal(new Size(320, 240), Images.GetImageSize(Path.Combine(dir, name.Remove(35) + "1.jpg")));
@@ -305,6 +317,9 @@ public class ToolsTests
             Assert.InRange(info.Size.Width, 200, 320);
             Assert.Equal(240, info.Size.Height);
             Assert.Equal(44100, info.AudioRate);
+            // mp4creator -optimize moved the index ahead of the media data
+            string mp4 = System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(output + "clip.mp4"));
+            Assert.InRange(mp4.IndexOf("moov"), 0, mp4.IndexOf("mdat"));
         }
     }
 }

@@ -17,7 +17,7 @@ namespace Bus.Tools
 		const int STUS_AUTORESET_EVENTS = 0x10;
 
 		/// <summary>
-		/// Every started instance is kept here by process ID so that ClearAll can reach it.
+		/// Every running instance is kept here by process ID so that ClearAll can reach it.
 		/// </summary>
 		static Dictionary<int, BProcessor> s_procs = new Dictionary<int, BProcessor>();
 
@@ -170,6 +170,11 @@ namespace Bus.Tools
 			if (!AsyncExecute)
 			{
 				m_workProc.WaitForExit();
+				// No Exited handler runs in this mode, so the entry is removed here.
+				lock (s_procs)
+				{
+					s_procs.Remove(m_lastPID);
+				}
 				OnExited(EventArgs.Empty);
 			}
 

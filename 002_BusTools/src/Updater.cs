@@ -224,6 +224,7 @@ namespace Bus.Tools
                                 file.Dispose();
                                 if (File.Exists(filename))
                                     File.Delete(filename);
+                                throw;
                             }
                         }
                     }

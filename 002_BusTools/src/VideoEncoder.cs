@@ -230,7 +230,7 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
         private static string s_fmtOutVideo = @"-ovc copy -nosound -of rawvideo -o ""{1}.264"" ""{0}""";
         private static string s_fmtOutAudio = @"-ovc frameno -oac copy -of rawaudio -o ""{1}.aac"" ""{0}""";
         private static string s_fmtInVideo = @"-c ""{1}.264"" -rate={2} ""{0}.mp4""";        private static string s_fmtInAudio = @"-c ""{1}.aac"" ""{0}.mp4""";
-        private static string s_fmtEndOption = "-optimize \"{0}\"";        private static string[] s_genralFormats = new[] { ".rmvb", ".avi", ".wmv", ".mpeg", ".flv", ".mkv" };
+        private static string s_fmtEndOption = "-optimize \"{0}.mp4\"";        private static string[] s_genralFormats = new[] { ".rmvb", ".avi", ".wmv", ".mpeg", ".flv", ".mkv" };
         static Regex s_patMCPerc = new Regex(@"Pos: {0,6}(\d{1,6}(?:\.\d)?)s {1,10}(\d{1,6})f \( ?(\d{1,2})%\) {1,6}(\d{1,6}(?:\.\d{2})?)fps Trem: {0,6}(\d{1,6})min {0,6}(\d{1,6})mb ", RegexOptions.IgnoreCase);
         static Regex s_parHBPerc = new Regex(@"^Encoding: task 1 of 1, (\d{1,3}(?:\.\d{1,2})) \%", RegexOptions.IgnoreCase);        static Regex s_patTime = new Regex(@"(?:\s|^)Duration: (\d{2}:\d{2}:\d{2})(?:\.\d{2})?", RegexOptions.IgnoreCase);
         static Regex s_patVideo = new Regex(@"(?:\s|^)Stream #\d\.\d[^:]{0,20}: Video:[ ,\w\(\)]{0,40} (\d{1,4}x\d{1,4})(?:(?: \[[^\]]+\])?, (\d{1,6}) kb/s)?(?: [^,]{1,30})?", RegexOptions.IgnoreCase);
