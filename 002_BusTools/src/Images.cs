@@ -135,11 +135,10 @@ namespace Bus.Tools
                                 if (!File.Exists(filename))
                                 {
                                     bitmap.Save(filename, BitmapSimpleZoom.GetImageEnCodeInfo(Path.GetExtension(filename)), s_defParm);
-                                    // The stream is rewound so the next level decodes from the
-                                    // start. This happens only after a save, so a skipped existing
-                                    // file leaves the stream where it is for the following level.
-                                    stream.Seek(0L, SeekOrigin.Begin);
                                 }
+                                // The stream is rewound so the next level decodes from the
+                                // start, also when an existing file was skipped.
+                                stream.Seek(0L, SeekOrigin.Begin);
                             }
                         }
                         index++;

@@ -437,7 +437,7 @@ namespace Bus.Tools
                 ch = s_deal[start];
                 if (ch.Equals('~') || ((ch.Equals('/') || ch.Equals('\\')) && start.Equals(0)))
                 {
-                    s_deal.Remove(0, 1);
+                    s_deal.Remove(start, 1);
                     num--;
                 }
                 else if (ch.Equals('/') && start.Equals(0))

@@ -188,6 +188,7 @@ namespace Bus.Tools
         /// <returns></returns>
         public static LoginItem GetRecentLoginByClassName(string name)
         {
+            if (s_udict == null) return null;
             s_udict.TryGetValue(name, out name);
             return s_logins.Where(l => l.UserName.EqualsIgnoreCase(name)).FirstOrDefault();
         }
