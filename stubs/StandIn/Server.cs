@@ -3,7 +3,7 @@
  * （ReqHelper.DownHost 的 u.do / img.do 及更新包的普通 GET）。只监听 127.0.0.1，
  * 以工作目录中 data.xml 与 files/ 的副本作答，并把客户端送来的内容存回副本。
  * 用法：mono StandIn.exe [--work DIR] [--thhp PORT] [--http PORT] [--until-eof]（标准输入关闭时退出，供测试使用）
- * THHP 帧格式见 006_Simple/src/Net/THHPRequest.cs，读写方法与客户端共用。
+ * THHP 帧格式见 Simple/src/Net/THHPRequest.cs，读写方法与客户端共用。
  */
 using System;
 using System.Collections.Generic;
