@@ -162,7 +162,7 @@ public class StartTests
     [Fact]
     public void StartsFromAMovedFolderBeforeAnyoneLoggedIn()
     {
-        string from = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../004_MasterBus/bin/Debug"));
+        string from = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../MasterBus/bin/Debug"));
         string dir = Path.Combine(Path.GetTempPath(), "masterbus-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);
         foreach (var f in Directory.GetFiles(from).Where(f => !new[] { "set.config", "IBus.dll" }.Contains(Path.GetFileName(f))))

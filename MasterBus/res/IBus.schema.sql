@@ -1,4 +1,4 @@
--- rebuild: cd 004_MasterBus/res && rm -f IBus.dll && sqlite3 IBus.dll < IBus.schema.sql
+-- rebuild: cd MasterBus/res && rm -f IBus.dll && sqlite3 IBus.dll < IBus.schema.sql
 -- INT / DATETIME where the code casts (int) / (DateTime); keys where the code writes with REPLACE.
 
 -- 002 RecentLogin
