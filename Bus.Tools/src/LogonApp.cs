@@ -1,8 +1,0 @@
-using Simple;
-using Simple.Controls.Web;
-using THHP.Core.OrderSystem;
-using THHP.Core;
-
-namespace Bus.Tools
-{
-}
