@@ -4,7 +4,6 @@ using Simple.Forms;
 using Bus.Tools;
 using Simple.Imaging;
 using System.Drawing;
-using Simple.IO.Media;
 using Simple.Forms.Drawing;
 using System.Windows.Forms;
 

@@ -1,5 +1,4 @@
 using Simple;
-using Simple.Controls.Web;
 
 namespace Bus.Tools
 {

@@ -4,7 +4,6 @@ using System.Threading;
 using System.IO;
 using System.Xml.Linq;
 using Simple;
-using Simple.IO;
 using ICSharpCode.SharpZipLib.Zip;
 using Simple.Net;
 

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml.Linq;
-using Simple.Data;
 using Simple.Config;
 using System.Web.UI.HtmlControls;
 

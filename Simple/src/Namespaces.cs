@@ -1,4 +1,0 @@
-// 以下命名空间只被引用（using），其中的类型都未被使用；各放一个内部占位类型，使这些引用可以编译。
-namespace Simple.Data { internal static class NamespaceHolder { } }
-namespace Simple.IO.Media { internal static class NamespaceHolder { } }
-namespace Simple.Controls.Web { internal static class NamespaceHolder { } }
