@@ -102,21 +102,21 @@ namespace Simple
                     sb.AppendFormat("{{Para {0} = {1}}}\r\n", i + 1, values[i]);
             }
 
-            Exception test = err;
+            Exception current = err;
             // Walks the whole InnerException chain and prints each level's message, stack trace
             // and Data entries, with "---->->->" between levels.
-            while (test != null)
+            while (current != null)
             {
-                sb.AppendFormat("{0} ->\r\n{1} -->\r\n{2}\r\n", title,test.Message, test.StackTrace);
-                if (test.Data != null && test.Data.Count > 0)
+                sb.AppendFormat("{0} ->\r\n{1} -->\r\n{2}\r\n", title,current.Message, current.StackTrace);
+                if (current.Data != null && current.Data.Count > 0)
                 {
                     sb.Append("Data : {\r\n");
-                    foreach (object key in test.Data.Keys)
-                        sb.AppendFormat("{{{0} = {1}}}\r\n", key, test.Data[key]);
+                    foreach (object key in current.Data.Keys)
+                        sb.AppendFormat("{{{0} = {1}}}\r\n", key, current.Data[key]);
                     sb.Append("\r\n}\r\n");
                 }
-                test = test.InnerException;
-                if (test != null)
+                current = current.InnerException;
+                if (current != null)
                     sb.AppendLine("---->->->");
             }
             sb.AppendLine("====>>>>");
@@ -177,16 +177,16 @@ namespace Simple
         /// <param name="values">附加值。</param>
         public static void TraceMsg(TraceEventType traceType, int id, string message, params object[] values)
         {
-            foreach (TraceListener m_trace in Simlog.s_traces)
+            foreach (TraceListener listener in Simlog.s_traces)
             {
                 // Locking on each listener keeps the trace and its flush together when called from
                 // several threads.
-                lock (m_trace)
+                lock (listener)
                 {
                     // A new TraceEventCache for each call, so the thread id and timestamp are this
                     // call's.
-                    m_trace.TraceEvent(new TraceEventCache(),TRACE_NAME, traceType , id, Format(message, values));
-                    if (AutoFlush) m_trace.Flush();
+                    listener.TraceEvent(new TraceEventCache(),TRACE_NAME, traceType , id, Format(message, values));
+                    if (AutoFlush) listener.Flush();
                 }
             }
         }
