@@ -26,7 +26,7 @@ namespace Simple
         private StreamWriter writer = null;
         private LogsType logsType = LogsType.Read;
 
-        private long stime = 0;
+        private long logRow = 0;
         #endregion
         #region CPU性能读取
         private PerformanceCounter cpu = null;
@@ -101,16 +101,16 @@ namespace Simple
                 swlog.Stop();
                 // The separator goes before every entry except the first, so a file never ends
                 // with a trailing line break after the end marker.
-                if (stime > 0) writer.Write("\r\n");
+                if (logRow > 0) writer.Write("\r\n");
 
                 // Only the milliseconds component of the elapsed time is taken, so the value stays
                 // in 0..999; a gap of 2.5 seconds is recorded as 500.
                 int ts = swlog.Elapsed.Milliseconds;
                 if (!justEvent)
-                    writer.Write(logFormat, time, type, log, ++stime, ts);
+                    writer.Write(logFormat, time, type, log, ++logRow, ts);
                 try
                 {
-                    if (LogingEvent != null && !onEventError) LogingEvent(new LogInfo(stime, type, log, time, ts));
+                    if (LogingEvent != null && !onEventError) LogingEvent(new LogInfo(logRow, type, log, time, ts));
                 }
                 catch (Exception er)
                 {
@@ -267,8 +267,8 @@ namespace Simple
                 // The whole remaining stream is read at once, so an earlier ReadLine call only
                 // affects which entries are left.
                 MatchCollection mc = reg.Matches(reader.ReadToEnd());
-                int i1 = mc.Count;
-                for (int i = 0; i < i1; i++)
+                int count = mc.Count;
+                for (int i = 0; i < count; i++)
                 {
                     Match match = mc[i];
                     list.Add(new LogInfo(
@@ -310,7 +310,7 @@ namespace Simple
 
     public class LogInfo
     {
-        private long wtime;
+        private long row;
         private string type;
         private string log;
         private DateTime time;
@@ -318,7 +318,7 @@ namespace Simple
 
         public long LogRow
         {
-            get { return wtime; }
+            get { return row; }
         }
         public string LogType
         {
@@ -337,9 +337,9 @@ namespace Simple
             get { return span; }
         }
 
-        public LogInfo(long wtimePara, string typePara, string logPara, DateTime timePara, int spanPara)
+        public LogInfo(long rowPara, string typePara, string logPara, DateTime timePara, int spanPara)
         {
-            this.wtime = wtimePara;
+            this.row = rowPara;
             this.type = typePara;
             this.log = logPara;
             this.time = timePara;
