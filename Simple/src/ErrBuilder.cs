@@ -96,36 +96,36 @@ namespace Simple
                 if (mInfo != null)
                 {
                     tips.AppendFormat("\r\n方法：[{0}] --> [{1}]", mInfo.DeclaringType.Name, mInfo.ToString());
-                    ParameterInfo[] params1 = mInfo.GetParameters();
+                    ParameterInfo[] parameters = mInfo.GetParameters();
 
                     // Arguments are labelled with parameter names only when their count matches
                     // the method signature exactly. Otherwise each value is listed by position, as
                     // in the else branch.
-                    if (args != null && params1.Length.Equals(args.Length))
+                    if (args != null && parameters.Length.Equals(args.Length))
                     {
                         // Marks where the parameter lines start, so that errParmInfo holds only
                         // those lines. It leaves out errMsg and the method header.
-                        int indexer1 = tips.Length;
-                        foreach (var parm in params1)
+                        int parmInfoStart = tips.Length;
+                        foreach (var parm in parameters)
                         {
                             tips.AppendFormat("{0}:{1} = {{{2}}}\r\n",
                                 parm.ParameterType.FullName,
                                 parm.Name,
                                 args[parm.Position] == null ? "null" : args[parm.Position].ToString());
                         }
-                        errParmInfo = tips.ToString().Substring(indexer1);
+                        errParmInfo = tips.ToString().Substring(parmInfoStart);
                     }
                     else
                     {
                         if (args != null && args.Length > 0)
                         {
                             tips.Append(Environment.NewLine + "{");
-                            int indexer = 0;
-                            foreach (var parm in args)
+                            int position = 0;
+                            foreach (var arg in args)
                             {
                                 // The position counts from 1 and is written in full-width digits.
                                 // For three args this gives 参数１, 参数２ and 参数３.
-                                tips.AppendFormat("参数{1}：{{{0}}}\r\n", parm, (++indexer).GetFullWidth());
+                                tips.AppendFormat("参数{1}：{{{0}}}\r\n", arg, (++position).GetFullWidth());
                             }
                             tips.Append("}");
                         }
