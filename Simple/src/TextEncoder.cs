@@ -42,8 +42,7 @@ namespace Simple
                         cArr[i] = '\u3000';
                 }
             }
-            string _str = new string(cArr);
-            return _str;
+            return new string(cArr);
         }
 
         /// <summary>
@@ -68,8 +67,7 @@ namespace Simple
                         cArr[i] = ' ';
                 }
             }
-            string _str = new string(cArr);
-            return _str;
+            return new string(cArr);
         }
         /// <summary>
         /// 返回 Html 编码字符串

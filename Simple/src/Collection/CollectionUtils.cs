@@ -47,13 +47,11 @@ namespace Simple.Collection
         /// <param name="indexs">顺序的列表索引。</param>
         public static void Switch<T>(this IList<T> list, Action<T> action, params int[] indexs)
         {
-            int k;
             // Indices run in the given order. A repeated index runs the action again, and an empty
             // index list does nothing.
             foreach (var i in indexs)
             {
-                k = i;
-                action(list[k]);
+                action(list[i]);
             }
         }
         /// <summary>
@@ -65,13 +63,11 @@ namespace Simple.Collection
         /// <param name="indexs">顺序的列表索引。</param>
         public static void Switch<T>(this IList<T> list, Action<T, int> action, params int[] indexs)
         {
-            int k;
             foreach (var i in indexs)
             {
-                k = i;
                 // The second argument is the list index, not the position within indexs. Indices
                 // 3, 1 give action(list[3], 3) then action(list[1], 1).
-                action(list[k], k);
+                action(list[i], i);
             }
         }
     }

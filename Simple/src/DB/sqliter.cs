@@ -94,10 +94,8 @@ namespace Simple.DB
                 SQLiteCommand Comm = _myConn.CreateCommand();
                 try
                 {
-                    int ret = -1;
                     Comm.CommandText = sql;
-                    ret = Comm.ExecuteNonQuery();
-                    return ret;
+                    return Comm.ExecuteNonQuery();
                 }
                 catch (Exception e)
                 {
@@ -352,8 +350,7 @@ namespace Simple.DB
                 try
                 {
                     Comm.CommandText = sql;
-                    Object obj = Comm.ExecuteScalar();
-                    return obj;
+                    return Comm.ExecuteScalar();
                 }
                 catch (Exception e)
                 {

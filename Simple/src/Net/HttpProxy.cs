@@ -96,7 +96,6 @@ namespace Simple.Net
         /// <returns>状态信息。</returns>
         private string RecveiveData(Socket client)
         {
-            string revstr = string.Empty;
             byte[] recv = new byte[1024];
             int ret = 0;
             int avail = 0;
@@ -124,8 +123,7 @@ namespace Simple.Net
                 if (ret + avail > recv.Length) Array.Resize(ref recv, ret + avail);
                 ret += client.Receive(recv, ret, avail < 1 ? 1 : avail, SocketFlags.None);
             }
-            revstr = Encoding.Default.GetString(recv, 0, ret);
-            return revstr;
+            return Encoding.Default.GetString(recv, 0, ret);
         }
         #endregion
     }
