@@ -216,7 +216,7 @@ namespace Simple.Collection
 
         IEnumerator IEnumerable.GetEnumerator()
         {
-            return (IEnumerator)_list.GetEnumerator();
+            return _list.GetEnumerator();
         }
         #endregion
 

@@ -61,7 +61,7 @@ namespace Simple.Imaging
 		{
 			// The cut region becomes the strip to split, so its width (or height when vertical)
 			// must divide evenly by count.
-			return new MultiStatusImage(GetImage(rect) as Image,
+			return new MultiStatusImage(GetImage(rect),
 				count, vertical);
 		}
 
