@@ -286,10 +286,10 @@ namespace Simple.DB
                 // KeepConnection has no effect for this method.
                 using (SqlDataReader Reader = Comm.ExecuteReader(CommandBehavior.CloseConnection))
                 {
-                    List<object> db = new List<object>(20);
+                    List<object> values = new List<object>(20);
                     while (Reader.Read())
-                        db.Add(Reader[0]);
-                    return db.ToArray();
+                        values.Add(Reader[0]);
+                    return values.ToArray();
                 }
             }
             catch (Exception ex)
@@ -317,10 +317,10 @@ namespace Simple.DB
                 Comm.CommandText = sqlStr;
                 using (SqlDataReader Reader = Comm.ExecuteReader(CommandBehavior.CloseConnection))
                 {
-                    List<object> db = new List<object>(20);
+                    List<object> values = new List<object>(20);
                     while (Reader.Read())
-                        db.Add(Reader[0]);
-                    return db.ToArray();
+                        values.Add(Reader[0]);
+                    return values.ToArray();
                 }
             }
             catch (Exception ex)
@@ -354,18 +354,18 @@ namespace Simple.DB
                 // results.
                 using (SqlDataReader Reader = Comm.ExecuteReader(CommandBehavior.CloseConnection))
                 {
-                    List<object[]> pp = new List<object[]>(20);
+                    List<object[]> rows = new List<object[]>(20);
                     do
                         while (Reader.Read())
                         {
                             int fieldCount = Reader.FieldCount;
-                            object[] goldPara = new object[fieldCount];
+                            object[] row = new object[fieldCount];
                             for (int i = 0; i < fieldCount; i++)
-                                goldPara[i] = Reader[i];
-                            pp.Add(goldPara);
+                                row[i] = Reader[i];
+                            rows.Add(row);
                         }
                     while (Reader.NextResult());
-                    return pp;
+                    return rows;
                 }
             }
             catch (Exception ex)
@@ -393,18 +393,18 @@ namespace Simple.DB
                 Comm.CommandText = sqlStr;
                 using (SqlDataReader Reader = Comm.ExecuteReader(CommandBehavior.CloseConnection))
                 {
-                    List<object[]> pp = new List<object[]>(20);
+                    List<object[]> rows = new List<object[]>(20);
                     do
                         while (Reader.Read())
                         {
                             int fieldCount = Reader.FieldCount;
-                            object[] goldPara = new object[fieldCount];
+                            object[] row = new object[fieldCount];
                             for (int i = 0; i < fieldCount; i++)
-                                goldPara[i] = Reader[i];
-                            pp.Add(goldPara);
+                                row[i] = Reader[i];
+                            rows.Add(row);
                         }
                     while (Reader.NextResult());
-                    return pp;
+                    return rows;
                 }
             }
             catch (Exception ex)
@@ -482,23 +482,23 @@ namespace Simple.DB
                     // Same mapping as ExeStoreProc: parvalue feeds Input parameters in order,
                     // while output, input-output and return slots are collected by name. The
                     // returned array follows derivation order, e.g. {@RETURN_VALUE, @newId}.
-                    foreach (SqlParameter var in Comm.Parameters)
-                        switch (var.Direction)
+                    foreach (SqlParameter parameter in Comm.Parameters)
+                        switch (parameter.Direction)
                         {
                             case ParameterDirection.Input :
-                                var.Value = parvalue[j];
+                                parameter.Value = parvalue[j];
                                 j++;
                                 break;
                             case ParameterDirection.InputOutput :
-                                var.Value = DBNull.Value;
-                                outputPar.Add(var.ParameterName);
+                                parameter.Value = DBNull.Value;
+                                outputPar.Add(parameter.ParameterName);
                                 break;
                             case ParameterDirection.Output :
-                                var.Value = DBNull.Value;
-                                outputPar.Add(var.ParameterName);
+                                parameter.Value = DBNull.Value;
+                                outputPar.Add(parameter.ParameterName);
                                 break;
                             case ParameterDirection.ReturnValue :
-                                outputPar.Add(var.ParameterName);
+                                outputPar.Add(parameter.ParameterName);
                                 break;
                         }
                     Comm.ExecuteNonQuery();
@@ -585,7 +585,7 @@ namespace Simple.DB
         /// <param name="storename">存储过程名称。</param>
         public List<object[]> ExeStoreProc(string storename, params object[] pars)
         {
-            List<object[]> r = null;
+            List<object[]> rows = null;
             if (MyConn.State != System.Data.ConnectionState.Open) MyConn.Open(); 
             using (SqlCommand Comm = MyConn.CreateCommand())
             {
@@ -600,23 +600,23 @@ namespace Simple.DB
                     // first. Only Input parameters consume entries from pars, so pars must hold
                     // exactly the inputs, in order. Fewer values throws IndexOutOfRange, and extra
                     // values are ignored.
-                    foreach (SqlParameter var in Comm.Parameters)
-                        switch (var.Direction)
+                    foreach (SqlParameter parameter in Comm.Parameters)
+                        switch (parameter.Direction)
                         {
                             case ParameterDirection.Input:
-                                var.Value = pars[j];
+                                parameter.Value = pars[j];
                                 j++;
                                 break;
                             case ParameterDirection.InputOutput:
-                                var.Value = DBNull.Value;
-                                outputPar.Add(var.ParameterName);
+                                parameter.Value = DBNull.Value;
+                                outputPar.Add(parameter.ParameterName);
                                 break;
                             case ParameterDirection.Output:
-                                var.Value = DBNull.Value;
-                                outputPar.Add(var.ParameterName);
+                                parameter.Value = DBNull.Value;
+                                outputPar.Add(parameter.ParameterName);
                                 break;
                             case ParameterDirection.ReturnValue:
-                                outputPar.Add(var.ParameterName);
+                                outputPar.Add(parameter.ParameterName);
                                 break;
                         }
                     // CloseConnection closes the shared connection when the reader is disposed,
@@ -625,15 +625,15 @@ namespace Simple.DB
                     // consumed.
                     using (SqlDataReader Reader = Comm.ExecuteReader(CommandBehavior.CloseConnection))
                     {
-                        r = new List<object[]>(20);
+                        rows = new List<object[]>(20);
                         do
                             while (Reader.Read())
                             {
                                 int fieldCount = Reader.FieldCount;
-                                object[] goldPara = new object[fieldCount];
+                                object[] row = new object[fieldCount];
                                 for (int i = 0; i < fieldCount; i++)
-                                    goldPara[i] = Reader[i];
-                                r.Add(goldPara);
+                                    row[i] = Reader[i];
+                                rows.Add(row);
                             }
                         while (Reader.NextResult());
                     }
@@ -643,7 +643,7 @@ namespace Simple.DB
                     // so callers see just the result rows. A single output whose value is DBNull
                     // still becomes a row, since its text is empty.
                     if (outputPar.Count > 0 && (outputPar.Count > 1 || (outputPar.Count == 1 && !Comm.Parameters[outputPar[0]].Value.ToString().Equals("0"))))
-                        r.Insert(0, outputPar.Select((t) => Comm.Parameters[t].Value).ToArray());
+                        rows.Insert(0, outputPar.Select((t) => Comm.Parameters[t].Value).ToArray());
                 }
                 catch (Exception ex)
                 {
@@ -655,7 +655,7 @@ namespace Simple.DB
                     if (!KeepConnection) MyConn.Close();
                 }
             }
-            return r;
+            return rows;
         }
         #endregion
 
