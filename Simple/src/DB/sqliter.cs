@@ -523,7 +523,7 @@ namespace Simple.DB
                     // CloseConnection ends the shared connection when the reader closes, even with
                     // KeepConnect set.
                     SQLiteDataReader mydr = Comm.ExecuteReader(CommandBehavior.CloseConnection);
-                    List<object[]> result = drtoarray(mydr);
+                    List<object[]> result = ReadRows(mydr);
                     mydr.Close();
                     return result;
                 }
@@ -559,7 +559,7 @@ namespace Simple.DB
                     Comm.CommandText = sql;
                     setPar(Comm, pars);
                     using (SQLiteDataReader mydr = Comm.ExecuteReader())
-                        return drtoarray(mydr);
+                        return ReadRows(mydr);
                 }
                 finally
                 {
@@ -574,29 +574,29 @@ namespace Simple.DB
         /// Walks every result set of a batch, so rows from several SELECTs end up in one list and
         /// may differ in width.
         /// </summary>
-        private static List<object[]> drtoarray(SQLiteDataReader mydr)
+        private static List<object[]> ReadRows(SQLiteDataReader mydr)
         {
             List<object[]> result = new List<object[]>();
             do
             {
                 while (mydr.Read())
                 {
-                    var ColLength = mydr.FieldCount;
-                    object[] obja = new object[ColLength];
-                    for (int i = 0; i < ColLength; i++)
+                    var fieldCount = mydr.FieldCount;
+                    object[] row = new object[fieldCount];
+                    for (int i = 0; i < fieldCount; i++)
                     {
                         try
                         {
                             // A value that cannot be read is stored as DBNull instead of stopping
                             // the whole read.
-                            obja[i] = mydr.GetValue(i);
+                            row[i] = mydr.GetValue(i);
                         }
                         catch
                         {
-                            obja[i] = Convert.DBNull;
+                            row[i] = Convert.DBNull;
                         }
                     }
-                    result.Add(obja);
+                    result.Add(row);
                 }
             } while (mydr.NextResult());
 
@@ -710,7 +710,7 @@ namespace Simple.DB
             {
                 _myConn.Open();
             }
-            catch (Exception firex)
+            catch (Exception firstError)
             {
                 try
                 {
@@ -722,7 +722,7 @@ namespace Simple.DB
                 }
                 catch
                 {
-                    throw firex;
+                    throw firstError;
                 }
                 try
                 {
