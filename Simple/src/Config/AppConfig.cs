@@ -350,10 +350,10 @@ namespace Simple.Config
                     _appSets = new SettingsCollection(_set, "set", "key", "value", false);
 
                     if (_connStrSets != null) _connStrSets.Dispose();
-                    var xcg = _set.Element("SqlConactStrings");
-                    if (xcg != null)
+                    var section = _set.Element("SqlConactStrings");
+                    if (section != null)
                     {
-                        _connStrSets = new SettingsCollection(xcg, "connString", "name", "string", false);
+                        _connStrSets = new SettingsCollection(section, "connString", "name", "string", false);
                         // The entry named Default becomes the main connection string. If the
                         // section exists without a Default entry, the previous value is kept.
                         if (_connStrSets.ContainsKey("Default"))
@@ -366,15 +366,15 @@ namespace Simple.Config
                     }
 
                     if (_cusSets != null) _cusSets.Dispose();
-                    xcg = _set.Element("CustomSettings");
-                    if (xcg == null)
+                    section = _set.Element("CustomSettings");
+                    if (section == null)
                     {
                         // A missing CustomSettings element is created and attached to the root, so
                         // Flush writes it back to the file.
-                        xcg = new XElement("CustomSettings");
-                        _set.Add(xcg);
+                        section = new XElement("CustomSettings");
+                        _set.Add(section);
                     }
-                    _cusSets = new SettingsCollection(xcg, "set", "key", "value", true);
+                    _cusSets = new SettingsCollection(section, "set", "key", "value", true);
 
                     if (_groups != null)
                     {
@@ -385,30 +385,30 @@ namespace Simple.Config
                     _groups = new SettingsGroup(_set);
                     // Every other child element of the root is a group; set, SqlConactStrings and
                     // CustomSettings are excluded.
-                    var gss = from nd in _set.Elements()
+                    var groupElements = from nd in _set.Elements()
                               where !nd.Name.LocalName.Equals("set") && !nd.Name.LocalName.Equals("SqlConactStrings") && !nd.Name.LocalName.Equals("CustomSettings")
                               select nd;
-                    foreach (var g in gss)
+                    foreach (var group in groupElements)
                     {
-                        var cs = g.Elements().ToArray();
+                        var items = group.Elements().ToArray();
                         // Element, key and value names come from the group's first child: its
                         // element name, first attribute and second attribute. They default to set,
                         // key and value. Example: <Colors><c id="a" v="b"/></Colors> gives c, id
                         // and v.
-                        string gn = "set", kn = "key", vn = "value";
-                        if (cs.Length > 0)
+                        string itemName = "set", keyName = "key", valueName = "value";
+                        if (items.Length > 0)
                         {
-                            gn = cs[0].Name.LocalName;
-                            if (cs[0].FirstAttribute != null)
-                                kn = cs[0].FirstAttribute.Name.LocalName;
-                            if (cs[0].FirstAttribute != null && cs[0].FirstAttribute.NextAttribute != null)
-                                vn = cs[0].FirstAttribute.NextAttribute.Name.LocalName;
+                            itemName = items[0].Name.LocalName;
+                            if (items[0].FirstAttribute != null)
+                                keyName = items[0].FirstAttribute.Name.LocalName;
+                            if (items[0].FirstAttribute != null && items[0].FirstAttribute.NextAttribute != null)
+                                valueName = items[0].FirstAttribute.NextAttribute.Name.LocalName;
                         }
                         // Case is ignored only when the group has an ignoreCaseSettings attribute
                         // that converts to true.
-                        var cg = g.Attribute("ignoreCaseSettings");
-                        _groups.Add(new SettingsCollection(g, gn, kn, vn, true,
-                            cg != null && cg.Value.ToBool(false)));
+                        var ignoreCaseAttr = group.Attribute("ignoreCaseSettings");
+                        _groups.Add(new SettingsCollection(group, itemName, keyName, valueName, true,
+                            ignoreCaseAttr != null && ignoreCaseAttr.Value.ToBool(false)));
                     }
                     try
                     {
