@@ -9,7 +9,7 @@ namespace Simple.Imaging
 	/// </summary>
 	public class MultiStatusImage : IDisposable
     {
-		private Bitmap[] _stus = null;
+		private Bitmap[] _states = null;
 		private int _count = 0;
 		private int _size = 0;
 		private bool _vertical = false;		//按纵向拆分
@@ -90,7 +90,7 @@ namespace Simple.Imaging
 		/// </summary>
 		private void BuildStatus(Image source)
 		{
-			_stus = new Bitmap[_count];
+			_states = new Bitmap[_count];
 			Point start = Point.Empty;
 			// The start point moves one state size per step, so state i begins at i times _size;
 			// with size 40, at 0, 40, 80 and so on.
@@ -102,7 +102,7 @@ namespace Simple.Imaging
 				else
 					bmp = new Bitmap(_size, source.Height);
 				DrawUnitImage(source, bmp, start);
-				_stus[i] = bmp;
+				_states[i] = bmp;
 				if (_vertical)
 					start.Offset(0, _size);
 				else
@@ -134,7 +134,7 @@ namespace Simple.Imaging
 		/// </summary>
 		public Bitmap this[int index]
 		{
-			get { return _stus[index]; }
+			get { return _states[index]; }
 		}
 
 		/// <summary>
@@ -157,16 +157,16 @@ namespace Simple.Imaging
 
 		public void Dispose()
 		{
-			if (_stus != null)
+			if (_states != null)
 			{
-				for (int i = 0; i < _stus.Length; i++)
+				for (int i = 0; i < _states.Length; i++)
 				{
 					// Each state bitmap is disposed once and the array cleared, so a second
 					// Dispose call does nothing.
-					_stus[i].Dispose();
-					_stus[i] = null;
+					_states[i].Dispose();
+					_states[i] = null;
 				}
-				_stus = null;
+				_states = null;
 			}
 		}
 

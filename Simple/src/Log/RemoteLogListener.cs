@@ -10,20 +10,20 @@ namespace Simple.Log
     {
         static RemoteLogListener()
         {
-            tServer = null;
+            s_socket = null;
             // One UDP socket is shared by every instance and is created when the type is first
             // used.
-            tServer = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            s_socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
         }
-        private static Socket tServer;
+        private static Socket s_socket;
 
-        private System.Net.IPEndPoint ipoint = null;
+        private System.Net.IPEndPoint remoteEndPoint = null;
 
         public RemoteLogListener() { }
         /// <summary>
         /// 指定访问远程IP和端口。
         /// </summary>
-        public System.Net.IPEndPoint RemoteEndPoint { get { return ipoint; } set { ipoint = value; } }
+        public System.Net.IPEndPoint RemoteEndPoint { get { return remoteEndPoint; } set { remoteEndPoint = value; } }
 
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace Simple.Net
         /// <summary>
         /// 类型
         /// </summary>
-        private FtpListItemType dtype = FtpListItemType.File;
+        private FtpListItemType itemType = FtpListItemType.File;
         /// <summary>
         /// 时间
         /// </summary>
@@ -51,9 +51,9 @@ namespace Simple.Net
             // other unlisted type keeps the default File.
             switch (mt.Groups[1].Value)//再把详细信息中的类型提取出来
             {
-                case "cdir": dtype = FtpListItemType.CurrentDirectory; break;
-                case "pdir": dtype = FtpListItemType.ParentDirectory; break;
-                case "dir": dtype = FtpListItemType.Directory; break;
+                case "cdir": itemType = FtpListItemType.CurrentDirectory; break;
+                case "pdir": itemType = FtpListItemType.ParentDirectory; break;
+                case "dir": itemType = FtpListItemType.Directory; break;
             }
             // Without a size fact the group is empty, TryParse fails and the length becomes 0.
             long.TryParse(mt.Groups[2].Value, out length); //提取长度
@@ -88,7 +88,7 @@ namespace Simple.Net
         /// </summary>
         public FtpListItemType ItemType
         {
-            get { return dtype; }
+            get { return itemType; }
         }
 
         /// <summary>

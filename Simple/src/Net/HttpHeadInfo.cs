@@ -23,7 +23,7 @@ namespace Simple.Net
         /// <summary>
         /// Keys are stored upper-cased, so header lookups ignore case.
         /// </summary>
-        private Dictionary<string, string> _base = new Dictionary<string, string>(16);
+        private Dictionary<string, string> _headers = new Dictionary<string, string>(16);
         #endregion
 
         #region -----公开属性-----
@@ -47,8 +47,8 @@ namespace Simple.Net
                 // The lookup key is upper-cased to match the stored keys. A null key throws, and a
                 // missing header returns an empty string rather than null.
                 string key = headKey.ToUpper();
-                if (this._base.ContainsKey(key))
-                    return this._base[key];
+                if (this._headers.ContainsKey(key))
+                    return this._headers[key];
                 else
                     return string.Empty;
             }
@@ -84,10 +84,10 @@ namespace Simple.Net
                 keyVal = line.Split(new char[] { ':' }, 2);
                 string key = keyVal[0].Trim().ToUpper();
                 // When a header repeats, the last value wins.
-                if (!this._base.ContainsKey(key))
-                    this._base.Add(key, keyVal[1].Trim());
+                if (!this._headers.ContainsKey(key))
+                    this._headers.Add(key, keyVal[1].Trim());
                 else
-                    this._base[key] = keyVal[1].Trim();
+                    this._headers[key] = keyVal[1].Trim();
             }
             // A missing or non-numeric Content-Length leaves ContentLength at 0.
             long.TryParse(this["Content-Length"], out this.contLen);

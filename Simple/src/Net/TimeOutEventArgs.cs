@@ -8,15 +8,15 @@ namespace Simple.Net
         /// <summary>
         /// The default is true, so a handler that leaves ReConnect untouched asks for a reconnect.
         /// </summary>
-        private bool conn = true;
+        private bool reConnect = true;
 
         /// <summary>
         /// 获取或设置超时后是否重新连接。
         /// </summary>
         public bool ReConnect
         {
-            get { return conn; }
-            set { conn = value; }
+            get { return reConnect; }
+            set { reConnect = value; }
         }
     }
 }
