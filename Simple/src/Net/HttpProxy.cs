@@ -97,12 +97,12 @@ namespace Simple.Net
         private string RecveiveData(Socket client)
         {
             byte[] recv = new byte[1024];
-            int ret = 0;
+            int received = 0;
             int avail = 0;
             int totals = 0;
             // The loop stops only when the bytes read so far hold the blank line (CR LF CR LF) that
             // ends the headers, so a reply without one keeps reading until the timeout.
-            while (Encoding.Default.GetString(recv, 0, ret).IndexOf("\r\n\r\n") < 0)
+            while (Encoding.Default.GetString(recv, 0, received).IndexOf("\r\n\r\n") < 0)
             {
                 avail = client.Available;
                 if (avail < 1)
@@ -120,10 +120,10 @@ namespace Simple.Net
                 if (totals > 0) totals = 0;
                 // Only the bytes reported as available are read; the buffer grows to hold a reply
                 // longer than 1024 bytes.
-                if (ret + avail > recv.Length) Array.Resize(ref recv, ret + avail);
-                ret += client.Receive(recv, ret, avail < 1 ? 1 : avail, SocketFlags.None);
+                if (received + avail > recv.Length) Array.Resize(ref recv, received + avail);
+                received += client.Receive(recv, received, avail < 1 ? 1 : avail, SocketFlags.None);
             }
-            return Encoding.Default.GetString(recv, 0, ret);
+            return Encoding.Default.GetString(recv, 0, received);
         }
         #endregion
     }

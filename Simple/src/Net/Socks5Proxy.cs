@@ -159,17 +159,17 @@ namespace Simple.Net
         private byte[] ReceiveData(Socket client, int size)
         {
             byte[] data = new byte[size];
-            int ret = 0;
-            int rev = 0;
+            int received = 0;
+            int count = 0;
             int totals = 0;
-            while (ret < size)
+            while (received < size)
             {
                 // Blocking Receive returning 0 means the peer closed. Because of the
                 // sleep-and-retry below, a closed connection ends only when the idle timeout is
                 // reached.
-                rev = client.Receive(data, ret, size - ret, SocketFlags.None);
-                ret += rev;
-                if (rev < 1)
+                count = client.Receive(data, received, size - received, SocketFlags.None);
+                received += count;
+                if (count < 1)
                 {
                     System.Threading.Thread.Sleep(10);
                     totals += 10;
