@@ -57,9 +57,9 @@ namespace Simple.DB
                 parvalueobject = parvalueobject.Where(t => t != null).ToArray(); /*将非null的值重新整合成数组*/
                 // Only min(parameters, values) are assigned, for example 3 parameters and 2 values
                 // set only the first two.
-                int l = Parameters.Count > parvalueobject.Length ? parvalueobject.Length : Parameters.Count;
+                int count = Parameters.Count > parvalueobject.Length ? parvalueobject.Length : Parameters.Count;
                 // Count() forces the lazy Select to run; without it no value would be assigned.
-                parvalueobject.Take(l).Select((t, i) => Parameters[i].Value = t).Count();
+                parvalueobject.Take(count).Select((t, i) => Parameters[i].Value = t).Count();
             }
         }
         public void SetParmValue(Dictionary<string, object> parms)
@@ -70,10 +70,10 @@ namespace Simple.DB
                 // with no match is left unchanged.
                 if (!parms.Count.Equals(Parameters.Count))
                     throw new Exception("亲~参数的数目不匹配哦！");
-                var g = Parameters.Join(parms, o => o.Name, i => i.Key, (o, i) => new { Parm = o, Val = i },
+                var pairs = Parameters.Join(parms, o => o.Name, i => i.Key, (o, i) => new { Parm = o, Val = i },
                     TextEncoder.StringIgnoreCaseEqualiter);
-                foreach (var a in g)
-                    a.Parm.Value = a.Val.Value;
+                foreach (var pair in pairs)
+                    pair.Parm.Value = pair.Val.Value;
             }
         }
         /// <summary>
