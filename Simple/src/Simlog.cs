@@ -19,7 +19,7 @@ namespace Simple
         /// <summary>
         /// Used as the event id whenever a caller supplies none.
         /// </summary>
-        internal const int DEFAULT_ID = 0x0000;
+        internal const int DEFAULT_ID = 0;
         #endregion
         #region -----公开属性-----
 
