@@ -527,16 +527,16 @@ namespace Simple.DB
             if (MyConn.State != ConnectionState.Closed) MyConn.Close();
             SqlCommand comm = new SqlCommand();
             SqlDataAdapter adp = null;
-            DataSet dt = null;
+            DataSet ds = null;
             try
             {
                 comm.CommandText = sql.SQLString;
                 setPar(comm, sql.Parameters);
                 comm.Connection = MyConn;
                 adp = new SqlDataAdapter(comm);
-                dt = new DataSet();
-                adp.Fill(dt);
-                return dt;
+                ds = new DataSet();
+                adp.Fill(ds);
+                return ds;
             }
             catch (Exception ex)
             {
@@ -547,7 +547,7 @@ namespace Simple.DB
                 if (adp != null) adp.Dispose();
                 // The DataSet is disposed before it is returned. For DataSet this frees no data,
                 // so the tables stay readable by the caller.
-                if (dt != null) dt.Dispose();
+                if (ds != null) ds.Dispose();
                 comm.Dispose();
                 // Closing happens unconditionally, unlike the other methods, which honour
                 // KeepConnection.
@@ -556,9 +556,9 @@ namespace Simple.DB
         }
         public DataTable GetDataTable(SQLQuery sql)
         {
-            DataSet dt = GetDataSet(sql);
-            if (dt == null) return null;
-            else if (dt.Tables.Count > 0) return dt.Tables[0];
+            DataSet ds = GetDataSet(sql);
+            if (ds == null) return null;
+            else if (ds.Tables.Count > 0) return ds.Tables[0];
             else return null;
         }
         public DataRow GetDataRow(SQLQuery sql)
