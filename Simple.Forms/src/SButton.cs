@@ -397,11 +397,11 @@ namespace Simple.Forms {
       DefaultValue( false )]
     public bool TabButton {
       get {
-        return Simple.Forms.Expansion.GetStatus( this, TAB_BUTTON );
+        return Simple.Expansion.GetStatus( this, TAB_BUTTON );
       }
       set {
         if ( value != TabButton ) {
-          Simple.Forms.Expansion.SetStatus( this, TAB_BUTTON, value );
+          Simple.Expansion.SetStatus( this, TAB_BUTTON, value );
           Invalidate();
         }
       }
@@ -440,11 +440,11 @@ namespace Simple.Forms {
     [Description( "是否Toggle按钮。" ), DefaultValue( false )]
     public bool ToggleButton {
       get {
-        return Simple.Forms.Expansion.GetStatus( this, BTN_TOGGLE );
+        return Simple.Expansion.GetStatus( this, BTN_TOGGLE );
       }
       set {
         if ( value != ToggleButton ) {
-          Simple.Forms.Expansion.SetStatus( this, BTN_TOGGLE, value );
+          Simple.Expansion.SetStatus( this, BTN_TOGGLE, value );
         }
       }
     }
@@ -457,11 +457,11 @@ namespace Simple.Forms {
     [Description( "Toggle状态。" )]
     public bool ToggleState {
       get {
-        return Simple.Forms.Expansion.GetStatus( this, STUS_TOGGLE );
+        return Simple.Expansion.GetStatus( this, STUS_TOGGLE );
       }
       set {
         if ( value != ToggleState ) {
-          Simple.Forms.Expansion.SetStatus( this, STUS_TOGGLE, value );
+          Simple.Expansion.SetStatus( this, STUS_TOGGLE, value );
           // The Toggle bit is flipped first, then MultiStatusSource and ToggleMultSource swap;
           // assigning MultiStatusSource pushes the new set's images into the normal, hover, down
           // and disabled states, so setting the same ToggleState twice does nothing and an even
