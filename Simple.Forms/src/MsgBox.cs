@@ -16,7 +16,7 @@ namespace Simple.Forms
         : ILForm
     {
         /// <summary> 以Owner为窗体属性的静态样式 </summary>
-        public static FormAutoStyle BoxStyleParent { get { return MsgBox.cg; } set { MsgBox.cg = value; } }
+        public static FormAutoStyle BoxStyleParent { get { return MsgBox.s_boxStyleParent; } set { MsgBox.s_boxStyleParent = value; } }
         private const ushort MB_OK = 0x00;
         private const ushort MB_ICONHAND = 0x0010;
         private const ushort MB_ICONQUESTION = 0x0020;
@@ -263,18 +263,18 @@ namespace Simple.Forms
             MinimumSize=Size.Empty;
             // labMsg auto-sizes, so long text widens the dialog.
             Width = labMsg.Right + 15;
-            Control _lblast = labMsg;
+            Control lastLabel = labMsg;
             if (labHlp.Visible)
             {
-                labHlp.Top = _lblast.Bottom+10;
-                _lblast = labHlp;
+                labHlp.Top = lastLabel.Bottom+10;
+                lastLabel = labHlp;
             }
             if (lnkHelp.Visible)
             {
-                lnkHelp.Top = _lblast.Bottom + 10;
-                _lblast = lnkHelp;
+                lnkHelp.Top = lastLabel.Bottom + 10;
+                lastLabel = lnkHelp;
             }
-            flpBtns.Top = (_lblast.Bottom > picIcon.Bottom ?_lblast.Bottom : picIcon.Bottom) + 10;
+            flpBtns.Top = (lastLabel.Bottom > picIcon.Bottom ?lastLabel.Bottom : picIcon.Bottom) + 10;
             uCheck.Top = flpBtns.Top + 13;
             // Height stops 8px under the buttons, while txtDetail starts 15px under them, so
             // details begin collapsed.
@@ -791,7 +791,7 @@ namespace Simple.Forms
 
         }
         
-        private static FormAutoStyle cg;
+        private static FormAutoStyle s_boxStyleParent;
         private System.ComponentModel.IContainer components = null;
         private ILButton btnOK;
         private ILButton btnAbort;
