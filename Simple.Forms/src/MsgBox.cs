@@ -123,10 +123,8 @@ namespace Simple.Forms
                 _alertChecker = alertChecker;
                 labMsg.Text = msgText;
                 Text = string.IsNullOrEmpty(caption) ? string.Empty : caption;
-                // An explicit owner must be a Form, or the cast throws, wrapped by the catch
-                // below.
                 if (owner != null)
-                    Owner = (Form)owner;
+                    Owner = owner;
                 else
                 {
                     // Without an explicit owner, the active form is preferred, but only if it is
