@@ -247,14 +247,14 @@ namespace Simple.Forms
                 List<ILListItem> selectedItems = new List<ILListItem>(loIndex - topIndex + 1);
                 while (topIndex <= loIndex)
                 {
-                    ILListItem item = items[topIndex] as ILListItem;
+                    ILListItem item = items[topIndex];
                     if (screenRect.IntersectsWith(item.RectangleToScreen(item.ClientRectangle)) && item.Visible)
                     {
                         selectedItems.Add(items[topIndex]);
                     }
                     topIndex++;
                 }
-                this._parent.SelectedItems = (ILListSelectionCollection)selectedItems;
+                this._parent.SelectedItems = selectedItems;
             }
         }
         #endregion
