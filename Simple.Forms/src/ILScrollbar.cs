@@ -410,7 +410,7 @@ namespace Simple.Forms
                 // Offset since the press, in screen pixels. The result is held between the track
                 // top (_upArrow.Height) and track top plus _scrollSpan. E.g. with arrow 14, span
                 // 40, start Y 30 and a move of +50, the thumb stops at 54.
-                float delda = (float)Control.MousePosition.Y - (float)_mousePoint.Y;
+                float delda = Control.MousePosition.Y - _mousePoint.Y;
                 if (delda > _scrollSpan) delda = _scrollSpan;
 
                 delda = _curPos + delda;
@@ -439,11 +439,11 @@ namespace Simple.Forms
             // thumb at 14 + 28 = 42.
             _maxScroll = Math.Max(0, _scrInfo.ContentHeight - _scrInfo.ViewHeight);
 
-            var percent = (double)_scrInfo.ViewHeight / (double)_scrInfo.ContentHeight;
+            var percent = (double)_scrInfo.ViewHeight / _scrInfo.ContentHeight;
             _moveBar.Height = (float)Math.Floor((_midBar.Height * percent));
             _scrollSpan = _midBar.Height - _moveBar.Height;
 
-            percent = (double)_curScroll / (double)_maxScroll;
+            percent = (double)_curScroll / _maxScroll;
             float yDelta = (float)Math.Ceiling(_scrollSpan * percent);
             if (yDelta > _scrollSpan) yDelta = _scrollSpan;
 
@@ -465,7 +465,7 @@ namespace Simple.Forms
         protected virtual void OnScrollPositionChanged(ILScrollEventArgs e)
         {
             // Position-to-pixel mapping, held inside the track.
-            var percent = (double)_curScroll / (double)_maxScroll;
+            var percent = (double)_curScroll / _maxScroll;
             float Y = (int)Math.Ceiling(_scrollSpan * percent) + _upArrow.Height;
             if (Y > _scrollSpan + _upArrow.Height) Y = _scrollSpan + _upArrow.Height;
             if (Y < _upArrow.Height) Y = _upArrow.Height;
@@ -492,7 +492,7 @@ namespace Simple.Forms
                 // Pixel-to-position mapping. E.g. span 55, _maxScroll 300 and the thumb 28 px into
                 // the track give ceil(152.7) = 153. No event is raised when the position is
                 // unchanged.
-                var percent = (double)(_moveBar.Y - _midBar.Y) / (double)_scrollSpan;
+                var percent = (double)(_moveBar.Y - _midBar.Y) / _scrollSpan;
                 float num = (float)Math.Ceiling(_maxScroll * percent);
                 if (num > _maxScroll) num = _maxScroll;
                 if (_curScroll == num) return;
