@@ -247,9 +247,9 @@ namespace Simple.Forms
 
             else
             {
-                var _h = h / 2;
-                _upArrow = new Rectangle(0, 0, w, _h);
-                _downArrow = new Rectangle(0, Height - _h, w, _h);
+                var half = h / 2;
+                _upArrow = new Rectangle(0, 0, w, half);
+                _downArrow = new Rectangle(0, Height - half, w, half);
                 _midBar = Rectangle.Empty;
             }
 
@@ -493,13 +493,13 @@ namespace Simple.Forms
                 // the track give ceil(152.7) = 153. No event is raised when the position is
                 // unchanged.
                 var percent = (double)(_moveBar.Y - _midBar.Y) / _scrollSpan;
-                float num = (float)Math.Ceiling(_maxScroll * percent);
-                if (num > _maxScroll) num = _maxScroll;
-                if (_curScroll == num) return;
+                float newPos = (float)Math.Ceiling(_maxScroll * percent);
+                if (newPos > _maxScroll) newPos = _maxScroll;
+                if (_curScroll == newPos) return;
 
-                e.NewValue = num;
+                e.NewValue = newPos;
                 e.SetOldValue(_curScroll);
-                _curScroll = num;
+                _curScroll = newPos;
             }
 
             Invalidate();
