@@ -24,12 +24,12 @@ namespace Simple.Forms
         /// <summary>
         /// 初始化 ILScrollInfo 类的新实例。
         /// </summary>
-        /// <param name="num">视图和内容高度。</param>
-        private ILScrollInfo(int num)
+        /// <param name="height">视图和内容高度。</param>
+        private ILScrollInfo(int height)
         {
             // Equal view and content heights leave nothing to scroll.
-            viewHeight = num;
-            contHeight = num;
+            viewHeight = height;
+            contHeight = height;
         }
 
         /// <summary>
