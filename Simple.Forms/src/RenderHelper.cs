@@ -17,41 +17,41 @@ namespace Simple.Forms
         /// </summary>
         internal static Color GetColor(Color colorBase, int a, int r, int g, int b)
         {
-            int number1 = colorBase.A;
-            int number2 = colorBase.R;
-            int number3 = colorBase.G;
-            int number4 = colorBase.B;
-            if ((a + number1) > 0xff)
+            int baseA = colorBase.A;
+            int baseR = colorBase.R;
+            int baseG = colorBase.G;
+            int baseB = colorBase.B;
+            if ((a + baseA) > 0xff)
             {
                 a = 0xff;
             }
             else
             {
-                a = Math.Max(0, a + number1);
+                a = Math.Max(0, a + baseA);
             }
-            if ((r + number2) > 0xff)
+            if ((r + baseR) > 0xff)
             {
                 r = 0xff;
             }
             else
             {
-                r = Math.Max(0, r + number2);
+                r = Math.Max(0, r + baseR);
             }
-            if ((g + number3) > 0xff)
+            if ((g + baseG) > 0xff)
             {
                 g = 0xff;
             }
             else
             {
-                g = Math.Max(0, g + number3);
+                g = Math.Max(0, g + baseG);
             }
-            if ((b + number4) > 0xff)
+            if ((b + baseB) > 0xff)
             {
                 b = 0xff;
             }
             else
             {
-                b = Math.Max(0, b + number4);
+                b = Math.Max(0, b + baseB);
             }
             return Color.FromArgb(a, r, g, b);
         }
