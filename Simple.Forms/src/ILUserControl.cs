@@ -168,7 +168,7 @@ namespace Simple.Forms
                 return;
 
             // A transparent border colour skips both outlines.
-            bool flag = !_borderColor.Equals(Color.Transparent);
+            bool drawBorder = !_borderColor.Equals(Color.Transparent);
 
             GraphicsPath path =
                 PaintHelper.CreateRoundPath(r, _radius, _roundStyle, true);
@@ -177,25 +177,25 @@ namespace Simple.Forms
             {
                 e.Graphics.FillPath(brsh, path);
             }
-            if (flag)
+            if (drawBorder)
             {
                 Pen p = new Pen(_borderColor);
                 e.Graphics.DrawPath(p, path);
                 p.Dispose();
             }
             path.Dispose();
-            if (flag)
+            if (drawBorder)
             {
                 // The inner outline lies 1 px inside the outer one and uses the same radius.
                 r.Inflate(-1, -1);
 
                 // It contrasts with the outer border: light grey under a white border, white under
                 // any other colour.
-                Color c2 = _borderColor.Equals(Color.White) ?
+                Color innerColor = _borderColor.Equals(Color.White) ?
                     Color.FromArgb(255, 204, 204, 204) : Color.White;
 
                 path = PaintHelper.CreateRoundPath(r, _radius, _roundStyle, true);
-                Pen p = new Pen(c2);
+                Pen p = new Pen(innerColor);
                 e.Graphics.DrawPath(p, path);
                 p.Dispose();
                 path.Dispose();
