@@ -130,19 +130,19 @@ namespace Simple.Forms
         {
             get
             {
-                bool b = false;
+                bool matched = false;
                 // An empty text never reaches the pattern: it fails only when MustInput is set,
                 // otherwise it passes whatever the pattern says.
                 if ( _patText != null && this.Text.Length > 0 )
-                    b = _patText.IsMatch( this.Text );
+                    matched = _patText.IsMatch( this.Text );
                 else if ( _patText == null && ( !MustInput || this.Text.Length > 0 ) )
-                    b = true;
+                    matched = true;
                 else if ( MustInput && this.Text.Length < 1 )
-                    b = false;
+                    matched = false;
                 else if ( !MustInput && this.Text.Length < 1 )
-                    b = true;
+                    matched = true;
 
-                return b;
+                return matched;
             }
         }
 
@@ -187,24 +187,24 @@ namespace Simple.Forms
             // untested.
             if ( m.Msg == 258 && IsKeyMatch && _patText != null && Array.IndexOf( new[] { 3 , 22 , 24 , 26 } , m.WParam.ToInt32( ) ) < 0 )
             {
-                string str_str = this.Text;
+                string newText = this.Text;
                 char c;
                 // 8 is backspace: removes the selection, or the character before the caret; at
                 // position 0 the text is unchanged.
                 if ( m.WParam.ToInt32( ) == 8 )
                 {
                     if ( this.SelectionLength > 0 )
-                        str_str = str_str.Remove( this.SelectionStart , SelectionLength );
+                        newText = newText.Remove( this.SelectionStart , SelectionLength );
                     else if ( this.SelectionStart > 0 )
-                        str_str = str_str.Remove( SelectionStart - 1 , 1 );
+                        newText = newText.Remove( SelectionStart - 1 , 1 );
                 }
                 else
                 {
                     c = ( char )( int )m.WParam;
-                    if ( this.SelectionLength > 0 ) str_str = str_str.Remove( SelectionStart , SelectionLength );
-                    str_str = str_str.Insert( SelectionStart , c.ToString( ) );
+                    if ( this.SelectionLength > 0 ) newText = newText.Remove( SelectionStart , SelectionLength );
+                    newText = newText.Insert( SelectionStart , c.ToString( ) );
                 }
-                if ( !_patText.IsMatch( str_str ) )
+                if ( !_patText.IsMatch( newText ) )
                 {
                     // Zeroing the message id makes the base class drop the keystroke.
                     m.Msg = 0; //将修改过的消息交还系统
