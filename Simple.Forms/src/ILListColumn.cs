@@ -253,9 +253,9 @@ namespace Simple.Forms
                 // Text starts 2 pixels after the icon, or at x = 2 with no icon, and keeps a
                 // 2-pixel margin on each side, e.g. a 3 + 16 icon gives x = 21 and width Width −
                 // 23.
-                int y = icoRect.X + icoRect.Width + 2;
-                int width = Width - y - 2;
-                txtRect = new Rectangle(y, 2, width, Height - 4);
+                int x = icoRect.X + icoRect.Width + 2;
+                int width = Width - x - 2;
+                txtRect = new Rectangle(x, 2, width, Height - 4);
             }
             else
             {
