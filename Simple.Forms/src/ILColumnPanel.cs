@@ -140,7 +140,7 @@ namespace Simple.Forms
                 if (_autoColumn != null) _autoColumn.AutoColumn = false;
                 _autoColumn = column;
                 int cIndex = column.Index;
-                bool is_l = true;
+                bool anchorLeft = true;
                 var arr = Controls.OfType<ILListColumn>().ToArray();
                 int sum = arr.Where(c => !c.Equals(column)).Sum(c => c.Width);
                 // The chosen column takes whatever width the others leave, e.g. a 500-pixel strip
@@ -150,13 +150,13 @@ namespace Simple.Forms
                 // also stretches right; columns after it follow the right edge.
                 foreach (var ic in arr)
                 {
-                    if (is_l)
+                    if (anchorLeft)
                     {
                         ic.Anchor = AnchorStyles.Top | AnchorStyles.Left;
                         if (ic.Index == cIndex)
                         {
                             ic.Anchor |= AnchorStyles.Right;
-                            is_l = false;
+                            anchorLeft = false;
                         }
                     }
                     else
