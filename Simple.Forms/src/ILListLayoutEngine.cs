@@ -66,7 +66,7 @@ namespace Simple.Forms {
             int width = (control.Width - 4);
             if (style != ListStyle.List) width = parent.ItemSize.Width;
 
-            bool isCanWifth = false;
+            bool resizeItems = false;
 
             // Only the first visible item is checked. If its width already matches, no item is
             // resized.
@@ -75,7 +75,7 @@ namespace Simple.Forms {
                     continue;
 
                 int itemWidth = item.Width;
-                isCanWifth = !itemWidth.Equals(width);
+                resizeItems = !itemWidth.Equals(width);
 
                 break;
             }
@@ -89,7 +89,7 @@ namespace Simple.Forms {
 
                 item.Location = pos;
 
-                if (isCanWifth)
+                if (resizeItems)
                     item.Width = width;
 
                 // At the end of a row X goes back to 0 and Y moves down by this item's height plus
