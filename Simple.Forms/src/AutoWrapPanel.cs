@@ -89,12 +89,12 @@ namespace Simple.Forms
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             base.OnPaintBackground(e);
-            var w = ClientRectangle;
+            var rect = ClientRectangle;
             // A zero-width or zero-height area is skipped because LinearGradientBrush throws on an
             // empty rectangle.
-            if (w.Width.Equals(0) || w.Height.Equals(0)) return;
+            if (rect.Width.Equals(0) || rect.Height.Equals(0)) return;
 
-            using (var p = PaintHelper.CreateRoundPath(w, _radius, _roundStyle, true))
+            using (var p = PaintHelper.CreateRoundPath(rect, _radius, _roundStyle, true))
             {
                 // The fill is skipped only when both gradient ends are transparent; one
                 // transparent end still blends.
@@ -115,9 +115,9 @@ namespace Simple.Forms
                 // The second border sits one pixel inside the first, so (0,0,100,40) becomes
                 // (1,1,98,38). It uses a contrasting colour: light grey for a white border, white
                 // for any other.
-                w.Inflate(-1, -1);
+                rect.Inflate(-1, -1);
                 var c = _borderColor.Equals(Color.White) ? Color.FromArgb(255, 204, 204, 204) : Color.White;
-                using (var p = PaintHelper.CreateRoundPath(w, _radius, _roundStyle, true))
+                using (var p = PaintHelper.CreateRoundPath(rect, _radius, _roundStyle, true))
                 {
                     using (var pen = new Pen(c))
                     {

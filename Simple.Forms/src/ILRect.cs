@@ -83,14 +83,14 @@ namespace Simple.Forms
         protected override void OnPaintBackground(PaintEventArgs e)
         {
             base.OnPaintBackground(e);
-            var w = ClientRectangle;
+            var rect = ClientRectangle;
             // A zero-width or zero-height area is skipped because LinearGradientBrush throws on an
             // empty rectangle.
-            if (w.Width.Equals(0) || w.Height.Equals(0)) return;
+            if (rect.Width.Equals(0) || rect.Height.Equals(0)) return;
 
             var g = e.Graphics;
 
-            using (var p = PaintHelper.CreateRoundPath(w, _radius, _roundStyle, true))
+            using (var p = PaintHelper.CreateRoundPath(rect, _radius, _roundStyle, true))
             {
                 // The fill is skipped only when both gradient ends are transparent.
                 if (!_gradientStart.Equals(Color.Transparent) || !_gradientEnd.Equals(Color.Transparent))
@@ -112,9 +112,9 @@ namespace Simple.Forms
                 // The inner border sits one pixel inside the outer one, so (0,0,60,30) becomes
                 // (1,1,58,28). It uses a contrasting colour: grey for a white border, white
                 // otherwise.
-                w.Inflate(-1, -1);
+                rect.Inflate(-1, -1);
                 var c = _borderColor.Equals(Color.White) ? Color.FromArgb(255, 204, 204, 204) : Color.White;
-                using (var p = PaintHelper.CreateRoundPath(w, _radius, _roundStyle, true))
+                using (var p = PaintHelper.CreateRoundPath(rect, _radius, _roundStyle, true))
                 {
                     using (var pen = new Pen(c))
                     {
