@@ -231,13 +231,13 @@ namespace Simple.Forms
                     #region 设置链表关系
 
                     // 设置前导节点的 Next
-                    ILListItem temp = null;
+                    ILListItem previous = null;
                     // The previous entry now points to the new one. The new entry points to the
                     // one that used to be at this position, which is now at index + 1.
                     if (index > 0)
                     {
-                        temp = _items[index - 1];
-                        temp.SetNext(item);
+                        previous = _items[index - 1];
+                        previous.SetNext(item);
                     }
                     // 设置后续节点的 Next
                     int nextIndex = index + 1;
@@ -334,10 +334,10 @@ namespace Simple.Forms
                 // entry points to null. Removing the first entry needs no link change.
                 if (index > 0)
                 {
-                    ILListItem temp = null;
+                    ILListItem next = null;
                     // After RemoveAt, the old next entry now sits at index.
-                    if (index < _items.Count) temp = _items[index];
-                    _items[index - 1].SetNext(temp);
+                    if (index < _items.Count) next = _items[index];
+                    _items[index - 1].SetNext(next);
                 }
 
                 #endregion
@@ -372,9 +372,9 @@ namespace Simple.Forms
 
                 if (index > 0)
                 {
-                    ILListItem temp = null;
-                    if (index < _items.Count) temp = _items[index];
-                    _items[index - 1].SetNext(temp);
+                    ILListItem next = null;
+                    if (index < _items.Count) next = _items[index];
+                    _items[index - 1].SetNext(next);
                 }
 
                 #endregion
