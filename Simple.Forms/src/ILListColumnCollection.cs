@@ -48,9 +48,8 @@ namespace Simple.Forms {
 
                 System.Diagnostics.Debug.Assert(_panel != null, "错误的引用地址");
 
-                int index = -1;
                 // 加入控件
-                index = _cols.Count;
+                int index = _cols.Count;
                 // Index is set to the column's position in _cols. Remove and RemoveAt keep that
                 // true, and IndexOf depends on it.
                 column.SetIndex(index);

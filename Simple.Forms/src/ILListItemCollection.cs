@@ -270,8 +270,7 @@ namespace Simple.Forms
             // Inserting with null or empty texts throws ArgumentNullException, whereas Add with an
             // empty array returns null instead.
             if (itemTexts == null || itemTexts.Length < 1) throw new ArgumentNullException("itemTexts");
-            ILListItem item = null;
-            item = new ILListItem(itemTexts[0]);
+            ILListItem item = new ILListItem(itemTexts[0]);
             if (itemTexts.Length > 1)
             {
                 for (int i = 1; i < itemTexts.Length; i++)
@@ -286,8 +285,7 @@ namespace Simple.Forms
         public ILListItem Insert(int index, string text)
         {
             if (text == null) throw new ArgumentNullException("text");
-            ILListItem item = null;
-            item = new ILListItem(text);
+            ILListItem item = new ILListItem(text);
             Insert(index, item);
             return item;
         }

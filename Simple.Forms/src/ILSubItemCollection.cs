@@ -26,9 +26,7 @@ namespace Simple.Forms
         {
             lock (this)
             {
-                int result = -1;
-                
-                result = _subItems.Count;
+                int result = _subItems.Count;
                 // The new entry is numbered by its position before it is appended, so after three
                 // entries the next one gets Index 3.
                 item.SetIndex(result);
