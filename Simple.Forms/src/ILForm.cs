@@ -65,7 +65,7 @@ namespace Simple.Forms
 
         private Point _pos = Point.Empty;
 
-        private Padding _p;
+        private Padding _padding;
 
         private Padding _icoMargin = new Padding(0, 2, 0, 0);
         private int _icoWidth = SystemInformation.SmallIconSize.Width;
@@ -1086,14 +1086,14 @@ namespace Simple.Forms
         [DefaultValue(typeof(Padding), "0")]//设置缩放编辑器的值
         public new Padding Padding
         {
-            get { return _p; }
+            get { return _padding; }
             set
             {
-                _p = value;
+                _padding = value;
                 // The value is stored as given, and the base gets it plus the border and caption,
                 // so children never sit on the drawn frame. With defaults and Padding 5, the base
                 // padding is 8,29,8,8.
-                base.Padding = new Padding(this.BorderWidth + _p.Left, this.CaptionHeight + _p.Top, BorderWidth + _p.Right, this.BorderWidth + _p.Bottom);
+                base.Padding = new Padding(this.BorderWidth + _padding.Left, this.CaptionHeight + _padding.Top, BorderWidth + _padding.Right, this.BorderWidth + _padding.Bottom);
             }
         }
 
