@@ -1307,8 +1307,8 @@ namespace Simple.Forms
             AutoSize = false;
             Size = new Size(800, 600);
             // An empty item is added so the drop-down has something to show.
-            ToolStripItem p = Items.Add(string.Empty);
-            Control.ControlCollection u = CreateControlsInstance();
+            Items.Add(string.Empty);
+            CreateControlsInstance();
         }
     }
 }
