@@ -188,12 +188,12 @@ namespace Simple.Forms {
         public void ClearWithout(ILListItem withoutItem) {
 
             // Iterates over a copy because _items is changed inside the loop.
-            ILListItem[] n = _items.ToArray();
+            ILListItem[] snapshot = _items.ToArray();
 
             if (!fromRange)
-                _args.SetOldItems(n);
+                _args.SetOldItems(snapshot);
 
-            foreach (ILListItem item in n) {
+            foreach (ILListItem item in snapshot) {
                 if (item.Equals(withoutItem)) continue;
                 this._items.Remove(item);
                 item.Selected = false;
