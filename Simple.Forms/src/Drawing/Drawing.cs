@@ -44,7 +44,7 @@ namespace Simple.Forms.Drawing
     {
         public static GraphicsPath CreateRoundPath(Rectangle rect, int radius, RoundStyle style, bool correction)
         {
-            return CreateRoundPath((RectangleF)rect, (float)radius, style, correction);
+            return CreateRoundPath((RectangleF)rect, radius, style, correction);
         }
 
         /// <summary>
