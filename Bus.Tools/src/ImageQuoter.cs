@@ -6,7 +6,7 @@ namespace Bus.Tools
 {
     public class ImageQuoter
     {
-        private Action<ImageQuoter> clean;
+        private Action<ImageQuoter> quotChanged;
 
         public Image Image { get; private set; }
 
@@ -30,8 +30,8 @@ namespace Bus.Tools
         /// </summary>
         public event Action<ImageQuoter> QuotChanged
         {
-            add { clean += value; }
-            remove { clean -= value; }
+            add { quotChanged += value; }
+            remove { quotChanged -= value; }
         }
 
         internal void SetImage(Image img)
@@ -41,8 +41,8 @@ namespace Bus.Tools
             // Copies the delegate into no local, so a handler removed on another thread between
             // the check and the call could leave it null; subscribers run after Image is already
             // replaced.
-            if (clean != null)
-                clean(this);
+            if (quotChanged != null)
+                quotChanged(this);
         }
     }
 }
