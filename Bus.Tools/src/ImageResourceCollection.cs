@@ -19,10 +19,10 @@ namespace Bus.Tools
             get
             {
                 string path=Images.GetResPath(resName).ToLower();
-                string count = Simple.Expansion.GetMD5(path);
+                string key = Simple.Expansion.GetMD5(path);
                 ImageQuoter q = null;
                 // An unknown name returns null rather than throwing.
-                _dict.TryGetValue(count, out q);
+                _dict.TryGetValue(key, out q);
                 if (q != null)
                     return q.Image;
                 else
