@@ -64,18 +64,18 @@ namespace Bus.Tools
         public static int ScaleCount(Size size)
         {
             int num = 4;
-            int num2 = Math.Max(size.Width, size.Height);
-            if (num2 <= 120)
+            int longSide = Math.Max(size.Width, size.Height);
+            if (longSide <= 120)
             {
                 return 1;
             }
-            if (num2 <= 320)
+            if (longSide <= 320)
             {
                 return 2;
             }
             // This threshold is 980, while ScaleNumber[3] is 960, so a long side between 961 and
             // 980 counts as 3 levels.
-            if (num2 <= 980)
+            if (longSide <= 980)
             {
                 return 3;
             }
@@ -91,12 +91,12 @@ namespace Bus.Tools
         {
             // The digit at index 34 of the file name is the level count; a non-digit gives 0, and
             // the method then does nothing.
-            int num = fInfo.Name[0x22].ToString().ToInt32(0);
-            if (num >= 2)
+            int levelCount = fInfo.Name[0x22].ToString().ToInt32(0);
+            if (levelCount >= 2)
             {
-                int num2;
-                int num6 = Math.Max(srcWidth, srcHeight);
-                bool flag = srcHeight > srcWidth;
+                int level;
+                int longSide = Math.Max(srcWidth, srcHeight);
+                bool portrait = srcHeight > srcWidth;
                 Size size = Size.Empty;
                 using (Stream stream = fInfo.Open(FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
@@ -105,33 +105,33 @@ namespace Bus.Tools
                         saveDir = saveDir + @"\";
                     }
                     int index = 1;
-                    while (index < num)
+                    while (index < levelCount)
                     {
                         // Output level number, counting down while the target size grows. With a
                         // count of 4, index 1, 2 and 3 give levels 3, 2 and 1 at sizes 120, 320
                         // and 960.
-                        num2 = num - index;
-                        if ((ignores == null) || ((ignores.Length <= 0) || !ignores.Contains<int>(num2)))
+                        level = levelCount - index;
+                        if ((ignores == null) || ((ignores.Length <= 0) || !ignores.Contains<int>(level)))
                         {
                             // Ratio from the source long side to the target long side. For
                             // example, with a 1920x1080 source at index 2, the ratio is 320/1920,
                             // giving 320x180.
-                            double num5 = ScaleNumber[index] / ((double) num6);
-                            if (flag)
+                            double ratio = ScaleNumber[index] / ((double) longSide);
+                            if (portrait)
                             {
                                 // The long side is set exactly, and the short side is rounded up
                                 // so it never drops to 0 on very narrow images.
-                                size = new Size((int) Math.Ceiling((double) (srcWidth * num5)), (int) ScaleNumber[index]);
+                                size = new Size((int) Math.Ceiling((double) (srcWidth * ratio)), (int) ScaleNumber[index]);
                             }
                             else
                             {
-                                size = new Size((int) ScaleNumber[index], (int) Math.Ceiling((double) (srcHeight * num5)));
+                                size = new Size((int) ScaleNumber[index], (int) Math.Ceiling((double) (srcHeight * ratio)));
                             }
                             using (Bitmap bitmap = BitmapSimpleZoom.ZoomImage(stream, size.Width, size.Height, Color.Empty))
                             {
                                 // Output name is the source name with the character at index 35
                                 // replaced by the level number.
-                                string filename = saveDir + fInfo.Name.Remove(0x23, 1).Insert(0x23, num2.ToString());
+                                string filename = saveDir + fInfo.Name.Remove(0x23, 1).Insert(0x23, level.ToString());
                                 if (!File.Exists(filename))
                                 {
                                     bitmap.Save(filename, BitmapSimpleZoom.GetImageEnCodeInfo(Path.GetExtension(filename)), s_defParm);
@@ -164,21 +164,21 @@ namespace Bus.Tools
                 using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
                 {
                     empty = image.Size;
-                    int num = Math.Max(image.Width, image.Height);
-                    if (compress && (num > maxSize))
+                    int longSide = Math.Max(image.Width, image.Height);
+                    if (compress && (longSide > maxSize))
                     {
-                        bool flag = image.Height > image.Width;
+                        bool portrait = image.Height > image.Width;
                         // Scale factor; for example, with maxSize 1920 and a 3840x2160 image, the
                         // factor is 0.5, giving 1920x1080. The short side is truncated, not
                         // rounded.
-                        double num2 = ((double) maxSize) / ((double) num);
-                        if (flag)
+                        double ratio = ((double) maxSize) / ((double) longSide);
+                        if (portrait)
                         {
-                            empty = new Size((int) (image.Width * num2), maxSize);
+                            empty = new Size((int) (image.Width * ratio), maxSize);
                         }
                         else
                         {
-                            empty = new Size(maxSize, (int) (image.Height * num2));
+                            empty = new Size(maxSize, (int) (image.Height * ratio));
                         }
                         CompressImage(image, savePath, empty);
                     }
@@ -283,13 +283,13 @@ namespace Bus.Tools
                         img = System.Drawing.Image.FromStream(stream);
                         if (filter != null)
                         {
-                            System.Drawing.Image image3 = filter(img);
+                            System.Drawing.Image filtered = filter(img);
                             // A filter result that is a new image replaces the decoded one, which
                             // is disposed; returning null or the same image keeps the original.
-                            if ((image3 != null) && (image3 != img))
+                            if ((filtered != null) && (filtered != img))
                             {
                                 img.Dispose();
-                                img = image3;
+                                img = filtered;
                             }
                         }
                         quoter = new ImageQuoter(img, toMemory, filePath, 1);
@@ -356,17 +356,17 @@ namespace Bus.Tools
         /// </summary>
         public static bool EqualsRes(this System.Drawing.Image img, string resName)
         {
-            bool flag = img != null;
-            if (flag)
+            bool equal = img != null;
+            if (equal)
             {
                 System.Drawing.Image image = Res[resName];
                 if (image == null)
                 {
                     ReadRes(resName);
                 }
-                flag = img.Equals(image);
+                equal = img.Equals(image);
             }
-            return flag;
+            return equal;
         }
 
         public static bool ContainsRes(this System.Drawing.Image img)
@@ -417,19 +417,19 @@ namespace Bus.Tools
         /// </summary>
         public static System.Drawing.Image RefreshImageRes(string filePath)
         {
-            System.Drawing.Image image2 = null;
+            System.Drawing.Image newImage = null;
             ImageQuoter quoter = null;
             string key = filePath.ToLower().GetMD5();
             lock (s_imgCache)
             {
                 if (!s_imgCache.TryGetValue(key, out quoter))
                 {
-                    return image2;
+                    return newImage;
                 }
                 FileInfo info = new FileInfo(filePath);
                 if (info.Exists && (info.Length > 0L))
                 {
-                    System.Drawing.Image image = quoter.Image;
+                    System.Drawing.Image oldImage = quoter.Image;
                     Stream stream = null;
                     stream = info.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
                     if (quoter.InMemory)
@@ -440,13 +440,13 @@ namespace Bus.Tools
                         stream.Dispose();
                         stream = new MemoryStream(array);
                     }
-                    image2 = System.Drawing.Image.FromStream(stream);
+                    newImage = System.Drawing.Image.FromStream(stream);
                     // The new image is mapped before the old one is removed and disposed. The old
                     // instance becomes invalid, so holders of it must switch to the new one.
-                    s_imgKeys.Add(image2, key);
-                    quoter.SetImage(image2);
-                    s_imgKeys.Remove(image);
-                    image.Dispose();
+                    s_imgKeys.Add(newImage, key);
+                    quoter.SetImage(newImage);
+                    s_imgKeys.Remove(oldImage);
+                    oldImage.Dispose();
                 }
                 else if (info.Exists)
                 {
@@ -459,7 +459,7 @@ namespace Bus.Tools
                     }
                 }
             }
-            return image2;
+            return newImage;
         }
 
         /// <summary>
@@ -476,11 +476,11 @@ namespace Bus.Tools
                 {
                     if (quoter.Image != newImage)
                     {
-                        System.Drawing.Image image = quoter.Image;
+                        System.Drawing.Image oldImage = quoter.Image;
                         s_imgKeys.Add(newImage, key);
                         quoter.SetImage(newImage);
-                        s_imgKeys.Remove(image);
-                        image.Dispose();
+                        s_imgKeys.Remove(oldImage);
+                        oldImage.Dispose();
                     }
                 }
             }
