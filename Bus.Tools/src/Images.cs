@@ -116,16 +116,16 @@ namespace Bus.Tools
                             // Ratio from the source long side to the target long side. For
                             // example, with a 1920x1080 source at index 2, the ratio is 320/1920,
                             // giving 320x180.
-                            double ratio = ScaleNumber[index] / ((double) longSide);
+                            double ratio = ScaleNumber[index] / longSide;
                             if (portrait)
                             {
                                 // The long side is set exactly, and the short side is rounded up
                                 // so it never drops to 0 on very narrow images.
-                                size = new Size((int) Math.Ceiling((double) (srcWidth * ratio)), (int) ScaleNumber[index]);
+                                size = new Size((int) Math.Ceiling(srcWidth * ratio), (int) ScaleNumber[index]);
                             }
                             else
                             {
-                                size = new Size((int) ScaleNumber[index], (int) Math.Ceiling((double) (srcHeight * ratio)));
+                                size = new Size((int) ScaleNumber[index], (int) Math.Ceiling(srcHeight * ratio));
                             }
                             using (Bitmap bitmap = BitmapSimpleZoom.ZoomImage(stream, size.Width, size.Height, Color.Empty))
                             {
@@ -171,7 +171,7 @@ namespace Bus.Tools
                         // Scale factor; for example, with maxSize 1920 and a 3840x2160 image, the
                         // factor is 0.5, giving 1920x1080. The short side is truncated, not
                         // rounded.
-                        double ratio = ((double) maxSize) / ((double) longSide);
+                        double ratio = ((double) maxSize) / longSide;
                         if (portrait)
                         {
                             empty = new Size((int) (image.Width * ratio), maxSize);
