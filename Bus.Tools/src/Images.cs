@@ -63,7 +63,6 @@ namespace Bus.Tools
         /// </summary>
         public static int ScaleCount(Size size)
         {
-            int num = 4;
             int longSide = Math.Max(size.Width, size.Height);
             if (longSide <= 120)
             {
@@ -79,7 +78,7 @@ namespace Bus.Tools
             {
                 return 3;
             }
-            return num;
+            return 4;
         }
 
         /// <summary>
@@ -267,8 +266,7 @@ namespace Bus.Tools
                     FileInfo info = new FileInfo(filePath);
                     if (info.Exists && (info.Length > 0L))
                     {
-                        Stream stream = null;
-                        stream = info.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
+                        Stream stream = info.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
                         // When toMemory is true, the file is read into memory and its handle
                         // closed, so the file is not held open while the image lives. Otherwise
                         // GDI+ keeps the file stream open for the image's lifetime.
@@ -430,8 +428,7 @@ namespace Bus.Tools
                 if (info.Exists && (info.Length > 0L))
                 {
                     System.Drawing.Image oldImage = quoter.Image;
-                    Stream stream = null;
-                    stream = info.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
+                    Stream stream = info.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
                     if (quoter.InMemory)
                     {
                         byte[] array = new byte[stream.Length];
