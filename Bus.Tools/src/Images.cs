@@ -90,7 +90,7 @@ namespace Bus.Tools
         {
             // The digit at index 34 of the file name is the level count; a non-digit gives 0, and
             // the method then does nothing.
-            int levelCount = fInfo.Name[0x22].ToString().ToInt32(0);
+            int levelCount = fInfo.Name[34].ToString().ToInt32(0);
             if (levelCount >= 2)
             {
                 int level;
@@ -130,7 +130,7 @@ namespace Bus.Tools
                             {
                                 // Output name is the source name with the character at index 35
                                 // replaced by the level number.
-                                string filename = saveDir + fInfo.Name.Remove(0x23, 1).Insert(0x23, level.ToString());
+                                string filename = saveDir + fInfo.Name.Remove(35, 1).Insert(35, level.ToString());
                                 if (!File.Exists(filename))
                                 {
                                     bitmap.Save(filename, BitmapSimpleZoom.GetImageEnCodeInfo(Path.GetExtension(filename)), s_defParm);
