@@ -284,27 +284,27 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
         }
         public static void ZoomImage(int second, string file, string saveDir, int srcWidth, int srcHeight, params int[] ignores) {
             string fileName = Path.GetFileName(file);
-            int hp = fileName[34].ToString().ToInt32(0); if (hp < 2) return; int currQua = Math.Max(srcWidth, srcHeight);
-            bool swtch = srcHeight > srcWidth;
+            int levelCount = fileName[34].ToString().ToInt32(0); if (levelCount < 2) return; int longSide = Math.Max(srcWidth, srcHeight);
+            bool portrait = srcHeight > srcWidth;
             Size size = Size.Empty;
             if (!saveDir.EndsWith("\\")) saveDir += "\\";
-            int hh = hp; int srcLen = swtch ? srcHeight : srcWidth;
-            srcLen = hp > 3 ? (1920 > srcLen ? srcLen : 1920) : srcLen;
-            double ratio = srcLen.ToDouble(0) / currQua;
-            if (swtch) size = new Size((int)(srcWidth * ratio), srcLen);
+            int level = levelCount; int srcLen = portrait ? srcHeight : srcWidth;
+            srcLen = levelCount > 3 ? (1920 > srcLen ? srcLen : 1920) : srcLen;
+            double ratio = srcLen.ToDouble(0) / longSide;
+            if (portrait) size = new Size((int)(srcWidth * ratio), srcLen);
             else size = new Size(srcLen, (int)(srcHeight * ratio));
             string thumb = Path.ChangeExtension(saveDir + fileName, ".jpg");            if (!File.Exists(thumb)) {                if (size.Width > srcWidth) size = new Size(srcWidth, srcHeight);
                 using (BProcessor bp = new BProcessor(s_ffmpeg))
                     bp.Start(string.Format(s_fmtVScr, file, thumb, second, size.Width, size.Height));
             }
-            int ih = 1; string newFile;
-            while (ih < hp) { hh = hp - ih; if (ignores != null && ignores.Length > 0 && ignores.Contains(hh)) { } else {
-                ratio = Images.ScaleNumber[ih] / currQua;
-                if (swtch) size = new Size((int)(srcWidth * ratio), (int)Images.ScaleNumber[ih]);
-                else size = new Size((int)Images.ScaleNumber[ih], (int)(srcHeight * ratio));
-                newFile = Path.ChangeExtension(saveDir + fileName.Remove(35, 1).Insert(35, hh.ToString()), ".jpg");
+            int index = 1; string newFile;
+            while (index < levelCount) { level = levelCount - index; if (ignores != null && ignores.Length > 0 && ignores.Contains(level)) { } else {
+                ratio = Images.ScaleNumber[index] / longSide;
+                if (portrait) size = new Size((int)(srcWidth * ratio), (int)Images.ScaleNumber[index]);
+                else size = new Size((int)Images.ScaleNumber[index], (int)(srcHeight * ratio));
+                newFile = Path.ChangeExtension(saveDir + fileName.Remove(35, 1).Insert(35, level.ToString()), ".jpg");
                 if (!File.Exists(newFile)) BitmapSimpleZoom.ZoomImage(thumb, newFile, size.Width, size.Height);
-            } ih++; }
+            } index++; }
         }
         #region >Handler<
         private void ReadMencoder(object sender, DataReceivedEventArgs args) {
