@@ -289,7 +289,7 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
             Size size = Size.Empty;
             if (!saveDir.EndsWith("\\")) saveDir += "\\";
             int level = levelCount; int srcLen = portrait ? srcHeight : srcWidth;
-            srcLen = levelCount > 3 ? (1920 > srcLen ? srcLen : 1920) : srcLen;
+            srcLen = levelCount > 3 ? (Images.HiGH_SIDE > srcLen ? srcLen : Images.HiGH_SIDE) : srcLen;
             double ratio = srcLen.ToDouble(0) / longSide;
             if (portrait) size = new Size((int)(srcWidth * ratio), srcLen);
             else size = new Size(srcLen, (int)(srcHeight * ratio));
