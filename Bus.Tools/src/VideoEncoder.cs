@@ -1,4 +1,4 @@
-using System; using System.Diagnostics; using System.Drawing; using System.IO; using System.Linq; using System.Text.RegularExpressions; using System.Collections.Generic; using System.Threading; using Simple; using Simple.Imaging; using Simple.Net; namespace Bus.Tools { public class VideoEncoder:IStatusble { private VideoConvertStateChangedEventHandler vceh;
+using System; using System.Diagnostics; using System.Drawing; using System.IO; using System.Linq; using System.Text.RegularExpressions; using System.Collections.Generic; using System.Threading; using Simple; using Simple.Imaging; using Simple.Net; namespace Bus.Tools { public class VideoEncoder:IStatusble { private VideoConvertStateChangedEventHandler convertStateChanged;
         /// <summary>
         /// 临时存放转换过程中间文件的目录。临时文件都应定义在该目录下。
         /// </summary>
@@ -243,21 +243,21 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
         private VideoConvertStateChangedEventArgs _args = new VideoConvertStateChangedEventArgs();
         public event VideoConvertStateChangedEventHandler ConvertStateChanged {
             add {
-                var handler2 = this.vceh;
+                var handler2 = this.convertStateChanged;
                 VideoConvertStateChangedEventHandler handler3;
                 do {
                     handler3 = handler2;
                     VideoConvertStateChangedEventHandler handler4 = (VideoConvertStateChangedEventHandler)System.Delegate.Combine(handler3, value);
-                    handler2 = System.Threading.Interlocked.CompareExchange<VideoConvertStateChangedEventHandler>(ref vceh, handler4, handler3);
+                    handler2 = System.Threading.Interlocked.CompareExchange<VideoConvertStateChangedEventHandler>(ref convertStateChanged, handler4, handler3);
                 } while (handler2 != handler3);
             }
             remove {
-                var handler2 = this.vceh;
+                var handler2 = this.convertStateChanged;
                 VideoConvertStateChangedEventHandler handler3;
                 do {
                     handler3 = handler2;
                     VideoConvertStateChangedEventHandler handler4 = (VideoConvertStateChangedEventHandler)System.Delegate.Remove(handler3, value);
-                    handler2 = System.Threading.Interlocked.CompareExchange<VideoConvertStateChangedEventHandler>(ref vceh, handler4, handler3);
+                    handler2 = System.Threading.Interlocked.CompareExchange<VideoConvertStateChangedEventHandler>(ref convertStateChanged, handler4, handler3);
                 } while (handler2 != handler3);
             }
         }
@@ -349,7 +349,7 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
             }
         }
         #endregion
-        protected virtual void OnVideoConvertStateChanged(VideoConvertStateChangedEventArgs e) { if (this.vceh != null) this.vceh(this, e); }
+        protected virtual void OnVideoConvertStateChanged(VideoConvertStateChangedEventArgs e) { if (this.convertStateChanged != null) this.convertStateChanged(this, e); }
         #region >Static helper<
         public static int GetQStus(int qua) {
             int result = 0;
