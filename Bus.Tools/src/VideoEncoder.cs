@@ -243,22 +243,22 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
         private VideoConvertStateChangedEventArgs _args = new VideoConvertStateChangedEventArgs();
         public event VideoConvertStateChangedEventHandler ConvertStateChanged {
             add {
-                var handler2 = this.convertStateChanged;
-                VideoConvertStateChangedEventHandler handler3;
+                var current = this.convertStateChanged;
+                VideoConvertStateChangedEventHandler previous;
                 do {
-                    handler3 = handler2;
-                    VideoConvertStateChangedEventHandler handler4 = (VideoConvertStateChangedEventHandler)System.Delegate.Combine(handler3, value);
-                    handler2 = System.Threading.Interlocked.CompareExchange<VideoConvertStateChangedEventHandler>(ref convertStateChanged, handler4, handler3);
-                } while (handler2 != handler3);
+                    previous = current;
+                    VideoConvertStateChangedEventHandler combined = (VideoConvertStateChangedEventHandler)System.Delegate.Combine(previous, value);
+                    current = System.Threading.Interlocked.CompareExchange<VideoConvertStateChangedEventHandler>(ref convertStateChanged, combined, previous);
+                } while (current != previous);
             }
             remove {
-                var handler2 = this.convertStateChanged;
-                VideoConvertStateChangedEventHandler handler3;
+                var current = this.convertStateChanged;
+                VideoConvertStateChangedEventHandler previous;
                 do {
-                    handler3 = handler2;
-                    VideoConvertStateChangedEventHandler handler4 = (VideoConvertStateChangedEventHandler)System.Delegate.Remove(handler3, value);
-                    handler2 = System.Threading.Interlocked.CompareExchange<VideoConvertStateChangedEventHandler>(ref convertStateChanged, handler4, handler3);
-                } while (handler2 != handler3);
+                    previous = current;
+                    VideoConvertStateChangedEventHandler remaining = (VideoConvertStateChangedEventHandler)System.Delegate.Remove(previous, value);
+                    current = System.Threading.Interlocked.CompareExchange<VideoConvertStateChangedEventHandler>(ref convertStateChanged, remaining, previous);
+                } while (current != previous);
             }
         }
         private void DownCoder(string url, string save) {
