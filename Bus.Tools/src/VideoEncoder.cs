@@ -87,14 +87,14 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
             if (VideoRate > InputInfo.VideoBitRate) VideoRate = InputInfo.VideoBitRate;
             if (VideoRate > DefaultQuality) VideoRate = DefaultQuality;
             double rate = sourcefile.Length / InputInfo.Duration.TotalSeconds;
-            string vtplcA = InputInfo.SrcFile;
+            string workFile = InputInfo.SrcFile;
             List<string> needDeletes = new List<string>(4);
             try {
                 int srcHP = VideoRate * RATIO_MAX;
                 if (rate > srcHP || !InputInfo.SrcFile.EndsWithIgnoreCase(".avi")) {
                     #region >Convert video to avi.<
-                    vtplcA = srcMP4 + ".avi"; needDeletes.Add(vtplcA);
-                    if (File.Exists(vtplcA)) File.Delete(vtplcA);
+                    workFile = srcMP4 + ".avi"; needDeletes.Add(workFile);
+                    if (File.Exists(workFile)) File.Delete(workFile);
                     mencoder.ResetEvent();
                     mencoder.RedirectStandardOutput = true;
                     _args.State = VideoConvertState.Converting;
@@ -105,7 +105,7 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
                 }
                 mencoder.RedirectStandardOutput = false;
                 needDeletes.Add(srcMP4 + ".264");
-                mencoder.Start(string.Format(s_fmtOutVideo, vtplcA, srcMP4));
+                mencoder.Start(string.Format(s_fmtOutVideo, workFile, srcMP4));
                 #region >bar info<
                 _args.Percent = 0; _args.Remainder = 0; _args.Speed = 0; _args.CompletedSecond = 0;
                 _args.ExpectLength = 0; _args.Frames = 0;
@@ -113,20 +113,20 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
                 _args.State = VideoConvertState.Merging;
                 this.OnVideoConvertStateChanged(_args);
                 needDeletes.Add(srcMP4 + ".aac");
-                mencoder.Start(string.Format(s_fmtOutAudio, vtplcA, srcMP4));
-                if (File.Exists(vtplcA) && vtplcA.StartsWith(TempDirectory, StringComparison.CurrentCultureIgnoreCase)) {
-                    try { File.Delete(vtplcA); } catch { Simlog.TraceError("转换过程：删除临时目录压缩文件失败", vtplcA); }
+                mencoder.Start(string.Format(s_fmtOutAudio, workFile, srcMP4));
+                if (File.Exists(workFile) && workFile.StartsWith(TempDirectory, StringComparison.CurrentCultureIgnoreCase)) {
+                    try { File.Delete(workFile); } catch { Simlog.TraceError("转换过程：删除临时目录压缩文件失败", workFile); }
                 }
                 string opFile = OutputDir + srcName;
                 mp4creator.Start(string.Format(s_fmtInVideo, opFile, srcMP4, InputInfo.FPS));
-                vtplcA = srcMP4 + ".264";
-                if (File.Exists(vtplcA)) {
-                    try { File.Delete(vtplcA); } catch { Simlog.TraceError("转换过程：删除临时目录264文件失败", vtplcA); }
+                workFile = srcMP4 + ".264";
+                if (File.Exists(workFile)) {
+                    try { File.Delete(workFile); } catch { Simlog.TraceError("转换过程：删除临时目录264文件失败", workFile); }
                 }
                 mp4creator.Start(string.Format(s_fmtInAudio, opFile, srcMP4));
-                vtplcA = srcMP4 + ".aac";
-                if (File.Exists(vtplcA)) {
-                    try { File.Delete(vtplcA); } catch { Simlog.TraceError("转换过程：删除临时目录aac文件失败", vtplcA); }
+                workFile = srcMP4 + ".aac";
+                if (File.Exists(workFile)) {
+                    try { File.Delete(workFile); } catch { Simlog.TraceError("转换过程：删除临时目录aac文件失败", workFile); }
                 }
                 mp4creator.Start(string.Format(s_fmtEndOption, opFile));
                 _args.State = VideoConvertState.Done;
@@ -163,12 +163,12 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
             string srcName = Path.GetFileNameWithoutExtension(InputInfo.SrcFile);
             string dstName = TempDirectory + srcName;
             double rate = sourcefile.Length / InputInfo.Duration.TotalSeconds;
-            string vtplcA = InputInfo.SrcFile;
+            string workFile = InputInfo.SrcFile;
             List<string> needDeletes = new List<string>(4);            try {
                 string hbInput = InputInfo.SrcFile;
-                vtplcA = dstName + ".mp4"; if (File.Exists(vtplcA)) File.Delete(vtplcA);
+                workFile = dstName + ".mp4"; if (File.Exists(workFile)) File.Delete(workFile);
                 if (!HBSupport(hbInput)) {
-                    hbInput = vtplcA = dstName + ".avi"; needDeletes.Add(vtplcA);
+                    hbInput = workFile = dstName + ".avi"; needDeletes.Add(workFile);
                     _args.State = VideoConvertState.Compress;
                     mencoder.OutputReceived += this.ReadMencoder;
                     mencoder.Start(string.Format(s_fmtVToAVI, InputInfo.SrcFile, dstName, destSize.Width, destSize.Height, DestQuality, AudioRate, InputInfo.FPS, VideoRate, AudioBitRate));
