@@ -116,7 +116,7 @@ namespace Bus.Tools
         }
         private void WorkDown(object tdPoolState)
         {
-            int ambigTournament = 0;
+            int idlePasses = 0;
             while (this.Open)
             {
                 try
@@ -133,7 +133,7 @@ namespace Bus.Tools
                         WaitCallback call = null;
                         AutoResetEvent _set;
                         // Any work resets the idle counter.
-                        if (ambigTournament > 0) ambigTournament = 0;
+                        if (idlePasses > 0) idlePasses = 0;
                         // Starts no more workers than there are entries: with 3 allowed and 2
                         // entries, 2 workers start.
                         int startCount = Math.Min(this._maxAlive, itemCount);
@@ -213,10 +213,10 @@ namespace Bus.Tools
                         {
                             // Each idle pass sleeps 100 ms. After 6000 passes (about 600 s) with
                             // no work, a domain that is not AlwaysAlive unloads itself.
-                            ambigTournament++;
+                            idlePasses++;
                             lock (this)
                             {
-                                if (ambigTournament > 6000)
+                                if (idlePasses > 6000)
                                 {
                                     DownPool.UnloadDomain(this.Name);
                                 }
