@@ -429,16 +429,16 @@ namespace Bus.Tools
         private static string DealRelUri(this string rel)
         {
             s_deal.Append(rel);
-            int num = s_deal.Length;
+            int length = s_deal.Length;
             int start = 0;
             char ch;
-            while (start < num)
+            while (start < length)
             {
                 ch = s_deal[start];
                 if (ch.Equals('~') || ((ch.Equals('/') || ch.Equals('\\')) && start.Equals(0)))
                 {
                     s_deal.Remove(start, 1);
-                    num--;
+                    length--;
                 }
                 else if (ch.Equals('/') && start.Equals(0))
                 {
