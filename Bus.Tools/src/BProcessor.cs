@@ -191,11 +191,11 @@ namespace Bus.Tools
 		/// </summary>
 		public bool WaitForExit(int milisec)
 		{
-			bool flag = true;
+			bool exited = true;
 			if (m_workProc != null && !m_workProc.HasExited)
-				flag = m_workProc.WaitForExit(milisec);
+				exited = m_workProc.WaitForExit(milisec);
 
-			return flag;
+			return exited;
 		}
 
 		public void Kill()
