@@ -359,7 +359,7 @@ namespace Bus.Tools
                                 // Code 6 means the session check code has expired. At most three
                                 // relogins are attempted per call, and after that the code-6
                                 // response is returned.
-                                if (s_shareResp.ResponseCode.Equals(6) && ReloginArgs != null && retryCount < 3) //会话校验码失效
+                                if (s_shareResp.ResponseCode.Equals((short)THHP_ResponseCode.SessionExpired) && ReloginArgs != null && retryCount < 3) //会话校验码失效
                                 {
                                     try
                                     {
@@ -376,9 +376,9 @@ namespace Bus.Tools
                                             rsp.WaitResponse();
                                             sdata = rsp.ReceiveText();
                                         }
-                                        while (rsp.ResponseCode.Equals(2)); //响应代码为 2 时继续等待
+                                        while (rsp.ResponseCode.Equals((short)THHP_ResponseCode.Wait)); //响应代码为 2 时继续等待
 
-                                        if (rsp.ResponseCode.Equals(0))
+                                        if (rsp.ResponseCode.Equals((short)THHP_ResponseCode.Success))
                                         {
                                             // The new session code is the text before the first
                                             // '|' in the login reply.
@@ -486,7 +486,7 @@ namespace Bus.Tools
                                 s_shareResp.ReceiveTimeOut = RequestTimeOut;
                                 s_shareResp.WaitResponse();
 
-                                if (s_shareResp.ResponseCode.Equals(6) && ReloginArgs != null && retryCount < 3) //会话校验码失效
+                                if (s_shareResp.ResponseCode.Equals((short)THHP_ResponseCode.SessionExpired) && ReloginArgs != null && retryCount < 3) //会话校验码失效
                                 {
                                     try
                                     {
@@ -501,7 +501,7 @@ namespace Bus.Tools
                                         // loop on response code 2.
                                         rsp.WaitResponse();
                                         string sdata = rsp.ReceiveText();
-                                        if (rsp.ResponseCode.Equals(0))
+                                        if (rsp.ResponseCode.Equals((short)THHP_ResponseCode.Success))
                                         {
                                             SessionCode = sdata.Split('|')[0];
                                             s_shareReq.SessionCode = SessionCode;
@@ -622,7 +622,7 @@ namespace Bus.Tools
 
                     resp.ReceiveTimeOut = RequestTimeOut; //响应超时
                     resp.WaitResponse();
-                    if (resp.ResponseCode.Equals(6) && ReloginArgs != null && replyNum < 3) //会话校验码失效
+                    if (resp.ResponseCode.Equals((short)THHP_ResponseCode.SessionExpired) && ReloginArgs != null && replyNum < 3) //会话校验码失效
                     {
                         try
                         {
@@ -639,7 +639,7 @@ namespace Bus.Tools
                             resp.WaitResponse();
 
                             string sdata = resp.ReceiveText();
-                            if (resp.ResponseCode.Equals(0))
+                            if (resp.ResponseCode.Equals((short)THHP_ResponseCode.Success))
                             {
                                 SessionCode = sdata.Split('|')[0];
                                 // Relogins and network retries share replyNum, so each one uses up
