@@ -721,7 +721,7 @@ namespace Bus.Tools
         private static SimpReserveDns GetResverveDns()
         {
             //读取新版启动时保存的结果
-            if ((object)s_reserveDns == null && (object)AppConfig.DefaultGroups["ReserveDns"] != null)
+            if (s_reserveDns == null && AppConfig.DefaultGroups["ReserveDns"] != null)
             {
                 SettingsCollection sc = AppConfig.DefaultGroups["ReserveDns"];
                 s_reserveDns = new SimpReserveDns();
