@@ -212,25 +212,25 @@ namespace Bus.Tools
                             ProxyInfo = new Socks5Proxy(sc["host"], Expansion.IsNullOrEmpty(sc["port"]) ? 0 : int.Parse(sc["port"]), sc["uid"], TextEncoder.Decrypt(sc["pwd"]));
                             break;
                         case "IE":
-                            RegistryKey reg0 = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings");
+                            RegistryKey internetSettings = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Internet Settings");
                             // ProxyEnable must be present and must read as "1"; any other value
                             // disables the IE proxy.
-                            bool px0 = reg0.GetValue("ProxyEnable") != null && reg0.GetValue("ProxyEnable").ToString().Equals("1");
-                            if (!px0)
+                            bool proxyEnabled = internetSettings.GetValue("ProxyEnable") != null && internetSettings.GetValue("ProxyEnable").ToString().Equals("1");
+                            if (!proxyEnabled)
                                 ProxyInfo = null;
                             else
                             {
-                                object px1 = reg0.GetValue("ProxyServer");
-                                if (px1 == null)
+                                object proxyServer = internetSettings.GetValue("ProxyServer");
+                                if (proxyServer == null)
                                     ProxyInfo = null;
                                 else
                                 {
-                                    Match px2 = Regex.Match(px1.ToString(), @"(?:^|http=)([^:=]+)\:(\d{1,5})", RegexOptions.IgnoreCase);
-                                    if (!px2.Success)
+                                    Match hostPort = Regex.Match(proxyServer.ToString(), @"(?:^|http=)([^:=]+)\:(\d{1,5})", RegexOptions.IgnoreCase);
+                                    if (!hostPort.Success)
                                         ProxyInfo = null;
                                     else
                                     {
-                                        ProxyInfo = new HttpProxy(px2.Groups[1].Value, int.Parse(px2.Groups[2].Value));
+                                        ProxyInfo = new HttpProxy(hostPort.Groups[1].Value, int.Parse(hostPort.Groups[2].Value));
                                     }
                                 }
                             }
