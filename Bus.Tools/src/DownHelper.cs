@@ -37,7 +37,7 @@ namespace Bus.Tools
             ScrambleRefer sr = new ScrambleRefer((short)(rd & 0xFFFF));
             // This is whole seconds since SERVER_BASE_TICKS, at 10,000,000 ticks per second, then
             // scrambled. For example, 90 seconds past the base gives 90 before scrambling.
-            int rd2 = BitConverter.ToInt32(ScrambleRefer.ScrambleBytes(BitConverter.GetBytes((int)((XDate.Now.Ticks - SERVER_BASE_TICKS) / 10000000L)), sr.NumberScramble), 0);
+            int rd2 = BitConverter.ToInt32(ScrambleRefer.ScrambleBytes(BitConverter.GetBytes((int)((XDate.Now.Ticks - SERVER_BASE_TICKS) / TimeSpan.TicksPerSecond)), sr.NumberScramble), 0);
             // The steps run in order: UTF-8 bytes, then scramble, then zlib compress, then Base64.
             uri = Convert.ToBase64String(ZlibCompress.CompressBytes(ScrambleRefer.ScrambleBytes(System.Text.Encoding.UTF8.GetBytes(uri), sr.BodyScramble)));
             string szi = "";
