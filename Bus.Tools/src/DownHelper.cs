@@ -162,7 +162,7 @@ namespace Bus.Tools
                             {
                                 // A missing file always starts at -1. For example, an existing
                                 // 4096-byte file with appendPos -2 resumes at 4096.
-                                hc.Download(url, saveInfo, saveInfo.Exists ? appendPos.Equals(-2) ? (long)saveInfo.Length : (long)appendPos : -1);
+                                hc.Download(url, saveInfo, saveInfo.Exists ? appendPos.Equals(-2) ? saveInfo.Length : appendPos : -1);
                             }
                             catch (Exception ex)
                             {
@@ -182,7 +182,7 @@ namespace Bus.Tools
             {
                 try
                 {
-                    hc.Download(url, savePath, saveInfo.Exists ? appendPos.Equals(-2) ? (long)saveInfo.Length : (long)appendPos : -1);
+                    hc.Download(url, savePath, saveInfo.Exists ? appendPos.Equals(-2) ? saveInfo.Length : appendPos : -1);
                 }
                 finally
                 {
