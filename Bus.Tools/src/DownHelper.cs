@@ -31,23 +31,23 @@ namespace Bus.Tools
         public static string GetScrambleUrl(string uri, Size scalaImage)
         {
             string nu = string.Empty;
-            int rd = s_random.Next();
-            // The full rd is sent as __Y_, and its low 16 bits choose the scramble for both the
+            int seed = s_random.Next();
+            // The full seed is sent as __Y_, and its low 16 bits choose the scramble for both the
             // time and the body.
-            ScrambleRefer sr = new ScrambleRefer((short)(rd & 0xFFFF));
+            ScrambleRefer scramble = new ScrambleRefer((short)(seed & 0xFFFF));
             // This is whole seconds since SERVER_BASE_TICKS, at 10,000,000 ticks per second, then
             // scrambled. For example, 90 seconds past the base gives 90 before scrambling.
-            int rd2 = BitConverter.ToInt32(ScrambleRefer.ScrambleBytes(BitConverter.GetBytes((int)((XDate.Now.Ticks - SERVER_BASE_TICKS) / TimeSpan.TicksPerSecond)), sr.NumberScramble), 0);
+            int scrambledTime = BitConverter.ToInt32(ScrambleRefer.ScrambleBytes(BitConverter.GetBytes((int)((XDate.Now.Ticks - SERVER_BASE_TICKS) / TimeSpan.TicksPerSecond)), scramble.NumberScramble), 0);
             // The steps run in order: UTF-8 bytes, then scramble, then zlib compress, then Base64.
-            uri = Convert.ToBase64String(ZlibCompress.CompressBytes(ScrambleRefer.ScrambleBytes(System.Text.Encoding.UTF8.GetBytes(uri), sr.BodyScramble)));
-            string szi = "";
+            uri = Convert.ToBase64String(ZlibCompress.CompressBytes(ScrambleRefer.ScrambleBytes(System.Text.Encoding.UTF8.GetBytes(uri), scramble.BodyScramble)));
+            string sizePart = "";
             if (!scalaImage.IsEmpty)
             {
                 // Width goes in the high 16 bits and height in the low 16 bits. For example,
                 // 100x50 gives 6553650.
-                szi = string.Format("__M_{0}", scalaImage.ToInt32());
+                sizePart = string.Format("__M_{0}", scalaImage.ToInt32());
             }
-            nu = string.Format("__Y_{0}__E_{1}__S_{2}{3}", rd, rd2, uri, szi);
+            nu = string.Format("__Y_{0}__E_{1}__S_{2}{3}", seed, scrambledTime, uri, sizePart);
             return nu;
         }
         public static HttpClient CreateHttpClient(string url)
