@@ -30,7 +30,6 @@ namespace Bus.Tools
         }
         public static string GetScrambleUrl(string uri, Size scalaImage)
         {
-            string nu = string.Empty;
             int seed = s_random.Next();
             // The full seed is sent as __Y_, and its low 16 bits choose the scramble for both the
             // time and the body.
@@ -47,8 +46,7 @@ namespace Bus.Tools
                 // 100x50 gives 6553650.
                 sizePart = string.Format("__M_{0}", scalaImage.ToInt32());
             }
-            nu = string.Format("__Y_{0}__E_{1}__S_{2}{3}", seed, scrambledTime, uri, sizePart);
-            return nu;
+            return string.Format("__Y_{0}__E_{1}__S_{2}{3}", seed, scrambledTime, uri, sizePart);
         }
         public static HttpClient CreateHttpClient(string url)
         {
