@@ -118,31 +118,31 @@ namespace Bus.Tools
                     break;
             }            
             var saveInfo = new FileInfo(savePath);
-            HttpClientEventHandler b = null;
-            HttpClientEventHandler p = null;
-            HttpClientEventHandler d = null;
+            HttpClientEventHandler beginHandler = null;
+            HttpClientEventHandler downloadingHandler = null;
+            HttpClientEventHandler downloadedHandler = null;
             // The callbacks are detached when the download ends, so a later download on the same
             // client does not call them again.
-            Action unhook = () => { hc.BeginDownload -= b; hc.OnDownloading -= p; hc.Downloaded -= d; };
+            Action unhook = () => { hc.BeginDownload -= beginHandler; hc.OnDownloading -= downloadingHandler; hc.Downloaded -= downloadedHandler; };
             if (downloadBeginCallBack != null || downloadedCallBack != null || downloadingCallBack != null)
             {
                 // One args object is shared by all three callbacks. Data is overwritten by each
                 // event, and State stays Success.
                 var args = new DownloadedArgs(remoteFileName, savePath, DownloadedState.Success, null);
                 if (downloadBeginCallBack != null)
-                    hc.BeginDownload += b = (s, e) =>
+                    hc.BeginDownload += beginHandler = (s, e) =>
                     {
                         args.Data = e;
                         downloadBeginCallBack.Invoke(args);
                     };
                 if (downloadingCallBack != null)
-                    hc.OnDownloading += p = (s, e) =>
+                    hc.OnDownloading += downloadingHandler = (s, e) =>
                     {
                         args.Data = e;
                         downloadingCallBack.Invoke(args);
                     };
                 if (downloadedCallBack != null)
-                    hc.Downloaded += d = (s, e) =>
+                    hc.Downloaded += downloadedHandler = (s, e) =>
                     {
                         args.Data = e;
                         downloadedCallBack.Invoke(args);
