@@ -92,7 +92,7 @@ namespace Bus.Tools
 
     private void WithPart()
     {
-      _version = (int)((_part1 << 24) | _part2 << 16 | _part3 << 8 | _part4);
+      _version = (_part1 << 24) | _part2 << 16 | _part3 << 8 | _part4;
     }
 
     public override string ToString()
