@@ -16,10 +16,10 @@ namespace Bus.Tools
             get { return fps; }
         }
 
-        private readonly TimeSpan ptime;
+        private readonly TimeSpan duration;
         public TimeSpan Duration
         {
-            get { return ptime; }
+            get { return duration; }
         }
 
         private readonly int vrate;
@@ -34,27 +34,27 @@ namespace Bus.Tools
             get { return size; }
         }
 
-        private readonly int ahz;
+        private readonly int audioRate;
         public int AudioRate
         {
-            get { return ahz; }
+            get { return audioRate; }
         }
 
-        private readonly int arate;
+        private readonly int audioBitRate;
         public int AudioBitRate
         {
-            get { return arate; }
+            get { return audioBitRate; }
         }
 
         public VideoInfo(string fil, TimeSpan t, System.Drawing.Size s, float f, int vbr, int h, int abr)
         {
             file = fil;
-            ptime = t;
+            duration = t;
             size = s;
             fps = f;
             vrate = vbr;
-            ahz = h;
-            arate = abr;
+            audioRate = h;
+            audioBitRate = abr;
         }
 
         public static VideoInfo Empty = new VideoInfo("", new TimeSpan(), System.Drawing.Size.Empty, 0, 0, 0, 0);
