@@ -131,13 +131,13 @@ namespace Bus.Tools
                     if (this._aliveCount < this._maxAlive && itemCount > this._aliveCount)
                     {
                         WaitCallback call = null;
-                        AutoResetEvent _set;
+                        AutoResetEvent workerStarted;
                         // Any work resets the idle counter.
                         if (idlePasses > 0) idlePasses = 0;
                         // Starts no more workers than there are entries: with 3 allowed and 2
                         // entries, 2 workers start.
                         int startCount = Math.Min(this._maxAlive, itemCount);
-                        using (_set = new AutoResetEvent(false))
+                        using (workerStarted = new AutoResetEvent(false))
                         {
                             while (this._aliveCount < startCount && this.Open)
                             {
@@ -152,7 +152,7 @@ namespace Bus.Tools
                                     // Signals only after the increment, so the loop above sees the
                                     // new count. Without this wait the loop would keep queuing
                                     // workers before any of them had counted itself.
-                                    _set.Set();
+                                    workerStarted.Set();
                                     try
                                     {
                                         QueueWorkItemInfo workItem;
@@ -201,9 +201,9 @@ namespace Bus.Tools
                                 });
                                 ThreadPool.QueueUserWorkItem(call, this);
                                 //等待确认线程已经起来
-                                _set.WaitOne();
+                                workerStarted.WaitOne();
                             }
-                            _set.Close();
+                            workerStarted.Close();
                         }
                     }
                     else
