@@ -49,12 +49,12 @@ namespace Bus.Tools
 
         public static Size GetImageSize(string imgUri)
         {
-            Size empty = Size.Empty;
+            Size size = Size.Empty;
             using (System.Drawing.Image image = System.Drawing.Image.FromFile(imgUri, false))
             {
-                empty = image.Size;
+                size = image.Size;
             }
-            return empty;
+            return size;
         }
 
         /// <summary>
@@ -157,12 +157,12 @@ namespace Bus.Tools
         /// </summary>
         public static Size ZoomImage(string filePath, string savePath, int maxSize, bool compress = true)
         {
-            Size empty = Size.Empty;
+            Size size = Size.Empty;
             using (FileStream stream = File.Open(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
             {
                 using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
                 {
-                    empty = image.Size;
+                    size = image.Size;
                     int longSide = Math.Max(image.Width, image.Height);
                     if (compress && (longSide > maxSize))
                     {
@@ -173,17 +173,17 @@ namespace Bus.Tools
                         double ratio = ((double) maxSize) / longSide;
                         if (portrait)
                         {
-                            empty = new Size((int) (image.Width * ratio), maxSize);
+                            size = new Size((int) (image.Width * ratio), maxSize);
                         }
                         else
                         {
-                            empty = new Size(maxSize, (int) (image.Height * ratio));
+                            size = new Size(maxSize, (int) (image.Height * ratio));
                         }
-                        CompressImage(image, savePath, empty);
+                        CompressImage(image, savePath, size);
                     }
                     else if (!Path.GetExtension(filePath).EqualsIgnoreCase(Path.GetExtension(savePath)))
                     {
-                        CompressImage(image, savePath, empty);
+                        CompressImage(image, savePath, size);
                     }
                     else if (!compress)
                     {
@@ -193,11 +193,11 @@ namespace Bus.Tools
                     }
                     else
                     {
-                        CompressImage(image, savePath, empty);
+                        CompressImage(image, savePath, size);
                     }
                 }
             }
-            return empty;
+            return size;
         }
 
         public static void CompressImage(string filePath, string savePath)
