@@ -272,11 +272,11 @@ namespace Bus.Tools
                         // GDI+ keeps the file stream open for the image's lifetime.
                         if (toMemory)
                         {
-                            byte[] array = new byte[stream.Length];
-                            stream.Read(array, 0, array.Length);
+                            byte[] bytes = new byte[stream.Length];
+                            stream.Read(bytes, 0, bytes.Length);
                             stream.Close();
                             stream.Dispose();
-                            stream = new MemoryStream(array);
+                            stream = new MemoryStream(bytes);
                         }
                         img = System.Drawing.Image.FromStream(stream);
                         if (filter != null)
@@ -431,11 +431,11 @@ namespace Bus.Tools
                     Stream stream = info.Open(FileMode.Open, FileAccess.Read, FileShare.Read);
                     if (quoter.InMemory)
                     {
-                        byte[] array = new byte[stream.Length];
-                        stream.Read(array, 0, array.Length);
+                        byte[] bytes = new byte[stream.Length];
+                        stream.Read(bytes, 0, bytes.Length);
                         stream.Close();
                         stream.Dispose();
-                        stream = new MemoryStream(array);
+                        stream = new MemoryStream(bytes);
                     }
                     newImage = System.Drawing.Image.FromStream(stream);
                     // The new image is mapped before the old one is removed and disposed. The old
