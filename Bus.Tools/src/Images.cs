@@ -16,7 +16,7 @@ namespace Bus.Tools
     /// </summary>
     public static class Images
     {
-        public const int HiGH_SIDE = 0x780;
+        public const int HiGH_SIDE = 1920;
         public const int MAX_LEN = 0x200000;
         /// <summary>
         /// Shared encoder parameters (quality 90) passed to every Save in this class, so all
