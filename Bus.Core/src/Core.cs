@@ -188,12 +188,12 @@ namespace Bus.Core
         /// </summary>
         public void Refresh()
         {
-            object[] key = null;
+            object[] row = null;
             using (var dbConnecter = new Simple.DB.SQLiter())
-            { key = dbConnecter.GetRow(string.Format("SELECT MXML, Change, Intime FROM Model WHERE ID={0}", _id)); }
-            if (key != null && key.Length > 0)
+            { row = dbConnecter.GetRow(string.Format("SELECT MXML, Change, Intime FROM Model WHERE ID={0}", _id)); }
+            if (row != null && row.Length > 0)
             {
-                _modelXml = System.Xml.Linq.XElement.Parse(key[0].ToString());
+                _modelXml = System.Xml.Linq.XElement.Parse(row[0].ToString());
                 var rs = _modelXml.Descendants("r").Select(r => new RecordMPRelat(r)).ToArray();
                 // A stored template with no "r" relations is treated as empty. LastModify stays at
                 // MinValue, so the next sync asks for the full template.
@@ -206,8 +206,8 @@ namespace Bus.Core
                 }
                 else
                 {
-                    _lastModify = key[1].ToDateTime(XDate.MinValue);
-                    _createTime = key[2].ToDateTime(XDate.MinValue);
+                    _lastModify = row[1].ToDateTime(XDate.MinValue);
+                    _createTime = row[2].ToDateTime(XDate.MinValue);
                     _relats = new Simple.Collection.SortedArray<RecordMPRelat>(rs.Length);
                     foreach (var r in rs) _relats.Add(r);
                     // Pages are keyed by their id attribute. Every relation's PageID must have a
@@ -252,19 +252,19 @@ namespace Bus.Core
             {
                 foreach (var a in xdata.Attributes()) ModelXml.SetAttributeValue(a.Name, a.Value);
                 var rs = xdata.Descendants("r");
-                var ay = from o in rs join i in _relats on o.Attribute("oid").Value.ToInt32(0) equals i.OID
+                var pairs = from o in rs join i in _relats on o.Attribute("oid").Value.ToInt32(0) equals i.OID
                          select new { Out = o, In = i };
-                foreach (var j in ay)
+                foreach (var j in pairs)
                 {
                     // Status "0" removes the relation and the first page with that OID. Otherwise
                     // only the sort order is updated.
                     if (j.Out.Attr("stus", -1) == "0")
                     {
                         _relats.Remove(j.In);
-                        var key = _pages.Where(p => p.OID.Equals(j.In.OID)).ToArray();
-                        if (key.Length > 0)
+                        var matches = _pages.Where(p => p.OID.Equals(j.In.OID)).ToArray();
+                        if (matches.Length > 0)
                         {
-                            _pages.Remove(key[0]);
+                            _pages.Remove(matches[0]);
                         }
                     }
                     else
