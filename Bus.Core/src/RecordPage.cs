@@ -205,13 +205,13 @@ namespace Bus.Core
             else
                 _state = GeneralState.Enable;
 
-            XElement[] Ctrls = _xPage.Elements().ToArray();
+            XElement[] ctrls = _xPage.Elements().ToArray();
             // Counters are reset so that calling AnalysePage again on the same node recounts
             // instead of adding to the previous totals.
             _totalCtrl = _userCtrl = _teacherCtrl = 0;
             
             int type;
-            foreach (XElement ctrl in Ctrls)
+            foreach (XElement ctrl in ctrls)
             {
                 // Elements without a "type" attribute are not counted at all; a non-numeric "type"
                 // makes int.Parse throw and leaves the counts partly filled.
@@ -369,13 +369,13 @@ namespace Bus.Core
                 sb.AppendFormat("<child id=\"{0}\">{1}</child>", item.ID, data);
             }
             sb.Append("</region>");
-            string jsonData = sb.ToString();
+            string xmlData = sb.ToString();
 
             THHPResponse response = ReqHelper.Get("UserCore.ModelService:SubChildsTraceEx",
                 Parent.TermInfo.ID,
                 Parent.ID,
                 viewTime.SqlFmt(),
-                jsonData);
+                xmlData);
             string result = response.ReceiveText();
             response.Close();
             response.Dispose();
@@ -388,7 +388,7 @@ namespace Bus.Core
 
             // The batch text is parsed back so each child gets its own page element rather than
             // sharing one XElement instance.
-            XElement[] xItems = XElement.Parse(jsonData).Elements("child").ToArray();
+            XElement[] xItems = XElement.Parse(xmlData).Elements("child").ToArray();
             int cid = 0;
             foreach (XElement item in xItems)
             {
