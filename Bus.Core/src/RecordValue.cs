@@ -290,13 +290,13 @@ namespace Bus.Core
                         ViewTime.SqlFmt(),
                         XValue.SqlFmt(true)))
                     {
-                        string _response = res.ReceiveText();
+                        string text = res.ReceiveText();
                         res.Close();
                         // Success needs response code 0 and a body of exactly "1"; any other body
                         // counts as a failure.
-                        if (!res.ResponseCode.Equals(0) || !_response.Equals("1"))
+                        if (!res.ResponseCode.Equals(0) || !text.Equals("1"))
                         {
-                            throw new Exception(string.Format("Server Error : {0}\r\n{1}", res.ResponseCode, _response));
+                            throw new Exception(string.Format("Server Error : {0}\r\n{1}", res.ResponseCode, text));
                         }
                     }
                 }
@@ -413,14 +413,14 @@ namespace Bus.Core
         public static DateTime LastChange(SQLiter dbConnctor, int childid, int termid, int hid)
         {
             var t = XDate.MinValue;
-            var _l = dbConnctor.GetScalar(string.Format(
+            var scalar = dbConnctor.GetScalar(string.Format(
                     "SELECT Intime FROM RecordData" +
                     " WHERE ChildID={0} AND CTID={1} AND MID={2}" +
                     " ORDER BY Intime DESC LIMIT 1;",
                     childid, termid, hid));
             // No row leaves the result at XDate.MinValue, which callers can treat as never
             // changed.
-            t = _l.ToDateTime(t);
+            t = scalar.ToDateTime(t);
             return t;
         }
     }
