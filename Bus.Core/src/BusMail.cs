@@ -495,17 +495,17 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                         : string.Format(" LIMIT {0},{1}", limit1, limit2),
                         GardenInfo.Current.ID
                     );
-            List<object[]> temp = null;
+            List<object[]> rows = null;
             using (var conn = new SQLiter())
             {
-                temp = conn.GetArray(sql);
+                rows = conn.GetArray(sql);
             }
-            if (temp != null
-                && temp.Count > 0)
+            if (rows != null
+                && rows.Count > 0)
             {
                 BusMail mail;
                 int id;
-                foreach (object[] row in temp)
+                foreach (object[] row in rows)
                 {
                     mail = null;
                     id = (int)row[0];
@@ -543,7 +543,7 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                         mails.Add(mail);
                     }
                 }
-                temp.Clear();
+                rows.Clear();
             }
 
             return mails;
@@ -557,13 +557,13 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
         public static DateTime GetLast(MessageState stus = MessageState.Inbox)
         {
             DateTime res = Bus.Tools.XDate.Now.AddDays(-40);
-            object temp = null;
+            object scalar = null;
             using (var conn = new SQLiter())
             {
-                temp = conn.GetScalar(string.Format("SELECT Intime FROM Msg WHERE Stus&{0}!=0 ORDER BY Intime DESC LIMIT 1;", (int)stus));
-                if (!temp.IsNull())
+                scalar = conn.GetScalar(string.Format("SELECT Intime FROM Msg WHERE Stus&{0}!=0 ORDER BY Intime DESC LIMIT 1;", (int)stus));
+                if (!scalar.IsNull())
                 {
-                    DateTime dt = temp.ToDateTime(res).AddSeconds(1);
+                    DateTime dt = scalar.ToDateTime(res).AddSeconds(1);
                     if (res < dt)
                     {
                         res = dt;
@@ -660,7 +660,7 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
         {
             int res = 0;
 
-            var arr = new List<DateTime[]>(2);
+            var ranges = new List<DateTime[]>(2);
             var early = start;
             var last = end;
             if (AppConfig.Default.DbSettings["SchMsgEarly"] != null
@@ -673,27 +673,27 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                     early = pe;
                     if (pl < end)
                     {
-                        arr.Add(new[] { pl, end });
+                        ranges.Add(new[] { pl, end });
                     }
                     else
                         last = pl;
                 }
                 if (pe > start)
                 {
-                    arr.Add(new[] { start, pe });
+                    ranges.Add(new[] { start, pe });
                     if (pl > end)
                         last = pl;
                     else
-                        arr.Add(new[] { pl, end });
+                        ranges.Add(new[] { pl, end });
                 }
 
             }
             else
             {
-                arr.Add(new[] { start, end });
+                ranges.Add(new[] { start, end });
             }
 
-            foreach (var item in arr)
+            foreach (var item in ranges)
             {
                 var resp = ReqHelper.Get
                                 (
@@ -728,7 +728,7 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                 }
             }
 
-            if (arr.Count > 0)
+            if (ranges.Count > 0)
             {
                 AppConfig.Default.DbSettings["SchMsgEarly"] = early.ToString("s");
                 AppConfig.Default.DbSettings["SchMsgLast"] = (last > XDate.Now ? XDate.Now : last).ToString("s");//此后发送的消息尚未取得
