@@ -340,7 +340,7 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
                                                                           SendTime);
             var recv = resp.ReceiveText();
             if (_files != null
-                && resp.ResponseCode.Equals((short)0))
+                && resp.ResponseCode.Equals(0))
             {
                 if (recv.Equals("SEND_FILE"))
                 {
@@ -364,7 +364,7 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
                 recv = resp.ReceiveText();
             }
             resp.Dispose();
-            if (resp.ResponseCode.Equals((short)0)
+            if (resp.ResponseCode.Equals(0)
                 && recv.ToInt32(0) > 0)
             {
                 ID = recv.ToInt32(ID);
@@ -622,7 +622,7 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                     try
                     {
                         string recv = resp.ReceiveText();
-                        if (resp.ResponseCode.Equals((short)0))
+                        if (resp.ResponseCode.Equals(0))
                         {
                             if (!recv.IsNullOrEmpty())
 
@@ -706,7 +706,7 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                 try
                 {
                     var recv = resp.ReceiveText();
-                    if (resp.ResponseCode.Equals((short)0))
+                    if (resp.ResponseCode.Equals(0))
                     {
                         if (!recv.IsNullOrEmpty())
                             res += WriteSendHistory(XElement.Parse(recv));

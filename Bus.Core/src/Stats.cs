@@ -129,7 +129,7 @@ namespace Bus.Core
         {
             var res = ReqHelper.GetByShare(method, gid);
             string text = res.ReceiveText();
-            if (!res.ResponseCode.Equals((short)0))
+            if (!res.ResponseCode.Equals(0))
                 throw new Exception(string.Format("Server Code {0} : {1}", res.ResponseCode, text));
             return XElement.Parse(text);
         }
