@@ -438,7 +438,7 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
                         tagID < 0 ? "" : string.Format(" Tag={0} AND", tagID),//tag
                         (int)state,//max stus
                         (state & MessageState.Deleted) == 0
-                        ? string.Format(" AND Stus&{0}=0", 4)//过滤已删除标志
+                        ? string.Format(" AND Stus&{0}=0", (int)MessageState.Deleted)//过滤已删除标志
                         : "",
                         userid == 0
                         ? string.Empty
@@ -479,7 +479,7 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                         tagID == -1 ? "" : string.Format(" Tag={0} AND", tagID),//tag
                         (int)state,//max stus
                         (state & MessageState.Deleted) == 0
-                        ? string.Format(" AND Stus&{0}=0", 4)//过滤已删除标志
+                        ? string.Format(" AND Stus&{0}=0", (int)MessageState.Deleted)//过滤已删除标志
                         : "",
                         userid == 0
                         ? string.Empty
@@ -813,7 +813,7 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
                         , (item.Attr("sndrn").IsNullOrEmpty() ? item.Attr("sndnn").IsNullOrEmpty() ? item.Attr("sndun") : item.Attr("sndnn") : item.Attr("sndrn")).SqlFmt()
                         , item.Attr("rcids").SqlFmt()
                         , item.Attr("rcvrs").SqlFmt()
-                        , 134217728
+                        , (int)MessageState.SchHistory
                         , -999
                         , item.Attr("view").ToDateTime()
                         , XDate.Now
