@@ -230,11 +230,11 @@ namespace Bus.Core
                         // Type 1 counts for the child, 2 for the teacher, 3 for both; e.g.
                         // controls of types 1, 3 and 2 give 2 done by the child and 2 checked by a
                         // teacher.
-                        if (t.Equals(0x1))
+                        if (t.Equals((int)RecordModel.ControlMode.UserRole))
                             _userDone++;
-                        else if (t.Equals(0x2))
+                        else if (t.Equals((int)RecordModel.ControlMode.TeacherRole))
                             _teacherDone++;
-                        else if (t.Equals(0x3))
+                        else if (t.Equals((int)(RecordModel.ControlMode.UserRole | RecordModel.ControlMode.TeacherRole)))
                         {
                             _userDone++;
                             _teacherDone++;
