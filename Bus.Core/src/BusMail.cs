@@ -249,13 +249,10 @@ VALUES ({0}, {1}, '{2}', '{3}', '{4}', {5}, {6}, '{7}', '{8}', '{9}', {10}, {11}
         {
             if (submit)
             {
-                if (submit)
-                {
-                    var resp = ReqHelper.Get("UserCore.MessageService:DeleteUserMsg", ID, UserInfo.Current.ID);
-                    var msg = resp.ReceiveText();
-                    resp.Close();
-                    resp.Dispose();
-                }
+                var resp = ReqHelper.Get("UserCore.MessageService:DeleteUserMsg", ID, UserInfo.Current.ID);
+                var msg = resp.ReceiveText();
+                resp.Close();
+                resp.Dispose();
             }
 
             dbConnecter.ExeSql(string.Format("DELETE FROM Msg WHERE ID={0};", _id));
