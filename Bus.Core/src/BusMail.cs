@@ -626,10 +626,6 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                                 res = WriteReceive(XElement.Parse(recv));
                         }
                     }
-                    catch (Exception)
-                    {
-                        throw;
-                    }
                     finally
                     {
                         if (resp != null)
@@ -710,10 +706,6 @@ FROM Msg WHERE{0} SchID={7} AND Stus&{1}!=0{2}{3} AND mType&{4}!=0{5} ORDER BY I
                     }
                     else
                         throw new Exception(recv);
-                }
-                catch (Exception)
-                {
-                    throw;
                 }
                 finally
                 {

@@ -425,7 +425,6 @@ namespace Bus.Core
                 else throw new Exception("获取模版出现意料之外的异常。");
                 #endregion
             }
-            catch { throw; }
             finally
             {
                 if (res != null)
