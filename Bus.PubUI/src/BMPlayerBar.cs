@@ -138,8 +138,7 @@ namespace Bus.PubUI
          void tbProc_UserTacked(object sender, XTackBarValueChangedEventArgs args)
         {
             // Releasing the slider while stopped seeks nothing.
-            bool b = !m_player.CheckStatus(PlayerStatus.Stop);
-            if (b)
+            if (!m_player.CheckStatus(PlayerStatus.Stop))
             {
                 m_player.Seek(args.Value);
                 this.Position = args.Value;
@@ -192,8 +191,7 @@ namespace Bus.PubUI
                         this.Show(m_player);
                         // The bar is its own top-level form, so it is placed in screen
                         // coordinates: centred, 5 pixels above the player's bottom edge.
-                        Point pt = m_player.PointToScreen(new Point((m_player.Width-this.Width) / 2, m_player.Height - this.Height-5));
-                        this.Location = pt;
+                        this.Location = m_player.PointToScreen(new Point((m_player.Width-this.Width) / 2, m_player.Height - this.Height-5));
                         Form f = m_player.TopLevelControl as Form;
                         // Showing the bar activates it, so activation is handed back to the
                         // player's form.
@@ -216,8 +214,7 @@ namespace Bus.PubUI
             this.Width = m_player.Width - 40;
             // Ramp length: half the player's height minus the bar's height and a 10-pixel margin.
             m_step = m_halfHigh - (this.Height + 10);
-            Point p = m_player.PointToScreen(new Point((m_player.Width - this.Width) / 2, m_player.Height - this.Height - 5));
-            this.Location = p;
+            this.Location = m_player.PointToScreen(new Point((m_player.Width - this.Width) / 2, m_player.Height - this.Height - 5));
         }
          void m_player_MouseLeave(object sender, EventArgs e)
          {
