@@ -288,7 +288,6 @@ namespace Bus.PubUI
 		{
 			try
 			{
-				Match m;
 				Action act = null;
 				string line = e.Data;
 				if (line == null || this.Disposing)
@@ -324,7 +323,7 @@ namespace Bus.PubUI
 				{
 					// Only a video output line carries "WxH =>", so a match is what marks the file
 					// as video.
-					m = s_patWH.Match(line);
+					Match m = s_patWH.Match(line);
 					if (m.Success)
 					{
 						// 文件类型为视频
