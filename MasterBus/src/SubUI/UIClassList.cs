@@ -9,16 +9,16 @@ namespace MasterBus.SubUI
     {
         Simple.Forms.ILList listData;
         private Simple.Forms.ILListColumn ilListColumn1;
-        Action<object, Simple.Forms.ILSelectChangedEventArgs> act;
+        Action<object, Simple.Forms.ILSelectChangedEventArgs> selectedChanged;
         public event Action<object, Simple.Forms.ILSelectChangedEventArgs> SelectedChanged
         {
             add
             {
-                act += value;
+                selectedChanged += value;
             }
             remove
             {
-                act -= value;
+                selectedChanged -= value;
             }
         }
         public UIClassList()
@@ -41,8 +41,8 @@ namespace MasterBus.SubUI
         }
         void listData_SelectedChanged(object sender, Simple.Forms.ILSelectChangedEventArgs e)
         {
-            if (act != null)
-                act(sender, e);
+            if (selectedChanged != null)
+                selectedChanged(sender, e);
         }
         /// <summary>
         /// The index counts listed items only.
