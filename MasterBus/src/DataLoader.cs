@@ -369,18 +369,18 @@ namespace MasterBus {
 
         public static void ScanFile() {
             string setFile = Pather.DomainPath + "set.config";
-            string tmp = Pather.DomainPath + "IBus.dll";
+            string dbFile = Pather.DomainPath + "IBus.dll";
             Assembly asmb = Assembly.GetEntryAssembly();
             Stream mstream;
             // The embedded file is extracted only when absent, so an existing copy is never
             // overwritten.
-            if(!File.Exists(tmp)) {
+            if(!File.Exists(dbFile)) {
                 mstream = asmb.GetManifestResourceStream("MasterBus.IBus.dll");
                 byte[] btbs = new byte[mstream.Length];
                 mstream.Read(btbs, 0, btbs.Length);
                 mstream.Close(); mstream.Dispose();
                 
-                FileStream fstm = File.Create(tmp, btbs.Length);
+                FileStream fstm = File.Create(dbFile, btbs.Length);
                 fstm.SetLength(btbs.Length);
                 fstm.Write(btbs, 0, btbs.Length);
                 fstm.Close(); fstm.Dispose();
@@ -392,7 +392,7 @@ namespace MasterBus {
 
                 // A freshly written config points its first connString at the extracted file's
                 // path.
-                setele.Descendants("connString").First().SetAttributeValue("string", tmp);
+                setele.Descendants("connString").First().SetAttributeValue("string", dbFile);
                 
                 setele.Save(setFile);
             }
@@ -401,24 +401,24 @@ namespace MasterBus {
             // file, set.config is repointed at it. Paths in every account's user.config are then
             // moved from the old directory to the application directory.
             if (!AppConfig.DefaultConnectionStrings["Default"].IsNullOrEmpty()
-                && !AppConfig.DefaultConnectionStrings["Default"].EqualsIgnoreCase(tmp)) {
-                string srSetting = Path.GetDirectoryName(AppConfig.DefaultConnectionStrings["Default"]);
+                && !AppConfig.DefaultConnectionStrings["Default"].EqualsIgnoreCase(dbFile)) {
+                string oldDir = Path.GetDirectoryName(AppConfig.DefaultConnectionStrings["Default"]);
                 // The trailing backslash makes Replace match a whole directory prefix. For
                 // example, "D:\Old\IBus.dll" gives "D:\Old\", and "D:\Old\Photos" then becomes the
                 // base directory plus "Photos".
-                if (!srSetting.EndsWith("\\")) srSetting += "\\";
+                if (!oldDir.EndsWith("\\")) oldDir += "\\";
 
                 XElement usesetele = XElement.Load(setFile);
                 XElement[] connstr = (from e in usesetele.Element("SqlConactStrings").Elements("connString")
                                       where e.Attribute("name").Value.Equals("Default")
                                       select e).ToArray();
                 if (connstr.Length > 0) {
-                    connstr[0].SetAttributeValue("string", tmp);
+                    connstr[0].SetAttributeValue("string", dbFile);
                     usesetele.Save(setFile);
                 }
                 usesetele = null; connstr = null;
 
-                string tlcdir = AppDomain.CurrentDomain.BaseDirectory;
+                string baseDir = AppDomain.CurrentDomain.BaseDirectory;
                 // There is no Account folder until someone has logged in.
                 string[] filist = Directory.Exists(AppDomain.CurrentDomain.BaseDirectory + @"Account\") ? Directory.GetFiles(AppDomain.CurrentDomain.BaseDirectory + @"Account\", "user.config", SearchOption.AllDirectories) : new string[0];
                 foreach (string fil in filist) {
@@ -428,14 +428,14 @@ namespace MasterBus {
                                where e.Attribute("name").Value.Equals("Default")
                                select e).ToArray();
                     if (connstr.Length > 0) {
-                        connstr[0].SetAttributeValue("string", connstr[0].Attr("string").Replace(srSetting, tlcdir));
+                        connstr[0].SetAttributeValue("string", connstr[0].Attr("string").Replace(oldDir, baseDir));
                     }
 
                     // Only the first set entry under SaveDirectory is rewritten.
                     connstr = (from e in usesetele.Element("SaveDirectory").Elements("set")
                                select e).ToArray();
                     if (connstr.Length > 0) {
-                        connstr[0].SetAttributeValue("value", connstr[0].Attr("value").Replace(srSetting, tlcdir));
+                        connstr[0].SetAttributeValue("value", connstr[0].Attr("value").Replace(oldDir, baseDir));
                     }
 
                     usesetele.Save(fil);
