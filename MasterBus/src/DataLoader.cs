@@ -197,22 +197,20 @@ namespace MasterBus {
             // XDate.MinValue. A duplicate class id makes Add throw.
             Dictionary<int, string[]> keyTimes = new Dictionary<int, string[]>(8);
             foreach (XElement xele in elements) {
-                XElement clele = xele;
                 string[] tms = new string[] { xele.Attr("time"), XDate.MinValue.SqlFmt() };
-                keyTimes.Add(clele.Attr("id").ToInt32(), tms);
+                keyTimes.Add(xele.Attr("id").ToInt32(), tms);
             }
 
             elements = cn.Elements();
             foreach (XElement xele in elements) {
-                XElement clele = xele;
                 // The class id is converted from the element itself, not from an id attribute as
                 // in schclass.
-                int clid = clele.ToInt32();
+                int clid = xele.ToInt32();
                 string[] tms;
                 if (keyTimes.TryGetValue(clid, out tms))
-                    tms[1] = clele.Attr("time");
+                    tms[1] = xele.Attr("time");
                 else {
-                    tms = new string[] { XDate.MinValue.SqlFmt(), clele.Attr("time") };
+                    tms = new string[] { XDate.MinValue.SqlFmt(), xele.Attr("time") };
                     keyTimes.Add(clid, tms);
                 }
             }
