@@ -259,36 +259,36 @@ namespace MasterBus {
                 "UserCore.DataInfoService:GetChanges", new object[] { GetSchInfoString(gid) });
             string val = res.ReceiveText();
             if (res.ResponseCode.Equals((byte)THHPResponse.ServerErrorType.noError)) {
-                XElement nd = XElement.Parse(val), temple;
+                XElement nd = XElement.Parse(val), section;
 
                 #region 处理园信息更新
-                temple = nd.Element("school");
-                if (temple != null && temple.HasElements) {
-                    UpdateSchool(temple);
+                section = nd.Element("school");
+                if (section != null && section.HasElements) {
+                    UpdateSchool(section);
                 }
                 #endregion
 
                 #region 处理年级信息更新
-                temple = nd.Element("schgrade");
-                if (temple != null && temple.HasElements) {
-                    UpdateGrade(temple);
+                section = nd.Element("schgrade");
+                if (section != null && section.HasElements) {
+                    UpdateGrade(section);
                 }
                 #endregion
 
                 #region 处理园班级信息更新
-                temple = nd.Element("schclass");
-                XElement templechd = nd.Element("schchilds");
+                section = nd.Element("schclass");
+                XElement childSection = nd.Element("schchilds");
                 // Class and children changes are merged into one request per class, so this runs
                 // if either section has entries.
-                if ((temple != null && temple.HasElements) || (templechd != null && templechd.HasElements)) {
-                    UpdateClass(temple, templechd);
+                if ((section != null && section.HasElements) || (childSection != null && childSection.HasElements)) {
+                    UpdateClass(section, childSection);
                 }
                 #endregion
 
                 #region 处理园账户信息更新
-                temple = nd.Element("schusers");
-                if (temple != null && temple.HasElements) {
-                    UpdateUsers(temple);
+                section = nd.Element("schusers");
+                if (section != null && section.HasElements) {
+                    UpdateUsers(section);
                 }
                 #endregion
             }
