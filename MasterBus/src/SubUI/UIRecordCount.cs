@@ -73,22 +73,22 @@ namespace MasterBus.SubUI
             else
             {
                 RecordModel model = cla.CurrentTerm.RecordModel;
-                double pageCount = 0;
+                double ctrlCount = 0;
                 // This is the total of teacher-filled controls across all pages, held as a double
                 // so the division below is not integer division.
-                if (model != null) pageCount = model.Pages.Sum(p => p.TeacherCtrlCount) * 1d;
+                if (model != null) ctrlCount = model.Pages.Sum(p => p.TeacherCtrlCount) * 1d;
                 listData.SuspendLayout();
-                int count;
+                int doneCount;
                 foreach (ChildInfo child in cla.CurrentTerm.Children)
                 {
                     ILListItem item;
                     if(model!=null)
                     {
-                        count = model.Pages.Sum(p => p.Values[child.ID].TeacherDoneCount);
+                        doneCount = model.Pages.Sum(p => p.Values[child.ID].TeacherDoneCount);
                         // Example: 30 done of 40 shows 75%, and 2 of 3 shows 66.67%. If no page
                         // has teacher controls, the division gives NaN or infinity rather than
                         // throwing.
-                        item = listData.Items.Add(string.Format("{0}\r\n\r\n档案完成：{1:##0.##}%", child.Name, (count / pageCount) * 100));
+                        item = listData.Items.Add(string.Format("{0}\r\n\r\n档案完成：{1:##0.##}%", child.Name, (doneCount / ctrlCount) * 100));
                         item.ToolTipText = string.Format("双击查看 {0} 的成长档案", child.Name);
                     }
                     else
