@@ -76,7 +76,7 @@ namespace MasterBus.SubUI
                 double ctrlCount = 0;
                 // This is the total of teacher-filled controls across all pages, held as a double
                 // so the division below is not integer division.
-                if (model != null) ctrlCount = model.Pages.Sum(p => p.TeacherCtrlCount) * 1d;
+                if (model != null) ctrlCount = model.Pages.Sum(p => p.TeacherCtrlCount);
                 listData.SuspendLayout();
                 int doneCount;
                 foreach (ChildInfo child in cla.CurrentTerm.Children)
