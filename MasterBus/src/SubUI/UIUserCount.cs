@@ -109,11 +109,11 @@ namespace MasterBus.SubUI
                 }
                 else
                 {
-                    var d = Pather.GetImageUrlSavePath(cld.HeadPic);
+                    var imgPath = Pather.GetImageUrlSavePath(cld.HeadPic);
 
-                    if (File.Exists(d))
+                    if (File.Exists(imgPath))
                     {
-                        item.ItemImage = Images.ReadFile(d, true);
+                        item.ItemImage = Images.ReadFile(imgPath, true);
                     }
                     else
                     {
@@ -122,10 +122,10 @@ namespace MasterBus.SubUI
                         item.ItemImage = cld.Sex == PersonSex.Boy ? Images.ReadRes("DefBoy") :
                        cld.Sex == PersonSex.Girl ? Images.ReadRes("DefGirl") : Images.ReadRes("DefBog");
 
-                        DownPool.QueueWorkItem("ChildFace", cld.HeadPic, d, (args) =>
+                        DownPool.QueueWorkItem("ChildFace", cld.HeadPic, imgPath, (args) =>
                         {
                             if (args.State == DownloadedState.Success)
-                                item.ItemImage = Images.ReadFile(d, true);
+                                item.ItemImage = Images.ReadFile(imgPath, true);
                         });
                     }
                 }
