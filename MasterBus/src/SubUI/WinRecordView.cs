@@ -42,25 +42,25 @@ namespace MasterBus.SubUI
             flaRec.Movie = Pather.DomainPath + "ProfileView.dll";
             flaRec.FlashCall += flaRec_FlashCall;
 
-            Action tmpAction = null;
+            Action sendModel = null;
             // Declared as null first so the lambda can refer to itself and unsubscribe. The model
             // XML is therefore sent only on the first init-complete event.
-            tmpAction = () =>
+            sendModel = () =>
             {
                 _rcExpan.SetModelXml(_mod.ModelXml.ToString(), 1, 20);
-                _rcExter.SwfInitCompleted -= tmpAction;
+                _rcExter.SwfInitCompleted -= sendModel;
             };
-            _rcExter.SwfInitCompleted += tmpAction;
+            _rcExter.SwfInitCompleted += sendModel;
             _rcExter.PageChanged += _rcExter_PageChanged;
             btnPPrev.Image = btnSPrev.Image = s_ArLeft;
             btnPNext.Image = btnSNext.Image = s_ArRight;
         }
 
-        void _rcExter_PageChanged(int obj)
+        void _rcExter_PageChanged(int page)
         {
             // Flash page numbers start at 1: page 1 maps to index 0. Numbers outside the model's
             // pages are ignored.
-            int index = obj - 1;
+            int index = page - 1;
             if (index < 0 || index >= _mod.Pages.Count)
                 return;
             var p = _mod.Pages[index];
