@@ -33,11 +33,11 @@ namespace MasterBus
             string loadFile = Bus.Tools.Pather.ResDirectory + "Owner.lg";
 
             //检查是否存在加载图片设置文件
-            string loadFprm = Path.Combine(Pather.ResDirectory, "LoadingFace.cfg");
-            if (File.Exists(loadFprm))
+            string faceConfig = Path.Combine(Pather.ResDirectory, "LoadingFace.cfg");
+            if (File.Exists(faceConfig))
             {
                 //如果有设置文件，读取今天的启动图片
-                XElement xeSet = XElement.Load(loadFprm);
+                XElement xeSet = XElement.Load(faceConfig);
                 var xeFace = xeSet.Elements("face").Where((f) => f.Attr("at") == Bus.Tools.XDate.Today.ToString("yyyy-MM-dd")).FirstOrDefault();
                 if (xeFace != null && xeFace.HasAttributes)
                 {
@@ -158,8 +158,8 @@ namespace MasterBus
                             });
                             return;
                         }
-                        int GID = Simple.Expansion.ToInt32(xes[0].Attr("id"), 0);
-                        if (GID < 1)
+                        int gid = Simple.Expansion.ToInt32(xes[0].Attr("id"), 0);
+                        if (gid < 1)
                         {
                             Invk(() =>
                             {
@@ -170,7 +170,7 @@ namespace MasterBus
                         }
                         //将GID保存到本地
                         ShowText("开始同步数据……");
-                        if (!DataLoader.SyncData(GID, () => { AddProc(); }, (tx) => { ShowText(tx); }))
+                        if (!DataLoader.SyncData(gid, () => { AddProc(); }, (tx) => { ShowText(tx); }))
                         {
                             Invk(() =>
                             {
@@ -179,7 +179,7 @@ namespace MasterBus
                             });
                             return;
                         }
-                        Simple.Config.AppConfig.DefaultDbSettings["GID_" + _uname] = GID.ToString();
+                        Simple.Config.AppConfig.DefaultDbSettings["GID_" + _uname] = gid.ToString();
 
                         CloseReturn(DialogResult.OK);
                     }
