@@ -181,7 +181,7 @@ namespace MasterBus
                     resp.Dispose ();
 
                     // Only response code 0 with the body "1" counts as a working proxy.
-                    if ( resp.ResponseCode == 0 && responseStr.Equals ( "1" ) )
+                    if ( resp.ResponseCode == (short)THHPResponse.ServerErrorType.noError && responseStr.Equals ( "1" ) )
                         this.Invoke ( new Action ( delegate
                          {
                              MsgBox.Show ( "代理服务器可用！", "成功" );

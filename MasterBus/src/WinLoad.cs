@@ -6,6 +6,7 @@ using System.IO;
 using System.Threading;
 using Simple;
 using Simple.Forms;
+using Simple.Net;
 using System.Xml.Linq;
 
 namespace MasterBus
@@ -74,7 +75,7 @@ namespace MasterBus
 
                         ShowText("与服务器握手成功……");
                         AddProc();
-                        if (!response.ResponseCode.Equals((short)0))
+                        if (!response.ResponseCode.Equals((short)THHPResponse.ServerErrorType.noError))
                         {
                             //请求服务失败
                             Invk(() =>
