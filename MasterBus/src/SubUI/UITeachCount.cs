@@ -42,7 +42,7 @@ namespace MasterBus.SubUI
         void _rightBar_SelectedChanged(object sender, ILSelectChangedEventArgs arg)
         {
             if (arg.NewSelectedItems.Length > 0)
-                ListTeachers((arg.NewSelectedItems[0] as Control).Tag as ClassInfo);
+                ListTeachers(arg.NewSelectedItems[0].Tag as ClassInfo);
         }
 
         private void ListTeachers(ClassInfo cls)

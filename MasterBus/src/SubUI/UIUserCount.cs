@@ -58,7 +58,7 @@ namespace MasterBus.SubUI
         {
             if (arg.NewSelectedItems.Length > 0)
             {
-                var cls = (arg.NewSelectedItems[0] as Control).Tag as ClassInfo;
+                var cls = arg.NewSelectedItems[0].Tag as ClassInfo;
 
                 // The new class is loaded before the previous one is unloaded, and prevClass then
                 // names the class whose login data stays loaded.
