@@ -1,8 +1,47 @@
-using System; using System.Diagnostics; using System.Drawing; using System.IO; using System.Linq; using System.Text.RegularExpressions; using System.Collections.Generic; using System.Threading; using Simple; using Simple.Imaging; using Simple.Net; namespace Bus.Tools { public class VideoEncoder:IStatusble { private VideoConvertStateChangedEventHandler convertStateChanged;
+using System;
+using System.Diagnostics;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Collections.Generic;
+using System.Threading;
+using Simple;
+using Simple.Imaging;
+using Simple.Net;
+
+namespace Bus.Tools {
+    public class VideoEncoder:IStatusble {
+        private VideoConvertStateChangedEventHandler convertStateChanged;
         /// <summary>
         /// 临时存放转换过程中间文件的目录。临时文件都应定义在该目录下。
         /// </summary>
-        public string TempDirectory { get; set; } public VideoInfo InputInfo { get; set; } public string OutputDir { get; set; } public int DestQuality { get; set; } public int AudioRate { get; set; } public int AudioBitRate { get; set; } public int VideoRate { get; set; } public static readonly Dictionary<int, int> QuaHP = new Dictionary<int, int>(3) { { LowQuallity, LowQuallity }, { DefaultQuality, DefaultQuality }, { HighQuality, 1280 } }; private const int AUDIO_MAXHZ = 44100; private const int AUDIO_MINHZ = 22050; private const int RATIO_MAX = 174; private const int STUS_COMPATIBLE = 1; public bool HighCompatible { get { return this.GetStatus(STUS_COMPATIBLE); } set { this.SetStatus(STUS_COMPATIBLE, value); } } static VideoEncoder() { s_ffmpeg = null; s_mencoder = null; s_mp4creator = null; s_handBrakeCLI = null; s_ffmpeg = Path.Combine(Pather.DomainPath, "Util\\ffmpeg.exe"); s_mencoder = Path.Combine(Pather.DomainPath, "Util\\mencoder.exe"); s_mp4creator = Path.Combine(Pather.DomainPath, "Util\\mp4creator.exe"); s_handBrakeCLI = Path.Combine(Pather.DomainPath, "Util\\HandBrakeCLI.exe"); } public static VideoInfo GetInfo(string file) { if (!File.Exists(file)) throw new FileNotFoundException("can't get info when file not exists.", file); string dur = null; string siz = null;
+        public string TempDirectory { get; set; }
+        public VideoInfo InputInfo { get; set; }
+        public string OutputDir { get; set; }
+        public int DestQuality { get; set; }
+        public int AudioRate { get; set; }
+        public int AudioBitRate { get; set; }
+        public int VideoRate { get; set; }
+        public static readonly Dictionary<int, int> QuaHP = new Dictionary<int, int>(3) { { LowQuallity, LowQuallity }, { DefaultQuality, DefaultQuality }, { HighQuality, 1280 } };
+        private const int AUDIO_MAXHZ = 44100;
+        private const int AUDIO_MINHZ = 22050;
+        private const int RATIO_MAX = 174;
+        private const int STUS_COMPATIBLE = 1;
+        public bool HighCompatible { get { return this.GetStatus(STUS_COMPATIBLE); } set { this.SetStatus(STUS_COMPATIBLE, value); } }
+        static VideoEncoder() {
+            s_ffmpeg = null;
+            s_mencoder = null;
+            s_mp4creator = null;
+            s_handBrakeCLI = null;
+            s_ffmpeg = Path.Combine(Pather.DomainPath, "Util\\ffmpeg.exe");
+            s_mencoder = Path.Combine(Pather.DomainPath, "Util\\mencoder.exe");
+            s_mp4creator = Path.Combine(Pather.DomainPath, "Util\\mp4creator.exe");
+            s_handBrakeCLI = Path.Combine(Pather.DomainPath, "Util\\HandBrakeCLI.exe");
+        }
+        public static VideoInfo GetInfo(string file) {
+            if (!File.Exists(file)) throw new FileNotFoundException("can't get info when file not exists.", file);
+            string dur = null; string siz = null;
             string fps = "25"; string hz = null; string vrate = null; string srate = null;
             using (BProcessor bp = new BProcessor(s_ffmpeg)) {
                 bp.ErrorReceived += (sender, args) => {
@@ -164,7 +203,8 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
             string dstName = TempDirectory + srcName;
             double rate = sourcefile.Length / InputInfo.Duration.TotalSeconds;
             string workFile = InputInfo.SrcFile;
-            List<string> needDeletes = new List<string>(4);            try {
+            List<string> needDeletes = new List<string>(4);
+            try {
                 string hbInput = InputInfo.SrcFile;
                 workFile = dstName + ".mp4"; if (File.Exists(workFile)) File.Delete(workFile);
                 if (!HBSupport(hbInput)) {
@@ -219,8 +259,12 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
             return result;
         }
         #region >Definition<
-        public const int LowQuallity = 720;        public const int DefaultQuality = 980; public const int HighQuality = 1080;
-        private static string s_ffmpeg;        private static string s_mencoder;        private static string s_mp4creator;
+        public const int LowQuallity = 720;
+        public const int DefaultQuality = 980;
+        public const int HighQuality = 1080;
+        private static string s_ffmpeg;
+        private static string s_mencoder;
+        private static string s_mp4creator;
         private static string s_handBrakeCLI;
         private static string s_fmtVScr = "-i \"{0}\" -y -f image2 -ss {2} -vframes 1 -s {3}x{4} \"{1}\"";
         private static string s_fmtVInfo = "-i \"{0}\"";
@@ -229,13 +273,18 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
         private static string s_fmtHandSCan = " -i \"{0}\" -t0  --min-duration=10 -v";
         private static string s_fmtOutVideo = @"-ovc copy -nosound -of rawvideo -o ""{1}.264"" ""{0}""";
         private static string s_fmtOutAudio = @"-ovc frameno -oac copy -of rawaudio -o ""{1}.aac"" ""{0}""";
-        private static string s_fmtInVideo = @"-c ""{1}.264"" -rate={2} ""{0}.mp4""";        private static string s_fmtInAudio = @"-c ""{1}.aac"" ""{0}.mp4""";
-        private static string s_fmtEndOption = "-optimize \"{0}.mp4\"";        private static string[] s_genralFormats = new[] { ".rmvb", ".avi", ".wmv", ".mpeg", ".flv", ".mkv" };
+        private static string s_fmtInVideo = @"-c ""{1}.264"" -rate={2} ""{0}.mp4""";
+        private static string s_fmtInAudio = @"-c ""{1}.aac"" ""{0}.mp4""";
+        private static string s_fmtEndOption = "-optimize \"{0}.mp4\"";
+        private static string[] s_genralFormats = new[] { ".rmvb", ".avi", ".wmv", ".mpeg", ".flv", ".mkv" };
         static Regex s_patMCPerc = new Regex(@"Pos: {0,6}(\d{1,6}(?:\.\d)?)s {1,10}(\d{1,6})f \( ?(\d{1,2})%\) {1,6}(\d{1,6}(?:\.\d{2})?)fps Trem: {0,6}(\d{1,6})min {0,6}(\d{1,6})mb ", RegexOptions.IgnoreCase);
-        static Regex s_parHBPerc = new Regex(@"^Encoding: task 1 of 1, (\d{1,3}(?:\.\d{1,2})) \%", RegexOptions.IgnoreCase);        static Regex s_patTime = new Regex(@"(?:\s|^)Duration: (\d{2}:\d{2}:\d{2})(?:\.\d{2})?", RegexOptions.IgnoreCase);
+        static Regex s_parHBPerc = new Regex(@"^Encoding: task 1 of 1, (\d{1,3}(?:\.\d{1,2})) \%", RegexOptions.IgnoreCase);
+        static Regex s_patTime = new Regex(@"(?:\s|^)Duration: (\d{2}:\d{2}:\d{2})(?:\.\d{2})?", RegexOptions.IgnoreCase);
         static Regex s_patVideo = new Regex(@"(?:\s|^)Stream #\d\.\d[^:]{0,20}: Video:[ ,\w\(\)]{0,40} (\d{1,4}x\d{1,4})(?:(?: \[[^\]]+\])?, (\d{1,6}) kb/s)?(?: [^,]{1,30})?", RegexOptions.IgnoreCase);
-        static Regex s_patFps = new Regex(@"(\d{1,2}(?:\.\d{1,3})?) (?:fps|tbr)");        static Regex s_patVbr = new Regex(@" bitrate: (\d{1,5}) kb/s", RegexOptions.IgnoreCase);
-        static Regex s_patAudio = new Regex(@"(?:\s|^)Stream #\d\.\d[^:]{0,20}: Audio:[ ,\w]{0,40} (\d{4,5}) Hz(?: [^,]{1,30})?", RegexOptions.IgnoreCase);        static Regex s_patAbr = new Regex(@" (\d{1,4}) kb/s");
+        static Regex s_patFps = new Regex(@"(\d{1,2}(?:\.\d{1,3})?) (?:fps|tbr)");
+        static Regex s_patVbr = new Regex(@" bitrate: (\d{1,5}) kb/s", RegexOptions.IgnoreCase);
+        static Regex s_patAudio = new Regex(@"(?:\s|^)Stream #\d\.\d[^:]{0,20}: Audio:[ ,\w]{0,40} (\d{4,5}) Hz(?: [^,]{1,30})?", RegexOptions.IgnoreCase);
+        static Regex s_patAbr = new Regex(@" (\d{1,4}) kb/s");
         #endregion
         #region IStatusble 成员
         int IStatusble.StatusNumber { get; set; }
@@ -293,7 +342,9 @@ using System; using System.Diagnostics; using System.Drawing; using System.IO; u
             double ratio = srcLen.ToDouble(0) / longSide;
             if (portrait) size = new Size((int)(srcWidth * ratio), srcLen);
             else size = new Size(srcLen, (int)(srcHeight * ratio));
-            string thumb = Path.ChangeExtension(saveDir + fileName, ".jpg");            if (!File.Exists(thumb)) {                if (size.Width > srcWidth) size = new Size(srcWidth, srcHeight);
+            string thumb = Path.ChangeExtension(saveDir + fileName, ".jpg");
+            if (!File.Exists(thumb)) {
+                if (size.Width > srcWidth) size = new Size(srcWidth, srcHeight);
                 using (BProcessor bp = new BProcessor(s_ffmpeg))
                     bp.Start(string.Format(s_fmtVScr, file, thumb, second, size.Width, size.Height));
             }
